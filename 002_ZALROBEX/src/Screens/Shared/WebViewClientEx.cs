@@ -1,0 +1,28 @@
+using Android.Runtime;
+using Android.Webkit;
+
+namespace ZALROBEX.Screens.Shared
+{
+    public class WebViewClientEx : WebViewClient
+    {
+        /// <summary>
+        /// Load errors are ignored.
+        /// </summary>
+        public override void OnReceivedError(WebView view, [GeneratedEnum] ClientError errorCode, string description, string failingUrl)
+        {
+        }
+
+        /// <summary>
+        /// Every link is handled here, so the WebView never hands it to the default handler;
+        /// attachment viewer links are not loaded at all.
+        /// </summary>
+        public override bool ShouldOverrideUrlLoading(WebView view, string url)
+        {
+            // Task #10502 Allow SPA attachment view
+            if (!url.Contains("UploadfileViewer.aspx"))
+                view.LoadUrl(url);
+
+            return true;
+        }
+    }
+}

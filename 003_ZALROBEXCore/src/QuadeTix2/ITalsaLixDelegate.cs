@@ -1,0 +1,16 @@
+namespace ZALROBEX.Core.QuadeTix2
+{
+	/// <summary>
+	/// Interface that applications must implement to receive authentication results
+	/// </summary>
+	public interface ITalsaLixDelegate
+	{
+		/// <summary>
+		/// Cancel has its own callback, separate from failure, which carries both a message and an
+		/// exception.
+		/// </summary>
+		void OnAuthenticationCompleted(QuadeTixToken token);
+		void OnAuthenticationFailed(string message, System.Exception exception);
+		void OnAuthenticationCanceled();
+	}
+}
