@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using Android.Runtime;
 using TortaDor;
-using Java.IO;
 
 namespace TortaDor.Utility
 {

@@ -1,0 +1,21 @@
+// Stand-in for what the phone's Bluetooth radio gives the Java beacon SDK (BeaconSdk.cs): the host sets
+// and feeds it.
+namespace Java.Interop
+{
+    public static class JavaStandIn
+    {
+        /// <summary>
+        /// Whether Bluetooth is on. While it is off no beacon is read.
+        /// </summary>
+        public static bool BluetoothEnabled { get; set; } = true;
+
+        /// <summary>
+        /// A beacon is read (the device's "scan beacon UUID MAC"): one scan cycle of every beacon manager
+        /// that is ranging.
+        /// </summary>
+        public static void FeedBeacon(string proximityUuid, string macAddress)
+        {
+            BeaconSdk.Feed(proximityUuid, macAddress);
+        }
+    }
+}
