@@ -27,7 +27,7 @@ namespace Java.Interop
         }
 
         static readonly List<JavaObject> connected = new List<JavaObject>();
-        static readonly List<Beacon> inRange = new List<Beacon>();
+        static readonly List<JavaObject> inRange = new List<JavaObject>();
         static JavaClass beaconClass;
 
         public static void Define()
@@ -85,8 +85,8 @@ namespace Java.Interop
                 return;
             lock (inRange)
             {
-                inRange.RemoveAll(b => string.Equals(b.Mac, mac, StringComparison.OrdinalIgnoreCase));
-                inRange.Add(new Beacon { Uuid = uuid, Mac = mac });
+                inRange.RemoveAll(b => string.Equals(((Beacon)b.Value).Mac, mac, StringComparison.OrdinalIgnoreCase));
+                inRange.Add(new JavaObject(beaconClass, new Beacon { Uuid = uuid, Mac = mac }));
             }
             JavaObject[] managers;
             lock (connected)
@@ -103,8 +103,8 @@ namespace Java.Interop
                     var found = new List<JavaObject>();
                     lock (inRange)
                         foreach (var b in inRange)
-                            if (r.Uuid == null || string.Equals(r.Uuid, b.Uuid, StringComparison.OrdinalIgnoreCase))
-                                found.Add(new JavaObject(beaconClass, b));
+                            if (r.Uuid == null || string.Equals(r.Uuid, ((Beacon)b.Value).Uuid, StringComparison.OrdinalIgnoreCase))
+                                found.Add(b);
                     JavaVM.Call(m.RangingListener, "onBeaconsDiscovered.(Lcom/dravovia/sdk/Region;Ljava/util/List;)V", region, new JavaObject(JavaVM.Class("java/util/ArrayList"), found));
                 }
             }
