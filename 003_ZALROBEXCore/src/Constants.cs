@@ -1,5 +1,5 @@
-using ZALROBEX.Core.Global;
 using System.Collections.Concurrent;
+using ZALROBEX.Core.DM;
 
 namespace ZALROBEX.Core
 {
@@ -64,5 +64,18 @@ namespace ZALROBEX.Core
 		/// </summary>
 		public static string SystemDatabaseName = "ZalroBex_S.db";
 		public static string UserDatabaseName = "ZalroBex_U.db";
+
+		/// <summary>
+		/// Warnings of the roster and dispatch services: Core resource ids, or a format string
+		/// shown as it is.
+		/// </summary>
+		public const int NetworkFail = CoreRes.String.NoNetwork;
+		public const string GenericInfo = "{0}";
+		public const int UnavailableCallsign = CoreRes.String.RSTUnavailableCallsign;
+		public const int AlreadyRoster = CoreRes.String.RSTAlreadyRoster;
+		public const int RepeatedRoster = CoreRes.String.RSTRepeatedRoster;
+		public const int UnableCallsignActivate = CoreRes.String.RSTFailWithCallsign;
+		public const int AlreadyRollCall_RosterOFF = CoreRes.String.RSTOffFail;
+		public const int RosterStatusNotFound = CoreRes.String.RSTGetInformationFail;
 	}
 }

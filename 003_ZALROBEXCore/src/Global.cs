@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using ZALROBEX.Core.DAL;
-using ZALROBEX.Core.WS;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
 

@@ -99,7 +99,11 @@ namespace ZALROBEX.Core
 		SUSPEND			= 481,
 		RESUME			= 482,
 		MODIFIED        = 470,
-		EndAll			= 490
+		EndAll			= 490,
+		Completed		= COMPLETED,
+		// A dispatch as downloaded (sent to the officer) and as acknowledged back to the server.
+		DownloadedPending = SENT,
+		Pending			= Received
 	}
 	#endregion
 
@@ -147,7 +151,13 @@ namespace ZALROBEX.Core
     {
         None = 0,
         Nfc = 1,
-        Beacon = 2
+        Beacon = 2,
+        Barcode = None,
+        Default = None,
+        /// <summary>
+        /// ServerSettings.NfcScanMode value for tags read directly, without a menu item.
+        /// </summary>
+        NFC = 9
     }
     #endregion
 }

@@ -22,6 +22,19 @@ namespace ZALROBEX.Core
         public static bool IsWSOnCalling;
 
         /// <summary>
+        /// Ranges of the ScanMode.* settings (BarcodeScanMode, NfcScanMode, BeaconScanMode) that
+        /// put the scan on a menu item: 1-4 an always-shown icon, 5-8 the overflow menu. The value
+        /// orders the items.
+        /// </summary>
+        public enum ScanMode
+        {
+            MenuItem_Collapse = 1,
+            MenuItem_Collapse_LaterUsed = 4,
+            Overflow = 5,
+            Overflow_LaterUsed = 8
+        }
+
+        /// <summary>
         /// Returns 0 when absent. A non-numeric value throws after trimming.
         /// </summary>
         public static int ActLabelWidth

@@ -8,7 +8,6 @@ using Mono.Data.Sqlite;
 using ZALROBEX.Core.DL;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.Mobile.RPCServices;
 
 namespace ZALROBEX.Core.DAL
 {

@@ -242,6 +242,11 @@ namespace ZALROBEX.Core.DAL
 			}
 		}
 
+		public static DataTable GetType(IContext context)
+		{
+			return GetType(context, 0);
+		}
+
 		/// <summary>
 		/// m_Cat picks the source table. 2 reads DDy_Type and 14 reads TDy_Type. 12 reads the
 		/// sections of ADy_Sctn, with Sctn_ID renamed Type_ID so the same Type_ID lookups work. Any

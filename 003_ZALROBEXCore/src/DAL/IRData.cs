@@ -177,7 +177,7 @@ namespace ZALROBEX.Core.DAL
         /// </summary>
         public static int GetDefaultType(DM.IContext context)
         {
-            DataTable dt = DBData.GetType(context, (long)0);
+            DataTable dt = DBData.GetType(context, 0);
             if (dt != null && dt.Rows.Count > 0)
                 return Convert.ToInt32(dt.Rows[0]["Type_ID"]);
             else

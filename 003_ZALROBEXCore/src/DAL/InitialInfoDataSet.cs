@@ -397,7 +397,7 @@ namespace ZALROBEX.Core.DAL
                     (DT.TableName == MACDElementData.TDyElement) || (DT.TableName == MACDOptionData.TDyOption) ||
                     (DT.TableName == MACDSelectedElementData.TDySelectedElement) || (DT.TableName == MACDAccessData.TDyAccess))
                 {
-                    DBData.SaveDtTables(context, DT);
+                    DBData.SaveDtTables(context, DT, DBLib.SYSTEM);
                     DT.Clear();
                 }
             }

@@ -28,7 +28,15 @@ namespace ZALROBEX.Core.DAL
 		RouteEndStart = 4,
 		RouteEndEnd = 5,
 		RouteEndEnded = 51,
-		Location = 6
+		Location = 6,
+		Map = 7,
+		// Names used by ActivityDataSet and GTManager for the rows above.
+		Activity = Post,
+		RouteCheckPoint = CheckPoint,
+		RouteStart = RouteStartStart,
+		RouteStarted = RouteStartEnded,
+		RouteEnd = RouteEndStart,
+		RouteEnded = RouteEndEnd
 	};
 	#endregion
 
@@ -36,7 +44,12 @@ namespace ZALROBEX.Core.DAL
 	public enum enumRouteType
 	{
 		Fixed = 0,
-		Roam = 1
+		Roam = 1,
+		// A fixed route runs to a schedule; a roam route has none.
+		Static = Fixed,
+		Scheduled = Fixed,
+		Schedule = Fixed,
+		NoSchedule = Roam
 	}
 	#endregion
 
@@ -50,7 +63,10 @@ namespace ZALROBEX.Core.DAL
 		InProgress = 1,
 		Missed = 2,
 		Skipped = 4,
-		Completed = 8
+		Completed = 8,
+		Unstarted = Scheduled,
+		Need2Do = Scheduled,
+		Checked = Completed
 	}
 	#endregion
 
@@ -59,7 +75,10 @@ namespace ZALROBEX.Core.DAL
 	{
 		UnStarted = 0,
 		Started = 8,
-		Ended = 16
+		Ended = 16,
+		Unstarted = UnStarted,
+		Scheduled = UnStarted,
+		Completed = Ended
 	}
 	#endregion
 

@@ -2,11 +2,8 @@ using ZALROBEX.Core;
 using System;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.DAL;
-using ZALROBEX.Core.DataObject;
 using Newtonsoft.Json.Linq;
-using ZALROBEX.Core.Report;
 using Newtonsoft.Json;
-using ZALROBEX.Core.Deploy;
 
 namespace ZALROBEX.Core.Delegate
 {

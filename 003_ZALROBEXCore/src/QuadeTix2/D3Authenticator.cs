@@ -42,6 +42,7 @@ namespace ZALROBEX.Core.QuadeTix2
                 _auth.ShowErrors = false;
                 
                 _auth.Completed += OnAuthenticationCompleted;
+                _auth.Error += OnAuthenticationFailed;
             }
             else
             {

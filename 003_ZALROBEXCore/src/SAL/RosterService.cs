@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.LDM;
 using ZALROBEX.Core.Mws;
 
 namespace ZALROBEX.Core.SAL
