@@ -14,13 +14,17 @@ namespace ZALROBEX.Core.Helper
         }
 
         /// <summary>
-        /// Appends note to notes on a new line; an empty side gives the other one unchanged.
+        /// Puts note on the line after notes. Line breaks at the ends of both are dropped first, so
+        /// notes stored as "\n" + ConcatNotes(...) keep a single leading break however often notes
+        /// are added.
         /// </summary>
         public static string ConcatNotes(string notes, string note)
         {
-            if (string.IsNullOrEmpty(notes))
-                return note ?? "";
-            if (string.IsNullOrEmpty(note))
+            notes = (notes ?? "").Trim('\r', '\n');
+            note = (note ?? "").Trim('\r', '\n');
+            if (notes == "")
+                return note;
+            if (note == "")
                 return notes;
             return notes + "\n" + note;
         }

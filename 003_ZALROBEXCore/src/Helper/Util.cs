@@ -58,12 +58,12 @@ namespace ZALROBEX.Core.Helper
         }
 
         /// <summary>
-        /// One note line signed with the writer and time, e.g. "John Smith (2024-05-01 14:30): Gate
-        /// locked".
+        /// One note line signed with the writer and time, ending in a line break so notes can be
+        /// appended one after another: "John Smith (2024-05-01 14:30): Gate locked\n".
         /// </summary>
         public static string GetFormatedNote(string name, string note, DateTime time)
         {
-            return string.Format("{0} ({1:yyyy-MM-dd HH:mm}): {2}", name, time, note);
+            return string.Format("{0} ({1:yyyy-MM-dd HH:mm}): {2}\n", name, time, note);
         }
     }
 }
