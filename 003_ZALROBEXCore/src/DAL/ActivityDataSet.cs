@@ -112,7 +112,7 @@ namespace ZALROBEX.Core.DAL
 			_TActivity.Columns.Add ("LocationStr");
 			_TActivity.Columns.Add ("CheckPointBarCode");
 
-			_TActivity.Columns.Add ("RowType");
+			_TActivity.Columns.Add ("RowType", typeof(int));
 			_TActivity.Columns.Add("RouteStatus");
 			_TActivity.Columns.Add("CheckPointCAT");
 			_TActivity.Columns.Add("ButtonTitle");
