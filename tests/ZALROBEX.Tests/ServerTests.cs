@@ -1,0 +1,93 @@
+using System;
+using System.Data;
+using System.IO;
+using BackOffice;
+using Xunit;
+using ZALROBEX.Core;
+using ZALROBEX.Core.BL;
+using ZALROBEX.Core.Helper;
+using ZALROBEX.Core.SAL;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// Set-up, log-in and site choice through the core's own managers against the back office's
+    /// stand-in, started here on a free port with the sample data.
+    /// </summary>
+    [Collection("Global state")]
+    public class ServerTests : IDisposable
+    {
+        private readonly Server server = new Server();
+        private readonly TestContext context = new TestContext();
+
+        public ServerTests()
+        {
+            server.Start(TestContext.FreePort(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleData"));
+            Global.UserDataPath = context.DataPath;
+            Global.AppState.UserName = "";
+            Global.AppState.ZALROBEXServerVersion = "";
+            Global.AppState.ZalroBexVersion = "12.7.246.0";
+            Global.AppState.SiteId = 0;
+            Global.g_InitialInfo = null;
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        private bool SetUp(string password)
+        {
+            return AdminManager.GetWebServiceUrl(context, server.AdminServiceUrl, "admin@sample.test", CUtils.EncryptTripleDES(password));
+        }
+
+        [Fact]
+        public void AdminAccountGetsTheDataServiceSettings()
+        {
+            Assert.True(SetUp("admin123"));
+            Assert.Equal(server.DataServiceUrl, ServiceSettings.DataServiceUrl);
+            Assert.Equal("D3MAppSetup", ServiceSettings.AppUserName);
+            Assert.Equal("app-key-android", ServiceSettings.AndroidPass);
+        }
+
+        [Fact]
+        public void WrongAdminAccountGetsNothing()
+        {
+            Assert.False(SetUp("admin124"));
+        }
+
+        [Fact]
+        public void UserLogsInWithTheRightPasswordOnly()
+        {
+            DataSet shiftTemplates;
+            SetUp("admin123");
+            Assert.True(AuthManager.AuthenticateUser(context, "officer1", "pass1", out shiftTemplates));
+            Assert.Equal(11, Global.AppState.UserId);
+            Assert.False(AuthManager.AuthenticateUser(context, "officer1", "pass2", out shiftTemplates));
+        }
+
+        [Fact]
+        public void SiteListHoldsTheUsersSitesOnly()
+        {
+            DataSet shiftTemplates;
+            SetUp("admin123");
+            Assert.True(AuthManager.AuthenticateUser(context, "officer2", "pass2", out shiftTemplates));
+            DataView sites = SiteManager.GetSites(context);
+            Assert.Equal(1, sites.Count);
+            Assert.Equal("Harbour Gate", sites[0]["Name"]);
+        }
+
+        [Fact]
+        public void SiteLogInReadsTheInitialInfoAndTheLicenceIsRefused()
+        {
+            DataSet shiftTemplates;
+            SetUp("admin123");
+            Global.AppState.SiteId = 2;
+            Assert.False(AuthManager.AuthenticateUser(context, "officer1", "pass1", out shiftTemplates));
+            Assert.Equal("Olive", Global.g_InitialInfo.TUser.Rows[0]["First_Name"]);
+            Assert.Equal("1", Global.g_InitialInfo.DSettings["EnableRosterOnOff"]);
+            Assert.True(AuthManager.LicenseCheckAvailable());
+            Assert.Equal("Check license", context.Log[context.Log.Count - 1]);
+        }
+    }
+}
