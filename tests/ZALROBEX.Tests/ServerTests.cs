@@ -1,12 +1,18 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using BackOffice;
 using Xunit;
 using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
+using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
 using ZALROBEX.Core.SAL;
+
+// The core keeps its state in statics (Global, ServiceSettings), so test classes must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ZALROBEX.Tests
 {
@@ -14,29 +20,35 @@ namespace ZALROBEX.Tests
     /// Set-up, log-in and site choice through the core's own managers against the back office's
     /// stand-in, started here on a free port with the sample data.
     /// </summary>
-    [Collection("Global state")]
     public class ServerTests : IDisposable
     {
-        private readonly Server server = new Server();
-        private readonly TestContext context = new TestContext();
+        readonly Server server = new Server();
+        readonly TestContext context = new TestContext();
+        readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
 
         public ServerTests()
         {
-            server.Start(TestContext.FreePort(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleData"));
-            Global.UserDataPath = context.DataPath;
-            Global.AppState.UserName = "";
-            Global.AppState.ZALROBEXServerVersion = "";
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            server.Start(port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleData"));
+
+            Directory.CreateDirectory(folder);
+            Global.UserDataPath = folder;
+            Global.AppState = new AppState();
             Global.AppState.ZalroBexVersion = "12.7.246.0";
-            Global.AppState.SiteId = 0;
             Global.g_InitialInfo = null;
         }
 
         public void Dispose()
         {
             server.Stop();
+            Global.g_InitialInfo = null;
+            try { Directory.Delete(folder, true); } catch { }
         }
 
-        private bool SetUp(string password)
+        bool SetUp(string password)
         {
             return AdminManager.GetWebServiceUrl(context, server.AdminServiceUrl, "admin@sample.test", CUtils.EncryptTripleDES(password));
         }
@@ -73,7 +85,7 @@ namespace ZALROBEX.Tests
             SetUp("admin123");
             Assert.True(AuthManager.AuthenticateUser(context, "officer2", "pass2", out shiftTemplates));
             DataView sites = SiteManager.GetSites(context);
-            Assert.Equal(1, sites.Count);
+            Assert.Single(sites);
             Assert.Equal("Harbour Gate", sites[0]["Name"]);
         }
 
@@ -87,7 +99,7 @@ namespace ZALROBEX.Tests
             Assert.Equal("Olive", Global.g_InitialInfo.TUser.Rows[0]["First_Name"]);
             Assert.Equal("1", Global.g_InitialInfo.DSettings["EnableRosterOnOff"]);
             Assert.True(AuthManager.LicenseCheckAvailable());
-            Assert.Equal("Check license", context.Log[context.Log.Count - 1]);
+            Assert.Contains("AuthService.CheckLicense: Licence refused", context.Errors);
         }
     }
 }
