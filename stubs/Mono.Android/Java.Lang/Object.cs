@@ -1,7 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): the Java peer base, with no Java VM behind it.
 namespace Java.Lang
 {
-    public class Object : System.IDisposable
+    public partial class Object : System.IDisposable
     {
         public virtual void Dispose() { }
     }
