@@ -192,7 +192,8 @@ namespace Android.Content.PM
     public enum UiOptions
     {
         None = 0,
-        SplitActionBarWhenNarrow = 1
+        SplitActionBarWhenNarrow = 1,
+        ActionBarOverlay = 2
     }
 
     [Flags]

@@ -176,7 +176,27 @@ namespace Android.App
 
         public Fragment FindFragmentByTag(string tag) { return added.LastOrDefault(f => f.Tag == tag); }
 
-        public bool ExecutePendingTransactions() { return false; }
+        readonly List<Action> pending = new List<Action>();
+
+        internal void Enqueue(Action transaction)
+        {
+            pending.Add(transaction);
+            new Handler().Post(() => ExecutePendingTransactions());
+        }
+
+        /// <summary>Runs the committed transactions now (they run on the main loop otherwise).</summary>
+        public bool ExecutePendingTransactions()
+        {
+            bool ran = false;
+            while (pending.Count > 0)
+            {
+                Action next = pending[0];
+                pending.RemoveAt(0);
+                next();
+                ran = true;
+            }
+            return ran;
+        }
 
         internal ViewGroup FindContainer(int id)
         {
@@ -315,7 +335,7 @@ namespace Android.App
         {
             if (committed) { throw new Java.Lang.IllegalStateException("commit already called"); }
             committed = true;
-            new Handler().Post(() => { foreach (Action op in ops) { op(); } });
+            manager.Enqueue(() => { foreach (Action op in ops) { op(); } });
             return 0;
         }
 

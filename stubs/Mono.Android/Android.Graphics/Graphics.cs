@@ -223,6 +223,8 @@ namespace Android.Graphics
 
         public bool AntiAlias { get; set; }
 
+        public bool UnderlineText { get; set; }
+
         public Typeface SetTypeface(Typeface typeface) { return typeface; }
 
         public float MeasureText(string text) { return text == null ? 0 : text.Length * TextSize / 2; }
@@ -254,6 +256,8 @@ namespace Android.Graphics.Drawables
     {
         /// <summary>The drawable (or animation) resource it came from, 0 when made in code.</summary>
         public int ResourceId { get; set; }
+
+        public int Alpha { get; set; } = 255;
     }
 
     public class BitmapDrawable : Drawable

@@ -35,17 +35,24 @@ namespace Android.Util
         public static int Error(string tag, string format, params object[] args) { return Write("E", tag, string.Format(format, args)); }
     }
 
-    public class SparseArray<E> : Java.Lang.Object
+    public class SparseArray : Java.Lang.Object
     {
-        readonly SortedDictionary<int, E> items = new SortedDictionary<int, E>();
+        internal readonly SortedDictionary<int, object> items = new SortedDictionary<int, object>();
 
-        public void Put(int key, E value) { items[key] = value; }
+        public void Put(int key, Java.Lang.Object value) { items[key] = value; }
 
-        public E Get(int key) { E v; return items.TryGetValue(key, out v) ? v : default(E); }
+        public Java.Lang.Object Get(int key) { object v; return items.TryGetValue(key, out v) ? (Java.Lang.Object)v : null; }
 
         public void Remove(int key) { items.Remove(key); }
 
         public int Size() { return items.Count; }
+    }
+
+    public class SparseArray<E> : SparseArray
+    {
+        public void Put(int key, E value) { items[key] = value; }
+
+        public new E Get(int key) { object v; return items.TryGetValue(key, out v) ? (E)v : default(E); }
     }
 
     /// <summary>The attributes of a layout element, as a custom view's (Context, IAttributeSet) constructor gets them.</summary>

@@ -144,6 +144,13 @@ namespace Android.Views
                 if (input.Contains("Password") || Attr(e, "password") == "true") { text.IsPassword = true; }
             }
             if (view is CompoundButton button && Attr(e, "checked") == "true") { button.Checked = true; }
+            string src = Attr(e, "src");
+            if (view is ImageView image && src != null && src.StartsWith("@"))
+            {
+                string kind = src.StartsWith("@anim/") ? "Animation" : "Drawable";
+                image.SetImageResource(Platform.GetResourceId(kind, src.Substring(src.IndexOf('/') + 1)));
+            }
+            if (view is AbsListView list && Attr(e, "choiceMode") == "singleChoice") { list.ChoiceMode = ChoiceMode.Single; }
             if (view is LinearLayout linear && Attr(e, "orientation") == "vertical") { linear.Orientation = Orientation.Vertical; }
         }
 

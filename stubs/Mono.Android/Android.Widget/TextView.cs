@@ -141,7 +141,7 @@ namespace Android.Widget
 
         public override string DescribeForHost() { return "[" + base.DescribeForHost() + "]"; }
 
-        public override bool HostTap(string name) { RequestFocus(); return PerformClick() || true; }
+        public override bool HostTap(string name) { RequestFocus(); PerformClick(); return true; }
 
         public override bool HostType(string name, string text)
         {
@@ -231,7 +231,12 @@ namespace Android.Widget
 
         public ScaleType ScaleType { get; private set; }
 
-        public void SetImageResource(int resId) { Drawable = new Drawable { ResourceId = resId }; Bitmap = null; }
+        /// <summary>A drawable, or an animation (Resource.Animation, an &lt;animation-list&gt;) that can be started.</summary>
+        public void SetImageResource(int resId)
+        {
+            Drawable = Platform.GetResourceName("Animation", resId) != null ? new AnimationDrawable { ResourceId = resId } : new Drawable { ResourceId = resId };
+            Bitmap = null;
+        }
 
         public void SetImageBitmap(Bitmap bm) { Bitmap = bm; Drawable = bm == null ? null : new BitmapDrawable(bm); }
 

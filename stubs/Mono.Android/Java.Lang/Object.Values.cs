@@ -3,6 +3,9 @@ namespace Java.Lang
 {
     public partial class Object
     {
+        /// <summary>Subclasses let go of what they hold here (Dispose calls it with true).</summary>
+        protected virtual void Dispose(bool disposing) { }
+
         /// <summary>A .NET value held in a Java object.</summary>
         sealed class Value : Object
         {

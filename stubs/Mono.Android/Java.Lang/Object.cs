@@ -3,6 +3,6 @@ namespace Java.Lang
 {
     public partial class Object : System.IDisposable
     {
-        public virtual void Dispose() { }
+        public virtual void Dispose() { Dispose(true); }
     }
 }
