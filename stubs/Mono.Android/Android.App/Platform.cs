@@ -31,6 +31,30 @@ namespace Android.App
             set { appAssembly = value; resourceType = null; }
         }
 
+        /// <summary>Forgets everything the phone holds in memory (screens, dialogs, queued work, cached preferences and
+        /// strings, device readings), as if the app's process had ended; folders and app assembly stay as set.</summary>
+        public static void Reset()
+        {
+            lock (Activities) { Activities.Clear(); }
+            Dialogs.Clear();
+            Toasts.Clear();
+            Notifications.Clear();
+            OtherIntents.Clear();
+            Crashes.Clear();
+            ContextMenu = null;
+            lock (Receivers) { Receivers.Clear(); }
+            lock (Services) { Services.Clear(); }
+            lock (byName) { byName.Clear(); }
+            application = null;
+            Looper.MainLooper.Clear();
+            ResetHooks?.Invoke();
+        }
+
+        /// <summary>Parts that keep process-wide state register here to be cleared by Reset.</summary>
+        internal static event Action ResetHooks;
+
+        internal static void OnReset(Action reset) { ResetHooks += reset; }
+
         /// <summary>The app's Resources folder (layout/, values/, menu/, xml/). Default: 002_ZALROBEX/Resources found upwards from the app assembly or the current folder.</summary>
         public static string ResourceDirectory
         {

@@ -23,6 +23,8 @@ namespace Android.Content
         static Resources resources;
         static AssetManager assets;
 
+        static Context() { Platform.OnReset(() => resources = null); }
+
         public virtual Resources Resources { get { return resources ?? (resources = new Resources()); } }
 
         public AssetManager Assets { get { return assets ?? (assets = new AssetManager()); } }

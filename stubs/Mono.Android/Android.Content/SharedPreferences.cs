@@ -36,6 +36,8 @@ namespace Android.Content
     internal class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
         static readonly Dictionary<string, SharedPreferences> open = new Dictionary<string, SharedPreferences>();
+
+        static SharedPreferences() { Platform.OnReset(() => { lock (open) { open.Clear(); } }); }
         readonly string path;
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 

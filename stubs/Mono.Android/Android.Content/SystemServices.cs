@@ -7,6 +7,8 @@ namespace Android.Content
     {
         static readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
 
+        static SystemServices() { Android.App.Platform.OnReset(() => { lock (services) { services.Clear(); } }); }
+
         internal static Java.Lang.Object Get(string name, Context context)
         {
             lock (services)

@@ -71,7 +71,9 @@ namespace Android.Locations
         public const string NetworkProvider = "network";
         public const string PassiveProvider = "passive";
 
-        internal static readonly LocationManager Instance = new LocationManager();
+        internal static LocationManager Instance = new LocationManager();
+
+        static LocationManager() { Android.App.Platform.OnReset(() => Instance = new LocationManager()); }
 
         readonly List<ILocationListener> listeners = new List<ILocationListener>();
         Location last;

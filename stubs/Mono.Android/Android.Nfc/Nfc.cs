@@ -15,7 +15,9 @@ namespace Android.Nfc
         public const string ExtraTag = "android.nfc.extra.TAG";
         public const string ExtraId = "android.nfc.extra.ID";
 
-        static readonly NfcAdapter adapter = new NfcAdapter();
+        static NfcAdapter adapter = new NfcAdapter();
+
+        static NfcAdapter() { Platform.OnReset(() => adapter = new NfcAdapter()); }
         Activity foreground;
         PendingIntent intent;
 

@@ -34,6 +34,8 @@ namespace Android.OS
             Posted?.Invoke(this, EventArgs.Empty);
         }
 
+        internal void Clear() { lock (queue) { queue.Clear(); } }
+
         internal void Remove(Action action)
         {
             lock (queue) { queue.RemoveAll(p => p.Value == action); }

@@ -82,7 +82,9 @@ namespace Android.Support.V4.Content
     /// <summary>Broadcasts inside the app: receivers registered here get what is sent here, on the main loop.</summary>
     public class LocalBroadcastManager : Java.Lang.Object
     {
-        static readonly LocalBroadcastManager instance = new LocalBroadcastManager();
+        static LocalBroadcastManager instance = new LocalBroadcastManager();
+
+        static LocalBroadcastManager() { Platform.OnReset(() => instance = new LocalBroadcastManager()); }
         readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
 
         public static LocalBroadcastManager GetInstance(Context context) { return instance; }

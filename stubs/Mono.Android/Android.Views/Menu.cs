@@ -201,6 +201,9 @@ namespace Android.Views
 
         internal IContextMenuContextMenuInfo Info { get; set; }
 
+        /// <summary>Shows this menu (over the screen, until an item is chosen or back is pressed).</summary>
+        public void Show() { Platform.ContextMenu = this; }
+
         protected override MenuItem NewItem(int groupId, int itemId, int order, string title)
         {
             MenuItem item = base.NewItem(groupId, itemId, order, title);

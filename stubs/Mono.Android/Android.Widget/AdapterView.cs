@@ -214,7 +214,16 @@ namespace Android.Widget
 
         public override IEnumerable<View> HostChildren { get { return base.HostChildren.Concat(Rows.Where(r => r != null)); } }
 
-        public override string DescribeForHost() { return "(" + Count + (Count == 1 ? " row)" : " rows)"); }
+        public override bool HostShowsChildren { get { return false; } }
+
+        /// <summary>The row count, then each row's text on its own line as "[N] text".</summary>
+        public override string DescribeForHost()
+        {
+            var lines = new List<string> { "(" + Count + (Count == 1 ? " row)" : " rows)") + (Enabled ? "" : " (disabled)") };
+            var rows = Rows;
+            for (int i = 0; i < rows.Count; i++) { lines.Add("[" + i + "] " + HostTextOf(rows[i])); }
+            return string.Join("\n", lines);
+        }
 
         public override bool HostHold(string name, int index)
         {
@@ -345,6 +354,13 @@ namespace Android.Widget
 
         public override IEnumerable<View> HostChildren { get { return headers.Concat(base.HostChildren).Concat(footers); } }
 
+        public override string DescribeForHost()
+        {
+            string rows = base.DescribeForHost();
+            var extra = headers.Concat(footers).Select(HostTextOf).Where(t => t.Length > 0).ToList();
+            return extra.Count == 0 ? rows : rows + "\n" + string.Join("\n", extra);
+        }
+
         // Row N of the adapter is list position N + the header count, as on Android.
         public override bool HostPick(string name, int index)
         {
@@ -402,16 +418,8 @@ namespace Android.Widget
         public override string DescribeForHost()
         {
             var choices = new List<string>();
-            for (int i = 0; i < Count; i++) { choices.Add((i == selected ? "*" : "") + i + "=" + HostText(Rows[i])); }
+            for (int i = 0; i < Count; i++) { choices.Add((i == selected ? "*" : "") + i + "=" + HostTextOf(Rows[i])); }
             return "{" + string.Join(", ", choices) + "}" + (Enabled ? "" : " (disabled)");
-        }
-
-        static string HostText(View row)
-        {
-            if (row == null) { return ""; }
-            string own = row is TextView t ? t.Text : row.DescribeForHost();
-            if (own != null) { return own; }
-            return string.Join(" ", row.HostChildren.Where(c => c.Visibility == ViewStates.Visible).Select(HostText).Where(s => s.Length > 0));
         }
 
         public override bool HostPick(string name, int index)
