@@ -201,7 +201,12 @@ namespace Android.App
 
         public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
 
-        public virtual void InvalidateOptionsMenu() { optionsMenu = null; }
+        /// <summary>The menu is made again on the next pass of the main loop, as the action bar does.</summary>
+        public virtual void InvalidateOptionsMenu()
+        {
+            optionsMenu = null;
+            new Handler().Post(() => { if (resumed) { EnsureOptionsMenu(); } });
+        }
 
         /// <summary>The options menu as the action bar shows it (made on first use after the screen resumes).</summary>
         public MenuBuilder OptionsMenu { get { return EnsureOptionsMenu(); } }

@@ -205,9 +205,25 @@ namespace Android.App
 
         static Application application;
 
+        /// <summary>The app's Application: its own subclass marked [Application] when it has one (made and told OnCreate on first use).</summary>
         public static Application Application
         {
-            get { return application ?? (application = new Application()); }
+            get
+            {
+                if (application == null)
+                {
+                    Type own = AppAssembly == null ? null : AppAssembly.GetTypes().FirstOrDefault(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract && t.GetCustomAttributes(typeof(ApplicationAttribute), false).Length > 0);
+                    if (own == null) { application = new Application(); }
+                    else
+                    {
+                        // Xamarin apps give their Application a (IntPtr, JniHandleOwnership) constructor: it gets default values.
+                        ConstructorInfo ctor = own.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).OrderBy(c => c.GetParameters().Length).First();
+                        application = (Application)ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+                        application.OnCreate();
+                    }
+                }
+                return application;
+            }
         }
 
         /// <summary>Starts the app's launcher activity: the one marked [Activity(MainLauncher = true)].</summary>

@@ -10,9 +10,9 @@ namespace Android.Graphics
 
         public Color(int argb) { this.argb = argb; }
 
-        public Color(int r, int g, int b) : this(255, r, g, b) { }
+        public Color(int r, int g, int b) : this(r, g, b, 255) { }
 
-        public Color(int a, int r, int g, int b) { argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
+        public Color(int r, int g, int b, int a) { argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
 
         public byte A { get { return (byte)(argb >> 24); } }
         public byte R { get { return (byte)(argb >> 16); } }
@@ -23,7 +23,7 @@ namespace Android.Graphics
 
         public static Color Rgb(int red, int green, int blue) { return new Color(red, green, blue); }
 
-        public static Color Argb(int alpha, int red, int green, int blue) { return new Color(alpha, red, green, blue); }
+        public static Color Argb(int alpha, int red, int green, int blue) { return new Color(red, green, blue, alpha); }
 
         public static Color ParseColor(string colorString)
         {
