@@ -189,7 +189,7 @@ namespace Device
             }
             if (dialog != null && (dialog.View == null || !Touchable().Any(v => v.HostHas(name)))) { throw new ArgumentException("the dialog has no " + name); }
             View view = Touchable().Where(v => v.HostHas(name)).Skip(index).FirstOrDefault();
-            if (view != null) { return view.HostTap(name) ? "" : name + " did nothing"; }
+            if (view != null) { return view.HostTap(name) ? "" : name + " is disabled"; }
             Activity activity = Platform.Current;
             if (activity == null) { throw new ArgumentException("no screen is open"); }
             if ((Same(name, "home") || Same(name, "up")) && activity.ActionBar.DisplayHomeAsUp)

@@ -62,5 +62,9 @@ namespace Android.Nfc
         public byte[] GetId() { return id; }
 
         public string[] GetTechList() { return new[] { "android.nfc.tech.NfcA" }; }
+
+        public int DescribeContents() { return 0; }
+
+        public void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) { }
     }
 }

@@ -50,6 +50,23 @@ namespace Android.OS
 
     public interface IParcelable
     {
+        int DescribeContents();
+        void WriteToParcel(Parcel dest, ParcelableWriteFlags flags);
+    }
+
+    public interface IParcelableCreator
+    {
+    }
+
+    public sealed class Parcel : Java.Lang.Object
+    {
+    }
+
+    [System.Flags]
+    public enum ParcelableWriteFlags
+    {
+        None = 0,
+        ReturnValue = 1
     }
 
     public interface IBinder

@@ -27,9 +27,9 @@ namespace Android.Widget
             get { return text; }
             set
             {
+                // As on Android, listeners hear every set, also of the same text.
                 string old = text;
                 text = value ?? "";
-                if (old == text) { return; }
                 TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, old.Length, text.Length));
                 AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new SpannableStringBuilder(text)));
             }
@@ -141,7 +141,13 @@ namespace Android.Widget
 
         public override string DescribeForHost() { return "[" + base.DescribeForHost() + "]"; }
 
-        public override bool HostTap(string name) { RequestFocus(); PerformClick(); return true; }
+        public override bool HostTap(string name)
+        {
+            if (!Enabled) { return false; }
+            RequestFocus();
+            PerformClick();
+            return true;
+        }
 
         public override bool HostType(string name, string text)
         {
