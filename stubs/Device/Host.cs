@@ -62,7 +62,13 @@ namespace Device
         {
             string said = "";
             try { said = Execute(line.Trim()); }
-            catch (Exception e) { said = "error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message; }
+            catch (ArgumentException e) { said = "error: " + e.Message; }
+            catch (Exception e)
+            {
+                // A fault of the app's code, as a crash on the phone.
+                if (e is TargetInvocationException && e.InnerException != null) { e = e.InnerException; }
+                said = "crash: " + e.GetType().Name + ": " + e.Message + Where(e);
+            }
             Settle(TimeSpan.Zero);
             string screen = Quit ? "" : Screen();
             return string.IsNullOrEmpty(said) ? screen : said + "\n" + screen;

@@ -21,7 +21,7 @@ namespace Java.Lang
         }
 
         /// <summary>The object itself when it is a Java object, else a holder of it.</summary>
-        public static Object Wrap(object value) { return value == null ? null : value as Object ?? new Value(value); }
+        internal static Object Wrap(object value) { return value == null ? null : value as Object ?? new Value(value); }
 
         static T Unwrap<T>(Object o) { return (T)((Value)o).value; }
 
