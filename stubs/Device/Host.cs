@@ -62,7 +62,7 @@ namespace Device
         {
             string said = "";
             try { said = Execute(line.Trim()); }
-            catch (ArgumentException e) { said = "error: " + e.Message; }
+            catch (CommandException e) { said = "error: " + e.Message; }
             catch (Exception e)
             {
                 // A fault of the app's code, as a crash on the phone.
@@ -112,13 +112,13 @@ namespace Device
             if (words.Length == 0) { return ""; }
             string verb = words[0].ToLowerInvariant();
             string Rest(int from) { return string.Join(" ", words.Skip(from)); }
-            int Number(int index) { return int.Parse(words[index], CultureInfo.InvariantCulture); }
+            int Number(int index) { return (int)Num(words[index]); }
             switch (verb)
             {
                 case "screen": return "";
                 case "quit": Quit = true; return "";
                 case "back": Platform.Back(); return "";
-                case "wait": Settle(TimeSpan.FromSeconds(words.Length > 1 ? double.Parse(words[1], CultureInfo.InvariantCulture) : 5)); return "";
+                case "wait": Settle(TimeSpan.FromSeconds(words.Length > 1 ? Num(words[1]) : 5)); return "";
                 case "tap": Need(words, 2, "tap NAME [N]"); return Tap(words[1], words.Length > 2 ? Number(2) : 0);
                 case "hold": Need(words, 2, "hold NAME [N]"); return Hold(words[1], words.Length > 2 ? Number(2) : 0);
                 case "type": Need(words, 2, "type NAME TEXT"); return Type(words[1], Rest(2));
@@ -126,7 +126,7 @@ namespace Device
                 case "enter": Need(words, 2, "enter NAME"); return Enter(words[1]);
                 case "location":
                     Need(words, 3, "location LAT LNG");
-                    Phone.SetLocation(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2], CultureInfo.InvariantCulture));
+                    Phone.SetLocation(Num(words[1]), Num(words[2]));
                     return "";
                 case "push": Need(words, 2, "push TEXT"); return Phone.Push(Rest(1)) ? "" : "nothing receives push messages";
                 case "scan":
@@ -139,12 +139,19 @@ namespace Device
                     }
                     break;
             }
-            throw new ArgumentException("unknown command: " + line + " (screen, tap, hold, type, pick, enter, back, wait, scan, location, push, quit)");
+            throw new CommandException("unknown command: " + line + " (screen, tap, hold, type, pick, enter, back, wait, scan, location, push, quit)");
+        }
+
+        static double Num(string word)
+        {
+            double value;
+            if (!double.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { throw new CommandException(word + " is not a number"); }
+            return value;
         }
 
         static void Need(string[] words, int count, string usage)
         {
-            if (words.Length < count) { throw new ArgumentException("usage: " + usage); }
+            if (words.Length < count) { throw new CommandException("usage: " + usage); }
         }
 
         static bool Same(string a, string b) { return string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase); }
@@ -168,7 +175,7 @@ namespace Device
         static View Find(string name, int index)
         {
             View view = Touchable().Where(v => v.HostHas(name)).Skip(index).FirstOrDefault();
-            if (view == null) { throw new ArgumentException("no " + name + (index > 0 ? " #" + index : "") + " on the screen"); }
+            if (view == null) { throw new CommandException("no " + name + (index > 0 ? " #" + index : "") + " on the screen"); }
             return view;
         }
 
@@ -178,7 +185,7 @@ namespace Device
             if (menu != null)
             {
                 MenuItem item = menu.Items.Where(i => i.IsVisible && (Same(i.HostName, name) || Same(i.TitleFormatted, name))).Skip(index).FirstOrDefault();
-                if (item == null) { throw new ArgumentException("the menu has no " + name); }
+                if (item == null) { throw new CommandException("the menu has no " + name); }
                 if (!item.IsEnabled) { return name + " is disabled"; }
                 menu.Select(item);
                 return "";
@@ -193,18 +200,18 @@ namespace Device
                 int at = alert.Items.ToList().FindIndex(i => Same(i, name));
                 if (at >= 0) { alert.PickItem(at); return ""; }
             }
-            if (dialog != null && (dialog.View == null || !Touchable().Any(v => v.HostHas(name)))) { throw new ArgumentException("the dialog has no " + name); }
+            if (dialog != null && (dialog.View == null || !Touchable().Any(v => v.HostHas(name)))) { throw new CommandException("the dialog has no " + name); }
             View view = Touchable().Where(v => v.HostHas(name)).Skip(index).FirstOrDefault();
             if (view != null) { return view.HostTap(name) ? "" : name + " is disabled"; }
             Activity activity = Platform.Current;
-            if (activity == null) { throw new ArgumentException("no screen is open"); }
+            if (activity == null) { throw new CommandException("no screen is open"); }
             if ((Same(name, "home") || Same(name, "up")) && activity.ActionBar.DisplayHomeAsUp)
             {
                 activity.PerformOptionsItemSelected(new MenuBuilder(activity).Add(0, Android.Resource.Id.Home, 0, "home"));
                 return "";
             }
             MenuItem option = Options(activity).Where(i => Same(i.HostName, name) || Same(i.TitleFormatted, name)).Skip(index).FirstOrDefault();
-            if (option == null) { throw new ArgumentException("no " + name + " on the screen or in its menu"); }
+            if (option == null) { throw new CommandException("no " + name + " on the screen or in its menu"); }
             if (!option.IsEnabled) { return name + " is disabled"; }
             if (option.HasSubMenu)
             {
@@ -225,15 +232,15 @@ namespace Device
 
         string Hold(string name, int index)
         {
-            if (Platform.Dialogs.Count > 0 || Platform.ContextMenu != null) { throw new ArgumentException("close the dialog or menu first"); }
+            if (Platform.Dialogs.Count > 0 || Platform.ContextMenu != null) { throw new CommandException("close the dialog or menu first"); }
             View view = Touchable().Where(v => v.HostHas(name)).FirstOrDefault();
-            if (view == null) { throw new ArgumentException("no " + name + " on the screen"); }
+            if (view == null) { throw new CommandException("no " + name + " on the screen"); }
             return view.HostHold(name, index) ? "" : "holding " + name + " did nothing";
         }
 
         string Type(string name, string text)
         {
-            if (Platform.ContextMenu != null) { throw new ArgumentException("close the menu first"); }
+            if (Platform.ContextMenu != null) { throw new CommandException("close the menu first"); }
             return Find(name, 0).HostType(name, text) ? "" : name + " takes no text";
         }
 
@@ -243,19 +250,20 @@ namespace Device
             if (menu != null && (Same(name, "menu") || Same(name, "contextmenu")))
             {
                 var items = menu.Items.Where(i => i.IsVisible).ToList();
-                if (index < 0 || index >= items.Count) { throw new ArgumentException("the menu has " + items.Count + " items"); }
+                if (index < 0 || index >= items.Count) { throw new CommandException("the menu has " + items.Count + " items"); }
                 menu.Select(items[index]);
                 return "";
             }
             if (Platform.Dialogs.LastOrDefault() is AlertDialog alert && Same(name, "dialog"))
             {
+                if (index < 0 || index >= alert.Items.Count) { throw new CommandException("the dialog has " + alert.Items.Count + " items"); }
                 alert.PickItem(index);
                 return "";
             }
             Activity activity = Platform.Current;
             if (activity != null && Same(name, "nav") && activity.ActionBar.NavigationMode == ActionBarNavigationMode.List && Platform.Dialogs.Count == 0)
             {
-                if (index < 0 || index >= activity.ActionBar.NavigationItemCount) { throw new ArgumentException("nav has " + activity.ActionBar.NavigationItemCount + " entries"); }
+                if (index < 0 || index >= activity.ActionBar.NavigationItemCount) { throw new CommandException("nav has " + activity.ActionBar.NavigationItemCount + " entries"); }
                 activity.ActionBar.SetSelectedNavigationItem(index);
                 return "";
             }
@@ -265,7 +273,7 @@ namespace Device
         string Enter(string name)
         {
             var text = Find(name, 0) as TextView;
-            if (text == null) { throw new ArgumentException(name + " is not a text field"); }
+            if (text == null) { throw new CommandException(name + " is not a text field"); }
             var action = text.ImeOptions == 0 ? Android.Views.InputMethods.ImeAction.Done : text.ImeOptions;
             return text.OnEditorAction(action) ? "" : "enter on " + name + " did nothing";
         }
@@ -349,5 +357,11 @@ namespace Device
             if (!view.HostShowsChildren) { return; }
             foreach (View child in view.HostChildren) { Describe(child, sb, depth + (text != null ? 1 : 0)); }
         }
+    }
+
+    /// <summary>A command the screen cannot carry out (no such view, wrong arguments).</summary>
+    public class CommandException : Exception
+    {
+        public CommandException(string message) : base(message) { }
     }
 }
