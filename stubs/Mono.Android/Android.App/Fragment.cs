@@ -153,17 +153,20 @@ namespace Android.App
     {
         internal const int Initializing = 0, Created = 1, ActivityCreated = 2, Started = 3, Resumed = 4;
 
-        internal readonly Activity activity;
+        readonly Activity host;
         internal readonly Fragment parent;
         internal readonly List<Fragment> added = new List<Fragment>();
         int state;
 
         internal FragmentManager(Activity activity, Fragment parent)
         {
-            this.activity = activity;
+            host = activity;
             this.parent = parent;
             if (parent != null) { state = parent.state; }
         }
+
+        // A child manager's activity is its fragment's current one.
+        internal Activity activity { get { return parent != null ? parent.Activity : host; } }
 
         public IList<Fragment> Fragments { get { return added.ToList(); } }
 
