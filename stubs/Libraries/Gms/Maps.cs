@@ -44,11 +44,16 @@ namespace Android.Gms.Maps
         /// </summary>
         internal class MapView : View
         {
-            internal readonly GoogleMap Map;
+            private readonly GoogleMap map;
 
             public MapView(Context context, GoogleMap map) : base(context)
             {
-                Map = map;
+                this.map = map;
+            }
+
+            public override string DescribeForHost()
+            {
+                return map.Describe();
             }
         }
     }
@@ -96,7 +101,7 @@ namespace Android.Gms.Maps
                 type, CameraPosition.Target, CameraPosition.Zoom, MyLocationEnabled ? ", my location shown" : ""));
             foreach (Marker marker in Markers)
                 text.AppendLine("  marker " + marker.Describe());
-            return text.ToString();
+            return text.ToString().TrimEnd();
         }
     }
 

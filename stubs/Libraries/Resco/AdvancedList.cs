@@ -114,39 +114,50 @@ namespace Resco.Controls.AdvancedList
         }
 
         /// <summary>
-        /// The header, then each row with its index; '>' marks the selected row.
+        /// The name the host knows the list by: its id's, or "list" for a list made in code.
         /// </summary>
-        internal string Describe()
+        private string ListName
         {
-            var text = new StringBuilder();
+            get { return HostName ?? "list"; }
+        }
+
+        /// <summary>
+        /// The list's name, the header, then each row with its index; '*' marks the selected row.
+        /// </summary>
+        public override string DescribeForHost()
+        {
+            var text = new StringBuilder(ListName + ":");
             if (StaticHeaderTemplateIndex >= 0 && StaticHeaderTemplateIndex < RowTemplates.Count)
-                text.AppendLine("   " + RowLine(RowTemplates[StaticHeaderTemplateIndex], null));
+                text.AppendLine().Append("   " + RowLine(RowTemplates[StaticHeaderTemplateIndex], null));
             for (int i = 0; i < Rows.Count; i++)
-                text.AppendLine((i == SelectedIndex ? ">" : " ") + i + " " + RowLine(TemplateOf(i), Rows[i]));
+                text.AppendLine().Append((i == SelectedIndex ? "*" : " ") + i + " " + RowLine(TemplateOf(i), Rows[i]));
             return text.ToString();
         }
 
         /// <summary>
-        /// A tap on row N: it becomes the selected row, then RowClick.
+        /// The list's name (a row tap), or the name of a cell in its templates (a tap on that cell).
         /// </summary>
-        internal bool TapRow(int index)
+        public override bool HostHas(string name)
         {
-            if (index < 0 || index >= Rows.Count)
-                return false;
-            SelectedIndex = index;
-            RowClick?.Invoke(this, new RowClickEventArgs(index));
-            return true;
+            return name == ListName || RowTemplates.Any(t => t.Cells.Any(c => c.Name == name));
         }
 
         /// <summary>
-        /// A tap on the named cell of row N: the row becomes the selected one, then CellClick.
+        /// "pick list N": row N becomes the selected row, then RowClick. "pick CELL N": the same row,
+        /// then CellClick for its cell of that name.
         /// </summary>
-        internal bool TapCell(string cellName, int index)
+        public override bool HostPick(string name, int index)
         {
             if (index < 0 || index >= Rows.Count)
                 return false;
+            if (name == ListName)
+            {
+                SelectedIndex = index;
+                RowClick?.Invoke(this, new RowClickEventArgs(index));
+                return true;
+            }
             RowTemplate template = TemplateOf(index);
-            Cell cell = template == null ? null : template.Cells.FirstOrDefault(c => c.Name == cellName);
+            Cell cell = template == null ? null : template.Cells.FirstOrDefault(c => c.Name == name);
             if (cell == null)
                 return false;
             SelectedIndex = index;

@@ -139,22 +139,25 @@ namespace Resco.Controls.DetailView
         {
         }
 
-        protected virtual string Kind
+        /// <summary>
+        /// The value as the host shows it: plain text; an input field in [ ], a link in &lt; &gt;, choices in { }.
+        /// </summary>
+        internal virtual string Shown()
         {
-            get { return "label"; }
+            return string.IsNullOrEmpty(Text) ? "" : "\"" + Text + "\"";
         }
 
         /// <summary>
-        /// One line for the host's screen: name, label, value (when the row has room for one), kind.
+        /// One line for the host's screen: name, label, and the value when the row has room for one.
         /// </summary>
-        internal string Describe()
+        internal string DescribeForHost()
         {
             string line = string.IsNullOrEmpty(Name) ? "" : Name + "  ";
             if (LabelPosition != ItemLabelPosition.None && !string.IsNullOrEmpty(Label))
-                line += Label + ": ";
+                line += Label + " ";
             if (GetActivePartBounds().Width > 0)
-                line += "\"" + Text + "\"";
-            return line.TrimEnd() + "  (" + Kind + (IsEnabled ? "" : ", disabled") + ")";
+                line += Shown();
+            return line.TrimEnd() + (IsEnabled ? "" : " (disabled)");
         }
 
         /// <summary>
@@ -191,9 +194,9 @@ namespace Resco.Controls.DetailView
         public int MaxLength { get; set; }
         public ContentAlignment LineAlignment { get; set; }
 
-        protected override string Kind
+        internal override string Shown()
         {
-            get { return Multiline ? "text area" : "text"; }
+            return "[\"" + Text + "\"]";
         }
 
         internal override bool Type(string text)
@@ -216,9 +219,9 @@ namespace Resco.Controls.DetailView
             set { base.Text = value; }
         }
 
-        protected override string Kind
+        internal override string Shown()
         {
-            get { return "number"; }
+            return "[" + Text + "]";
         }
 
         /// <summary>
@@ -324,12 +327,9 @@ namespace Resco.Controls.DetailView
             set { SelectedIndex = Choices.Cast<object>().ToList().FindIndex(c => Display(c) == value); }
         }
 
-        protected override string Kind
+        internal override string Shown()
         {
-            get
-            {
-                return "pick " + string.Join(" | ", Choices.Cast<object>().Select((c, i) => i + " " + Display(c)));
-            }
+            return "{" + string.Join(", ", Choices.Cast<object>().Select((c, i) => (i == selectedIndex ? "*" : "") + i + "=" + Display(c))) + "}";
         }
 
         internal override bool Pick(int index)
@@ -371,9 +371,9 @@ namespace Resco.Controls.DetailView
             set { Type(value); }
         }
 
-        protected override string Kind
+        internal override string Shown()
         {
-            get { return Parts == Parts.Date ? "date" : Parts == Parts.Time ? "time" : "date and time"; }
+            return "[" + Text + "]";
         }
 
         /// <summary>
@@ -404,9 +404,9 @@ namespace Resco.Controls.DetailView
         {
         }
 
-        protected override string Kind
+        internal override string Shown()
         {
-            get { return "link"; }
+            return "<" + Text + ">";
         }
     }
 
@@ -435,9 +435,9 @@ namespace Resco.Controls.DetailView
         /// </summary>
         public override string Text { get; set; }
 
-        protected override string Kind
+        internal override string Shown()
         {
-            get { return Checked ? "check, on" : "check, off"; }
+            return (Checked ? "[x] " : "[ ] ") + Text;
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace Resco.Controls.DetailView
         /// <summary>
         /// The visible items, one a line, with a blank line between groups.
         /// </summary>
-        internal string Describe()
+        public override string DescribeForHost()
         {
             var text = new StringBuilder();
             for (int i = 0; i < Items.Count; i++)
@@ -83,19 +83,45 @@ namespace Resco.Controls.DetailView
                 if (i > 0 && IsGroupStart(i) && text.Length > 0)
                     text.AppendLine();
                 if (Items[i].Visible)
-                    text.AppendLine(Items[i].Describe());
+                    text.AppendLine(Items[i].DescribeForHost());
             }
-            return text.ToString();
+            return text.ToString().TrimEnd();
         }
 
         /// <summary>
-        /// The visible item with this name, or else with this label.
+        /// The visible item with this name, or else (for an item with no name) this label.
         /// </summary>
-        internal DetailItem Find(string name)
+        private DetailItem Find(string name)
         {
             var visible = Items.Where(i => i.Visible).ToList();
             return visible.FirstOrDefault(i => i.Name == name)
                 ?? visible.FirstOrDefault(i => string.IsNullOrEmpty(i.Name) && (i.Label ?? "").Trim() == name);
+        }
+
+        public override bool HostHas(string name)
+        {
+            return base.HostHas(name) || Find(name) != null;
+        }
+
+        public override bool HostTap(string name)
+        {
+            DetailItem item = Find(name);
+            if (item == null || !item.IsEnabled)
+                return false;
+            item.Tap();
+            return true;
+        }
+
+        public override bool HostType(string name, string text)
+        {
+            DetailItem item = Find(name);
+            return item != null && item.IsEnabled && item.Type(text);
+        }
+
+        public override bool HostPick(string name, int index)
+        {
+            DetailItem item = Find(name);
+            return item != null && item.IsEnabled && item.Pick(index);
         }
     }
 

@@ -37,6 +37,11 @@ namespace SignaturePad
             points = loadedPoints ?? new PointF[0];
         }
 
+        public override string DescribeForHost()
+        {
+            return "(signature pad: " + (points.Length == 0 ? "empty" : points.Length + " points") + ")";
+        }
+
         /// <summary>
         /// The pad as a picture in its background colour: cropped to the signature, or the pad's size.
         /// </summary>
