@@ -1,8 +1,9 @@
-// Stand-in for Firebase Cloud Messaging (Firebase.Messaging, Firebase.Iid): no push service behind it; the device host delivers the pushed messages (Push) and the instance id token is made on the device.
+// Stand-in for Firebase Cloud Messaging (Firebase.Messaging, Firebase.Iid): no push service behind it; once the app has its token, the messages the device host pushes (Phone.PushReceived) go to its messaging services.
 using System;
 using System.Linq;
 using Android.App;
 using Android.Content;
+using Android.OS;
 
 namespace Firebase.Messaging
 {
@@ -26,23 +27,27 @@ namespace Firebase.Messaging
             return StartCommandResult.NotSticky;
         }
 
-        /// <summary>
-        /// Device host hook: a push notification with this text arrives, for every messaging service
-        /// of the app. Returns false when the app has none.
-        /// </summary>
-        public static bool Push(string text)
+        public override IBinder OnBind(Intent intent)
         {
-            return StartAppServices(typeof(FirebaseMessagingService), MessagingEvent, intent =>
+            return null;
+        }
+
+        /// <summary>
+        /// A push notification with this text arrives: every messaging service of the app is started with it.
+        /// </summary>
+        internal static void Deliver(string text)
+        {
+            StartAppServices(typeof(FirebaseMessagingService), MessagingEvent, intent =>
             {
                 intent.PutExtra(ExtraFrom, "device host");
                 intent.PutExtra(ExtraBody, text);
-            }) > 0;
+            });
         }
 
         /// <summary>
         /// Starts each of the app's services of this kind with an intent of this action.
         /// </summary>
-        internal static int StartAppServices(Type kind, string action, Action<Intent> extras)
+        internal static void StartAppServices(Type kind, string action, Action<Intent> extras)
         {
             Context app = Platform.Application;
             var types = Platform.AppAssembly.GetTypes().Where(t => kind.IsAssignableFrom(t) && !t.IsAbstract).ToList();
@@ -53,7 +58,6 @@ namespace Firebase.Messaging
                 extras?.Invoke(intent);
                 app.StartService(intent);
             }
-            return types.Count;
         }
     }
 
@@ -92,6 +96,8 @@ namespace Firebase.Messaging
 
 namespace Firebase.Iid
 {
+    using Firebase.Messaging;
+
     /// <summary>
     /// The app's service told when this device's token is made or changes.
     /// </summary>
@@ -109,6 +115,11 @@ namespace Firebase.Iid
                 OnTokenRefresh();
             return StartCommandResult.NotSticky;
         }
+
+        public override IBinder OnBind(Intent intent)
+        {
+            return null;
+        }
     }
 
     public class FirebaseInstanceId
@@ -122,7 +133,8 @@ namespace Firebase.Iid
         }
 
         /// <summary>
-        /// This device's token, made at first use; the app's instance id services are then told.
+        /// This device's token, made at first use: from then on pushes reach the app, and its instance
+        /// id services are told.
         /// </summary>
         public string Token
         {
@@ -131,7 +143,8 @@ namespace Firebase.Iid
                 if (token == null)
                 {
                     token = Guid.NewGuid().ToString("N");
-                    Firebase.Messaging.FirebaseMessagingService.StartAppServices(typeof(FirebaseInstanceIdService), FirebaseInstanceIdService.InstanceIdEvent, null);
+                    Phone.PushReceived += FirebaseMessagingService.Deliver;
+                    FirebaseMessagingService.StartAppServices(typeof(FirebaseInstanceIdService), FirebaseInstanceIdService.InstanceIdEvent, null);
                 }
                 return token;
             }

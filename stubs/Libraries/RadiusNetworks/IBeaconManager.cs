@@ -1,7 +1,8 @@
-// Stand-in for Radius Networks' iBeacon library (RadiusNetworks.IBeaconAndroid): ranging with no Bluetooth radio behind it; the device host reports the beacons in range (FeedBeacon).
+// Stand-in for Radius Networks' iBeacon library (RadiusNetworks.IBeaconAndroid): ranging with no Bluetooth radio behind it; the beacons in range are the ones the device host reports (Phone.BeaconSeen).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Android.App;
 using Android.Content;
 
 namespace RadiusNetworks.IBeaconAndroid
@@ -79,30 +80,31 @@ namespace RadiusNetworks.IBeaconAndroid
             rangeNotifier = notifier;
         }
 
+        /// <summary>
+        /// Ranging listens to the beacons the phone sees while at least one region is ranged.
+        /// </summary>
         public void StartRangingBeaconsInRegion(Region region)
         {
+            if (rangedRegions.Count == 0)
+                Phone.BeaconSeen += Ranged;
             rangedRegions.Add(region);
         }
 
         public void StopRangingBeaconsInRegion(Region region)
         {
-            rangedRegions.Remove(region);
+            if (rangedRegions.Remove(region) && rangedRegions.Count == 0)
+                Phone.BeaconSeen -= Ranged;
         }
 
         /// <summary>
-        /// Device host hook: a beacon with this UUID and Bluetooth address is in range. Each ranged
-        /// region it belongs to is reported to the range notifier. Returns false when none is.
+        /// A beacon with this UUID and Bluetooth address is in range: each ranged region it belongs to
+        /// is reported to the range notifier.
         /// </summary>
-        public static bool FeedBeacon(string proximityUuid, string bluetoothAddress)
+        private void Ranged(string proximityUuid, string bluetoothAddress)
         {
-            IBeaconManager manager = instance;
-            if (manager == null || manager.rangeNotifier == null)
-                return false;
             var beacon = new IBeacon(proximityUuid, bluetoothAddress);
-            var regions = manager.rangedRegions.Where(r => r.Matches(beacon)).ToList();
-            foreach (Region region in regions)
-                manager.rangeNotifier.DidRangeBeaconsInRegion(new List<IBeacon> { beacon }, region);
-            return regions.Count > 0;
+            foreach (Region region in rangedRegions.Where(r => r.Matches(beacon)).ToList())
+                rangeNotifier?.DidRangeBeaconsInRegion(new List<IBeacon> { beacon }, region);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace SignaturePad
                 height = (int)(points.Max(p => p.Y) - points.Min(p => p.Y)) + 1;
             }
             Bitmap image = Bitmap.CreateBitmap(System.Math.Max(width, 1), System.Math.Max(height, 1), Bitmap.Config.Argb8888);
-            image.EraseColor(BackgroundColor);
+            new Canvas(image).DrawColor(BackgroundColor);
             return image;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for ZXing.Net.Mobile's scanner (ZXing.Mobile): a scanning screen whose camera is the device host; the barcode the host holds up (FeedResult) is read with ZXing.Net.
+// Stand-in for ZXing.Net.Mobile's scanner (ZXing.Mobile): a scanning screen whose camera is the device host; the barcode the host shows it (Phone.BarcodeScanned) is read with ZXing.Net.
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -12,7 +12,6 @@ namespace ZXing.Mobile
 {
     public class MobileBarcodeScanner
     {
-        private static ScannerActivity screen;
         private readonly Context context;
         private bool torch;
 
@@ -42,27 +41,6 @@ namespace ZXing.Mobile
         }
 
         /// <summary>
-        /// Device host hook: the camera of the open scanning screen sees a QR code of this text. Returns
-        /// false when no scanning screen is open or the code could not be read.
-        /// </summary>
-        public static bool FeedResult(string text)
-        {
-            ScannerActivity open = screen;
-            if (open == null)
-                return false;
-            BitMatrix code = new QRCodeWriter().encode(text, BarcodeFormat.QR_CODE, 200, 200);
-            var frame = new byte[code.Width * code.Height];
-            for (int y = 0; y < code.Height; y++)
-                for (int x = 0; x < code.Width; x++)
-                    frame[y * code.Width + x] = code[x, y] ? (byte)0 : (byte)255;
-            Result read = new BarcodeReaderGeneric().Decode(frame, code.Width, code.Height, RGBLuminanceSource.BitmapFormat.Gray8);
-            if (read == null)
-                return false;
-            open.Close(read);
-            return true;
-        }
-
-        /// <summary>
         /// The scanning screen: shows the overlay; back closes it with no result.
         /// </summary>
         internal class ScannerActivity : Activity
@@ -82,7 +60,23 @@ namespace ZXing.Mobile
                 request = Next;
                 Next = null;
                 SetContentView(request.Overlay ?? new TextView(this) { Text = "Scanning: hold a barcode to the camera" });
-                screen = this;
+                Phone.BarcodeScanned += Read;
+            }
+
+            /// <summary>
+            /// The camera sees a QR code of this text: ZXing reads it from the frame, and the screen
+            /// closes with what it read.
+            /// </summary>
+            private void Read(string text)
+            {
+                BitMatrix code = new QRCodeWriter().encode(text, BarcodeFormat.QR_CODE, 200, 200);
+                var frame = new byte[code.Width * code.Height];
+                for (int y = 0; y < code.Height; y++)
+                    for (int x = 0; x < code.Width; x++)
+                        frame[y * code.Width + x] = code[x, y] ? (byte)0 : (byte)255;
+                Result read = new BarcodeReaderGeneric().Decode(frame, code.Width, code.Height, RGBLuminanceSource.BitmapFormat.Gray8);
+                if (read != null)
+                    Close(read);
             }
 
             public override void OnBackPressed()
@@ -90,10 +84,15 @@ namespace ZXing.Mobile
                 Close(null);
             }
 
-            internal void Close(Result result)
+            protected override void OnDestroy()
             {
-                if (screen == this)
-                    screen = null;
+                Phone.BarcodeScanned -= Read;
+                base.OnDestroy();
+            }
+
+            private void Close(Result result)
+            {
+                Phone.BarcodeScanned -= Read;
                 Finish();
                 request.Result.TrySetResult(result);
             }
