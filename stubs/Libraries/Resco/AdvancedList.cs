@@ -122,11 +122,12 @@ namespace Resco.Controls.AdvancedList
         }
 
         /// <summary>
-        /// The list's name, the header, then each row with its index; '*' marks the selected row.
+        /// The list's name (when it has no id), the header, then each row with its index; '*' marks
+        /// the selected row.
         /// </summary>
         public override string DescribeForHost()
         {
-            var text = new StringBuilder(ListName + ":");
+            var text = new StringBuilder(HostName == null ? ListName : "(list)");
             if (StaticHeaderTemplateIndex >= 0 && StaticHeaderTemplateIndex < RowTemplates.Count)
                 text.AppendLine().Append("   " + RowLine(RowTemplates[StaticHeaderTemplateIndex], null));
             for (int i = 0; i < Rows.Count; i++)

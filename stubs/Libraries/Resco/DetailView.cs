@@ -73,19 +73,19 @@ namespace Resco.Controls.DetailView
         }
 
         /// <summary>
-        /// The visible items, one a line, with a blank line between groups.
+        /// The visible items, one a line after a heading line, with a blank line between groups.
         /// </summary>
         public override string DescribeForHost()
         {
-            var text = new StringBuilder();
+            var text = new StringBuilder("(details)");
             for (int i = 0; i < Items.Count; i++)
             {
-                if (i > 0 && IsGroupStart(i) && text.Length > 0)
+                if (i > 0 && IsGroupStart(i))
                     text.AppendLine();
                 if (Items[i].Visible)
-                    text.AppendLine(Items[i].DescribeForHost());
+                    text.AppendLine().Append(Items[i].DescribeForHost());
             }
-            return text.ToString().TrimEnd();
+            return text.ToString();
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Resco.Controls.DetailView
         {
             var visible = Items.Where(i => i.Visible).ToList();
             return visible.FirstOrDefault(i => i.Name == name)
-                ?? visible.FirstOrDefault(i => string.IsNullOrEmpty(i.Name) && (i.Label ?? "").Trim() == name);
+                ?? visible.FirstOrDefault(i => string.IsNullOrEmpty(i.Name) && string.Equals((i.Label ?? "").Trim(), name, StringComparison.OrdinalIgnoreCase));
         }
 
         public override bool HostHas(string name)
