@@ -17,16 +17,16 @@ using ZALROBEX.Core.SAL;
 namespace ZALROBEX.Tests
 {
     /// <summary>
-    /// Set-up, log-in and site choice through the core's own managers against the back office's
-    /// stand-in, started here on a free port with the sample data.
+    /// Starts the back office's stand-in on a free port with the sample data, for the core's
+    /// own managers on a fresh data folder.
     /// </summary>
-    public class ServerTests : IDisposable
+    public abstract class ServerTestBase : IDisposable
     {
-        readonly Server server = new Server();
-        readonly TestContext context = new TestContext();
-        readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
+        internal readonly Server server = new Server();
+        internal readonly TestContext context = new TestContext();
+        internal readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
 
-        public ServerTests()
+        protected ServerTestBase()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -36,23 +36,46 @@ namespace ZALROBEX.Tests
 
             Directory.CreateDirectory(folder);
             Global.UserDataPath = folder;
+            Global.UserDatabaseFile = Path.Combine(folder, Constants.UserDatabaseName);
+            Global.SystemDatabaseFile = Path.Combine(folder, Constants.SystemDatabaseName);
             Global.AppState = new AppState();
             Global.AppState.ZalroBexVersion = "12.7.246.0";
             Global.g_InitialInfo = null;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             server.Stop();
             Global.g_InitialInfo = null;
             try { Directory.Delete(folder, true); } catch { }
         }
 
-        bool SetUp(string password)
+        internal bool SetUp(string password)
         {
             return AdminManager.GetWebServiceUrl(context, server.AdminServiceUrl, "admin@sample.test", CUtils.EncryptTripleDES(password));
         }
 
+        /// <summary>
+        /// Signs in to the site and leaves the state a licensed log-in leaves: the licence check
+        /// refuses, so the log-in's last step (the login id) is taken here.
+        /// </summary>
+        internal void LogIn(string userName, string password, int siteId)
+        {
+            DataSet shiftTemplates;
+            SetUp("admin123");
+            Global.AppState.SiteId = siteId;
+            Assert.False(AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates));
+            Global.AppState.LoginId = Global.g_InitialInfo.TVersion.Rows[0]["LoginID"].ToString();
+            context.Errors.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Set-up, log-in and site choice through the core's own managers against the back office's
+    /// stand-in.
+    /// </summary>
+    public class ServerTests : ServerTestBase
+    {
         [Fact]
         public void AdminAccountGetsTheDataServiceSettings()
         {
