@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using System.Linq;
 
 namespace BackOffice
@@ -28,14 +27,21 @@ namespace BackOffice
         private static readonly string[] AnswerColumns = { "Option_ID", "Text", "Element_ID", "Page_ID", "Item_ID", "Add_Num" };
 
         /// <summary>
-        /// The user, when the user id is this user's and the user may use the site.
+        /// A call for a user id that is not this user's, or for a site the user may not use, fails.
         /// </summary>
-        private DataRow Officer(DataRow user, long userId, long siteId)
+        private void CheckOfficer(DataRow user, long userId, long siteId)
         {
             if (Convert.ToInt64(user["User_ID"]) != userId)
                 throw new UnauthorizedAccessException("The user id is not this user's.");
             CheckSite(user, siteId);
-            return user;
+        }
+
+        /// <summary>
+        /// The arguments of MyActivities; the client's time is sent as "yyyy-MM-dd HH:mm:ss".
+        /// </summary>
+        private static object[] Mine(int userId, int siteId, string clientTime)
+        {
+            return new object[] { userId, siteId, clientTime.Substring(0, 10) };
         }
 
         /// <summary>
@@ -56,8 +62,8 @@ namespace BackOffice
         /// </summary>
         public DataSet GetDP(int userId, int siteId, string clientTime, string userName, string password, string deviceModel, string deviceId)
         {
-            Officer(PrefixedUser(userName, password), userId, siteId);
-            object[] mine = { userId, siteId, DateTime.Parse(clientTime, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") };
+            CheckOfficer(PrefixedUser(userName, password), userId, siteId);
+            object[] mine = Mine(userId, siteId, clientTime);
             string selfDispatch = Convert.ToString(store.Scalar("SELECT keyValue FROM Settings WHERE keyName = 'SelfDispatch' AND (Group_ID = ? OR Group_ID IS NULL) ORDER BY Group_ID IS NULL", siteId));
             bool newDispatch = selfDispatch != "0" && selfDispatch.ToLower() != "false";
 
@@ -87,7 +93,7 @@ namespace BackOffice
         /// </summary>
         public bool UpdateDP(DataSet data, int userId, long siteId, string userName, string password)
         {
-            Officer(PrefixedUser(userName, password), userId, siteId);
+            CheckOfficer(PrefixedUser(userName, password), userId, siteId);
             foreach (DataRow row in data.Tables["Dispatch"].Rows)
             {
                 string requestKey = row["Request_ID"].ToString();
@@ -149,7 +155,7 @@ namespace BackOffice
         /// </summary>
         public DataSet UpdateASD(DataSet data, int userId, int siteId, string clientTime, string postOrderDate, bool fromSync, string userName, string password)
         {
-            Officer(User(userName, password), userId, siteId);
+            CheckOfficer(User(userName, password), userId, siteId);
             DataTable changes = data.Tables[0];
             List<DataRow> pending = new List<DataRow>();
             foreach (DataRow change in changes.Select("Updated = '0'"))
@@ -166,7 +172,7 @@ namespace BackOffice
             }
 
             DataTable reply = changes.Clone();
-            object[] mine = { userId, siteId, DateTime.Parse(clientTime, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") };
+            object[] mine = Mine(userId, siteId, clientTime);
             foreach (DataRow activity in store.Select("Activity", "SELECT Activity_ID, Downloaded, Activity_Status_ID, Change_ID FROM DSP_Activity WHERE Activity_ID IN (" + MyActivities + ")", mine).Rows)
             {
                 DataRow row = reply.NewRow();

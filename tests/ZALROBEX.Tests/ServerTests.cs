@@ -43,7 +43,7 @@ namespace ZALROBEX.Tests
             Global.g_InitialInfo = null;
         }
 
-        public virtual void Dispose()
+        public void Dispose()
         {
             server.Stop();
             Global.g_InitialInfo = null;

@@ -9,8 +9,8 @@ INSERT INTO DispatchStatus VALUES (490, 'End All');
 CREATE TABLE DSP_Request (Request_ID INTEGER PRIMARY KEY AUTOINCREMENT, Group_ID INTEGER, LocationSectionID TEXT,
     DynamicForm_Type_ID TEXT, Summary TEXT, LOCATION TEXT, REQUEST_NOTE TEXT, REQUEST_DATE_TIME TEXT,
     REQUEST_Narrative TEXT, REQUEST_DetailInfo TEXT, REQUEST_Attachments TEXT, PP_Guid TEXT, Dispatch_Cat TEXT);
--- One officer sent to a request. Change_ID counts the changes; Downloaded is cleared when the
--- dispatcher changes it, until the officer's device downloads it again.
+-- One officer sent to a request. Downloaded 0: the dispatcher sent or changed it since the
+-- officer's device last downloaded it (Change_ID is the dispatcher's change number).
 CREATE TABLE DSP_Activity (Activity_ID INTEGER PRIMARY KEY AUTOINCREMENT, Activity_GuID TEXT, Request_ID INTEGER, User_ID INTEGER,
     Activity_Actual_Starting_Time TEXT, Activity_Actual_Complete_Time TEXT, Activity_Required_Starting_Time TEXT,
     Activity_Required_Complete_Time TEXT, Time_Call_Received TEXT, Activity_Status_ID TEXT, Change_ID INTEGER,
