@@ -2,15 +2,12 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.Global;
+using static ZALROBEX.Core.Global;
 using ZALROBEX.Screens.GT;
 using Android.Widget;
-using ZALROBEX.Core.DA;
-using ZALROBEX.Core.D3HSLib;
 using ZALROBEX.Core.BL;
 
 using System.Net.Sockets;
-using ZALROBEX.Core.Common;
 
 namespace ZALROBEX.AL
 {

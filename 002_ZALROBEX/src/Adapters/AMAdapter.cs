@@ -8,7 +8,6 @@ using ZALROBEX.Core.DM;
 using ZALROBEX.Screens.GT;
 using ZALROBEX.Screens.Shared;
 using ZALROBEX.Screens.Asset;
-using ZALROBEX.Android.Screens.GT;
 
 namespace ZALROBEX.Adapters
 {

@@ -11,7 +11,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using ZALROBEX.Android.Screens.GT;
 
 namespace ZALROBEX.Adapters
 {

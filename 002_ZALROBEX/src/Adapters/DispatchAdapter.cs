@@ -5,8 +5,6 @@ using ZALROBEX.AL;
 using ZALROBEX.Core;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Screens.Controls;
-using ZALROBEX.Screens.DF;
 using ZALROBEX.Screens.DSP;
 using ZALROBEX.Screens.Shared;
 using Android.App;
@@ -15,7 +13,6 @@ using Android.Util;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Android.Graphics;
-using ZALROBEX.Screens.Maps;
 
 namespace ZALROBEX.Adapters
 {

@@ -13,7 +13,6 @@ using ZALROBEX.Adapters;
 using ZALROBEX.AL;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Screens.Inspection;
 using ZALROBEX.Screens.Logout;
 using ZALROBEX.Screens.PO;
 using ZALROBEX.Screens.Shared;

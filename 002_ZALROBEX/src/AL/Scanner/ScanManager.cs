@@ -112,11 +112,6 @@ namespace ZALROBEX.AL.Scanner
 
     }
 
-    public interface IScanListener
-    {
-        void OnScan(string code);
-    }
-
     /// <summary>
     /// Passes one scan result to the listener and releases the worker thread waiting in WaitOne.
     /// </summary>

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Screens.Shared;
-using ZALROBEX.Core.Global;
+using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
 using ZALROBEX;
 using ZALROBEX.Adapters;
@@ -97,10 +97,10 @@ namespace ZALROBEX.Screens.About
                 new NameValue(Resources.GetString(Resource.String.deviceModel), DeviceInfo.DeviceModel),
                 new NameValue(Resources.GetString(Resource.String.macAddress), DeviceInfo.MacAddress),
                 new NameValue(Resources.GetString(Resource.String.ipAddress), DeviceInfo.IPAddress),
-                new NameValue(Resources.GetString(Resource.String.siteName), AppState.SiteName),
+                new NameValue(Resources.GetString(Resource.String.siteName), Global.AppState.SiteName),
                 new NameValue(Resources.GetString(Resource.String.shift), GTManager.GetShiftName()),
-                new NameValue(Resources.GetString(Resource.String.username), AppState.UserName),
-                new NameValue(Resources.GetString(Resource.String.version), AppState.ZalroBexVersion)
+                new NameValue(Resources.GetString(Resource.String.username), Global.AppState.UserName),
+                new NameValue(Resources.GetString(Resource.String.version), Global.AppState.ZalroBexVersion)
             };
 
             return items;

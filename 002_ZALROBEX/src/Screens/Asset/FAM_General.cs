@@ -18,11 +18,7 @@ using ZALROBEX.Core;
 using ZALROBEX.AL;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.DTO;
-using ZALROBEX.Core.Entity;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Global;
-using ZALROBEX.Core.Gateway;
 using ZALROBEX.Core.BL;
 using ApplicationContext = ZALROBEX.Core.DM.ApplicationContext;
 using ZALROBEX.Screens.Shared;
@@ -1060,9 +1056,9 @@ namespace ZALROBEX.Screens.Asset
                 {
                     // The site time zone is applied first, and a stored TimezoneId further down
                     // overrides it.
-                    if (AppState.SiteTimeZoneId > 0)
+                    if (Global.AppState.SiteTimeZoneId > 0)
                     {
-                        AMTimeZoneId = AppState.SiteTimeZoneId;
+                        AMTimeZoneId = Global.AppState.SiteTimeZoneId;
                     }
                     if (dr["Disposition"] != DBNull.Value)
                     {
@@ -1163,9 +1159,9 @@ namespace ZALROBEX.Screens.Asset
                 if (assetMode == (int)AssetModes.TASK)
                 {
                     this.item_Resolution.SelectedIndex = -1;
-                    if (AppState.SiteTimeZoneId > 0)
+                    if (Global.AppState.SiteTimeZoneId > 0)
                     {
-                        AMTimeZoneId = AppState.SiteTimeZoneId;
+                        AMTimeZoneId = Global.AppState.SiteTimeZoneId;
                     }
                 }
 
@@ -1273,7 +1269,7 @@ namespace ZALROBEX.Screens.Asset
                 string AssetTitle = AMTitle;
                 long sectiontype = this.AMTypeId;
                 string Notes = item_Narrative.Text;
-                int SiteId = AppState.SiteId;
+                int SiteId = Global.AppState.SiteId;
 
 
                 int AssigneeId = AMAssigneeId;

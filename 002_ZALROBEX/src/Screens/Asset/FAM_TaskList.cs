@@ -11,7 +11,6 @@ using ZALROBEX.Adapters;
 using ZALROBEX.Core;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.DAL;
-using ZALROBEX.Core.TypeConvertors;
 using ZALROBEX.Screens.Shared;
 using Location = ZALROBEX.Core.DM.Location;
 using System.Data;

@@ -9,7 +9,6 @@ using ZALROBEX.Core.DAL;
 using ZALROBEX.Adapters;
 using ZALROBEX.AL;
 using ZALROBEX.Screens.Shared;
-using ZALROBEX.Screens.Shared.Control;
 
 
 namespace ZALROBEX.Screens.CPM

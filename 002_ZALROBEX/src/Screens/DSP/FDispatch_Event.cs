@@ -7,8 +7,6 @@ using ZALROBEX.AL;
 using ZALROBEX.Core;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.DAL;
-using ZALROBEX.Core.Service;
-using ZALROBEX.Core.Globalization;
 using ZALROBEX.Screens.Shared;
 using Resco.Controls.AdvancedComboBox;
 using Resco.Controls.SmartGrid;

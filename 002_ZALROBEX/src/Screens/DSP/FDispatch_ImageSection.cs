@@ -12,7 +12,6 @@ using ZALROBEX.Core;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Resources;
 using ZALROBEX.Screens.Shared;
 
 namespace ZALROBEX.Screens.DSP

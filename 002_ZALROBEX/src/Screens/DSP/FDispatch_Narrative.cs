@@ -10,7 +10,6 @@ using Android.Runtime;
 using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Resources;
 using ZALROBEX.Screens.Shared;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Core.DM;

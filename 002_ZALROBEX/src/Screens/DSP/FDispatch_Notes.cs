@@ -11,7 +11,6 @@ using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Resources;
 using ZALROBEX.Screens.Shared;
 
 namespace ZALROBEX.Screens.DSP

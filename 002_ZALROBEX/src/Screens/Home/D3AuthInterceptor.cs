@@ -10,7 +10,7 @@ using Com.D3mobile.D3Android.External;
 using MAppScan;
 using Android.Content.Res;
 using ZALROBEX.Core.BL;
-using ZALROBEX.BL;
+using ZALROBEX.Screens.LogIn;
 
 namespace ZALROBEX.Screens.Home
 {

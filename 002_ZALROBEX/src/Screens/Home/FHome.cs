@@ -27,7 +27,6 @@ using Android.Content.PM;
 using ZALROBEX.AL;
 using ZALROBEX.AL.Services;
 using ZALROBEX.Core;
-using ZALROBEX.Core.Global;
 using Android.Support.V4.App;
 
 namespace ZALROBEX.Screens.Home
@@ -95,7 +94,7 @@ namespace ZALROBEX.Screens.Home
             string token = FirebaseInstanceId.Instance.Token;
             if (!string.IsNullOrEmpty(token))
             {
-                AppState.DeviceToken = token;
+                Global.AppState.DeviceToken = token;
             }
 
             // The null check keeps a second OnCreate from starting another location service while
@@ -123,7 +122,7 @@ namespace ZALROBEX.Screens.Home
 
             // The first start after login logs a "Login" device entry and syncs with mode 5, which
             // has bit 2 clear, so StartSyncService also logs "Sync".
-            if (AppState.NeedInitIR)
+            if (Global.AppState.NeedInitIR)
             {
                 ZALROBEX.Core.BL.LogManager.AddDeviceLog(this, "Login");
                 this.StartSyncService(5);
@@ -208,7 +207,7 @@ namespace ZALROBEX.Screens.Home
 		{
 			
             // Events stay off until the initial sync has run and no sync is in progress.
-            if (!AppState.NeedInitIR && !Global.g_onSync)
+            if (!Global.AppState.NeedInitIR && !Global.g_onSync)
             {
                 base.StartEventManager();
             }

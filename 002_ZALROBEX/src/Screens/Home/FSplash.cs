@@ -93,11 +93,11 @@ namespace ZALROBEX.Screens.Home
 			// Value throws if SSOEnabled has no value at this point.
 			if (ServiceSettings.SSOEnabled.Value)
 			{
-				this.StartActivity(typeof(ZALROBEX.Screens.Home.FSSOLogin));
+				this.StartActivity(typeof(ZALROBEX.Screens.LogIn.FSSOLogin));
 			}
 			else
 			{
-				this.StartActivity(typeof(ZALROBEX.Screens.Home.FLogin));
+				this.StartActivity(typeof(ZALROBEX.Screens.LogIn.FLogin));
 			}
 		}
 	}

@@ -1,4 +1,3 @@
-using ZALROBEX.Core.DAC;
 
 namespace ZALROBEX.Screens.Home
 {

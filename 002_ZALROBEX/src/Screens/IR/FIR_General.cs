@@ -12,15 +12,12 @@ using Resco.Controls.DetailView;
 using Resco.Controls.AdvancedList;
 using ZALROBEX.Adapters;
 using ZALROBEX.AL;
-using ZALROBEX.BL;
 using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
-using ZALROBEX.Core.Constants;
+using static ZALROBEX.Core.Constants;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.Global;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Helpers;
 using ZALROBEX.Screens.Shared;
 using Util = ZALROBEX.Core.Helper.Util;
 
@@ -263,7 +260,7 @@ namespace ZALROBEX.Screens.IR
 		public bool IRTitleAvailable
 		{
 			get {
-				return Util.VersionCompare (AppState.ZALROBEXServerVersion, "9.0.16.0");
+				return Util.VersionCompare (Global.AppState.ZALROBEXServerVersion, "9.0.16.0");
 			}
 		}
 		#endregion
@@ -309,7 +306,7 @@ namespace ZALROBEX.Screens.IR
 				}
 				catch (Exception exc)
 				{
-					LogException (exc, "FIR_General.IRTypeDesc - Local Version: " + AppState.ZalroBexVersion + "; Server Version: " + AppState.ZALROBEXServerVersion);
+					LogException (exc, "FIR_General.IRTypeDesc - Local Version: " + Global.AppState.ZalroBexVersion + "; Server Version: " + Global.AppState.ZALROBEXServerVersion);
 				}
 
 				return desc;
@@ -488,11 +485,11 @@ namespace ZALROBEX.Screens.IR
 		{
 			DateTime now = DateTime.Now;
 			// Default dates are set first so a stored Start_Date or End_Date can replace them.
-			if (AppState.IRSetDefaultOccurDate)
+			if (Global.AppState.IRSetDefaultOccurDate)
 			{
 				item_StartDate.Value = now;
 			}
-			if (AppState.IRSetDefaultEndDate)
+			if (Global.AppState.IRSetDefaultEndDate)
 			{
 				item_EndDate.Value = now;
 			}

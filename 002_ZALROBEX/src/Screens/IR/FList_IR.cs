@@ -13,13 +13,10 @@ using Color = Android.Graphics.Color;
 using Java.Util;
 using ZALROBEX.Adapters;
 using ZALROBEX.AL;
-using ZALROBEX.BL;
 using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
-using ZALROBEX.Core.Constants;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.Global;
 using ZALROBEX.Core.Helper;
 using ZALROBEX.Screens.Shared;
 using Resco.Controls;
@@ -129,7 +126,7 @@ namespace ZALROBEX.Screens.IR
 			
 			// No reports are loaded until IR is configured; the list then keeps its old data
 			// source even though the table has been disposed.
-			if (!AppState.NeedInitIR)
+			if (!Global.AppState.NeedInitIR)
 			{
 				irTable = DBData.GetAllIR(this);
 				
@@ -151,7 +148,7 @@ namespace ZALROBEX.Screens.IR
 			base.SyncWillEnd(alert);
 			
 			// When IR is unconfigured only Refresh stays enabled, so the user can sync again.
-			if (AppState.NeedInitIR)
+			if (Global.AppState.NeedInitIR)
 			{
 				EnableButtons(false, true);
 				

@@ -13,7 +13,7 @@ using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Screens.Home;
-using ZALROBEX.Core.Global;
+using ZALROBEX.Core;
 using ZALROBEX.Screens;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Screens.Shared;
@@ -64,7 +64,7 @@ namespace ZALROBEX.Screens.LogIn
             {
                 // The cipher follows the server version: servers below ZALROBEXUseSOAPHeaderVersion
                 // use TripleDES, newer ones use AES.
-                if (!ZALROBEX.Core.Helper.Util.VersionCompare(AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion))
+                if (!ZALROBEX.Core.Helper.Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion))
                 {
                     pwd = CUtils.DecryptTripleDES(pwd);
                 }
@@ -81,7 +81,7 @@ namespace ZALROBEX.Screens.LogIn
                 passwordText.Text = pwd;
             }
 
-            setupView.SetLinkStyle(AppState.SiteName ?? Resources.GetString(Resource.String.Setup_SelectSite) ?? "");
+            setupView.SetLinkStyle(Global.AppState.SiteName ?? Resources.GetString(Resource.String.Setup_SelectSite) ?? "");
 
             ServerSettings.SiteChooseAtNextLogon = AppSettings.GetBool(this, "SiteSetupAtNextLogon", false);
 

@@ -17,7 +17,7 @@ using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Screens.Home;
-using ZALROBEX.Core.Global;
+using ZALROBEX.Core;
 using ZALROBEX.Screens;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Screens.Shared;

@@ -10,7 +10,7 @@ using ZALROBEX.Core.BL;
 using ZALROBEX.AL;
 using ZALROBEX.AL.Services;
 using ZALROBEX.Screens.Home;
-using ZALROBEX.AL.DispatchChat;
+using ZALROBEX.Screens.LogIn;
 using Android.Preferences;
 using Xamarin.Essentials;
 using static ZALROBEX.Core.Global;

@@ -13,12 +13,10 @@ using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Presenter;
 
 using ZALROBEX.Screens.Home;
 
 using ZALROBEX.Screens.Shared;
-using ZALROBEX.Classes;
 using ZALROBEX.Adapters;
 
 namespace ZALROBEX.Screens.Setup

@@ -7,6 +7,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using ZALROBEX.Screens.Home;
+using ZALROBEX.Screens.LogIn;
 using ZALROBEX.Screens.Shared;
 using ZALROBEX.AL;
 using ZALROBEX.Core;
@@ -48,8 +49,8 @@ namespace ZALROBEX.Screens.Setup
 			
 			this.urlText.AfterTextChanged +=
 				delegate(object sender, Android.Text.AfterTextChangedEventArgs e) {
-				AppState.SiteId = -1;
-				AppState.SiteName = "";
+				Global.AppState.SiteId = -1;
+				Global.AppState.SiteName = "";
 			};
 			
 			this.prevButton.Click +=
@@ -65,7 +66,7 @@ namespace ZALROBEX.Screens.Setup
 				this.nextButton.Enabled = false;
 				this.progressDialog = ProgressDialog.Show(this, "", this.Resources.GetString(Resource.String.ConnectingMsg));
 				ServiceSettings.DataServiceUrl = this.urlText.Text;
-				AppState.ZALROBEXServerVersion = "";
+				Global.AppState.ZALROBEXServerVersion = "";
 				ServiceSettings.SSOEnabled = null;
 				
 				this.RunTask(new System.Action(() =>
@@ -97,14 +98,14 @@ namespace ZALROBEX.Screens.Setup
 							
 							var authService = new AuthService(serviceprovider);
 							
-							if (AppState.ZALROBEXServerVersion != null)
+							if (Global.AppState.ZALROBEXServerVersion != null)
 							{
-								if (Util.VersionCompare(AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion))
+								if (Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion))
 								{
 									serviceprovider.Service.AuthHeaderValue.UserName = sUserName;
 									serviceprovider.Service.AuthHeaderValue.Password = AesCrypto.Encrypt(ServiceSettings.AndroidPass);
 								}
-								else if (Util.VersionCompare(AppState.ZALROBEXServerVersion, Global.ZALROBEXAndroidSSOVersion))
+								else if (Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXAndroidSSOVersion))
 								{
 									sPassword = CUtils.EncryptTripleDES(ServiceSettings.AndroidPass);
 								}
@@ -115,7 +116,7 @@ namespace ZALROBEX.Screens.Setup
 							}
 							ServiceSettings.SetWebRequestSettings();
 							
-							if (Util.VersionCompare(AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion) &&
+							if (Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion) &&
 							    !string.IsNullOrEmpty(ServiceSettings.CertSign))
 							{
 								if (Util.Sig_Hash() != ServiceSettings.CertSign)

@@ -22,7 +22,6 @@ using ZALROBEX.Core;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Activities;
 using ZALROBEX.AL.Services;
 
 using TortaDor;

@@ -9,7 +9,6 @@ using Android.Widget;
 using Android.OS;
 
 using ZALROBEX;
-using ZALROBEX.Activities;
 using ZALROBEX.Core.BL;
 using ZALROBEX.AL;
 

@@ -15,7 +15,6 @@ using ZALROBEX.Core;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Activities;
 using ZALROBEX.AL;
 
 namespace ZALROBEX.Screens.Shared

@@ -8,7 +8,6 @@ using Android.Support.V4.View;
 
 using ZALROBEX.AL;
 using ZALROBEX.Core;
-using ZALROBEX.Class;
 using ZALROBEX.Adapters;
 using ZALROBEX.Core.DM;
 

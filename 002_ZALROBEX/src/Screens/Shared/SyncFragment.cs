@@ -1,13 +1,10 @@
 using Android.Views;
 
-using ZALROBEX.Class;
 using ZALROBEX.Core;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Screens;
-using ZALROBEX.Screens.Index;
 using ZALROBEX.Screens.Home;
-using ZALROBEX.Screens.Activity;
 
 namespace ZALROBEX.Screens.Shared
 {
