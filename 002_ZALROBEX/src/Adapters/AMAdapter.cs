@@ -57,10 +57,10 @@ namespace ZALROBEX.Adapters
         {
             switch (section.Id)
             {
-                case (int)AMSectionKind.General:
+                case (int)AMSectionType.General:
                     // In task mode the general fragment reports asset changes so the asset
                     // sections can rebind to the new parent.
-                    if (AssetMode == (int)AssetMode_EntityKind.Asset)
+                    if (AssetMode == (int)AssetSections.Asset)
                     {
                         return new FAM_General(AssetId, TaskId, AssetMode, isNew, ppguid, AssetEntityId, 0);
                     }
@@ -75,31 +75,31 @@ namespace ZALROBEX.Adapters
                         return fg;
                     }
                      
-                case (int)AMSectionKind.MapSection:
+                case (int)AMSectionType.MapSection:
                     return new FAM_MapSection(AssetId, TaskId, AssetMode,AssetEntityId);
                     
-                case (int)AMSectionKind.ImageSection:
+                case (int)AMSectionType.ImageSection:
                     return new FAM_ImageSection(AssetId, TaskId, AssetMode, AssetEntityId);
 
-                case (int)AMSectionKind.TaskList:
+                case (int)AMSectionType.TaskList:
                     return new FAM_TaskList(AssetId, TaskId, AssetMode, AssetEntityId);
 
                 default:
                     // Task mode with a real parent (not empty, not "0") uses the parent asset as
                     // the entity; asset sections here are marked as the asset section in a task.
-                    if (AssetMode == (int)AssetMode_EntityKind.Task && section.SubAssetMode == (int)AssetMode_EntityKind.Asset && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
+                    if (AssetMode == (int)AssetSections.Task && section.SubAssetMode == (int)AssetSections.Asset && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
                     {
                         return new FAM_DynamicSection(Convert.ToInt64(AssetId), Convert.ToInt64(ParentAssetId), TaskId, section.SubAssetMode, typeId, section.Id, section.AddNum, section.Bookmark == "Location", section.Name, Convert.ToInt64(ParentAssetId), -1, true);
                     }
-                    else if (AssetMode == (int)AssetMode_EntityKind.Task && section.SubAssetMode == (int)AssetMode_EntityKind.Equipment && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
+                    else if (AssetMode == (int)AssetSections.Task && section.SubAssetMode == (int)AssetSections.Ticket && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
                     {
                         return new FAM_DynamicSection(Convert.ToInt64(AssetId), AssetEntityId, TaskId, section.SubAssetMode, typeId, section.Id, section.AddNum, section.Bookmark == "Location", section.Name, Convert.ToInt64(ParentAssetId), -1, false);
                     }
-                    else if (section.SubAssetMode == (int)AssetMode_EntityKind.Asset)
+                    else if (section.SubAssetMode == (int)AssetSections.Asset)
                     {
                         return new FAM_DynamicSection(AssetId, AssetEntityId, TaskId, section.SubAssetMode, typeId, section.Id, section.AddNum, section.Bookmark == "Location", section.Name, Convert.ToInt64(ParentAssetId), -1, false);
                     }
-                    else if (section.SubAssetMode == (int)AssetMode_EntityKind.Equipment)
+                    else if (section.SubAssetMode == (int)AssetSections.Ticket)
                     {
                         // Equipment sections use the ticket type id.
                         return new FAM_DynamicSection(AssetId, AssetEntityId, TaskId, section.SubAssetMode, typeId_ticket, section.Id, section.AddNum, section.Bookmark == "Location", section.Name, Convert.ToInt64(ParentAssetId), -1, false);
@@ -120,7 +120,7 @@ namespace ZALROBEX.Adapters
         /// </summary>
         void Fg_CurrentAssetChanged(object sender, EventArgs e)
         {
-            BaseFragment fGenral = (BaseFragment)GetFragmentBySection((int)AMSectionKind.General);
+            BaseFragment fGenral = (BaseFragment)GetFragmentBySection((int)AMSectionType.General);
             if (fGenral != null && fGenral is FAM_General && ((FAM_General)fGenral).AMCurrentAssetId != 0)
             {
                 if (ParentAssetId != ((FAM_General)fGenral).AMCurrentAssetId.ToString())
@@ -128,7 +128,7 @@ namespace ZALROBEX.Adapters
                     ParentAssetId = ((FAM_General)fGenral).AMCurrentAssetId.ToString();
                     foreach (Section sn in GetSections())
                     {
-                        if (sn.SubAssetMode == (int)AssetMode_EntityKind.Asset && AssetMode == (int)AssetMode_EntityKind.Task)
+                        if (sn.SubAssetMode == (int)AssetSections.Asset && AssetMode == (int)AssetSections.Task)
                         {
                             BaseFragment fg = (BaseFragment)this.GetFragmentBySection(sn.Id);
                             if (fg != null && ((FAM_DynamicSection)fg).IsAssetSectionInTask)
@@ -203,23 +203,23 @@ namespace ZALROBEX.Adapters
         public override void Refresh( IContext context)
         {
 
-            if (AssetMode == (int)AssetMode_EntityKind.Asset)
+            if (AssetMode == (int)AssetSections.Asset)
             {
-                typeId = AssetData.GetTypeValue(context, AssetEntityId, TaskId, (int)AssetMode_EntityKind.Asset);
+                typeId = AssetData.GetTypeValue(context, AssetEntityId, TaskId, (int)AssetSections.Asset);
 
             }
             else
             {
                 // In task mode the asset type comes from the parent asset, the task type from the
                 // entity, and the equipment type from the parent again.
-                typeId = AssetData.GetTypeValue(context, Convert.ToInt64(ParentAssetId), TaskId, (int)AssetMode_EntityKind.Asset);
-                typeId_task = AssetData.GetTypeValue(context, AssetEntityId, TaskId, (int)AssetMode_EntityKind.Task);
-                typeId_ticket = AssetData.GetTypeValue(context, Convert.ToInt64(ParentAssetId), TaskId, (int)AssetMode_EntityKind.Equipment);
+                typeId = AssetData.GetTypeValue(context, Convert.ToInt64(ParentAssetId), TaskId, (int)AssetSections.Asset);
+                typeId_task = AssetData.GetTypeValue(context, AssetEntityId, TaskId, (int)AssetSections.Task);
+                typeId_ticket = AssetData.GetTypeValue(context, Convert.ToInt64(ParentAssetId), TaskId, (int)AssetSections.Ticket);
             }
 
             coordRequired = false;
 
-            if (AssetMode != (int)AssetMode_EntityKind.Asset && ServerSettings.AMEnableMapSection)
+            if (AssetMode != (int)AssetSections.Asset && ServerSettings.AMEnableMapSection)
             {
                 if (ServerSettings.AMCoordRequired)
                 {
@@ -230,7 +230,7 @@ namespace ZALROBEX.Adapters
             ClearSections();
 
             // general section
-            AddSection(context, (int)AMSectionKind.General, Resource.String.ActivitySection_General, "General");
+            AddSection(context, (int)AMSectionType.General, Resource.String.ActivitySection_General, "General");
 
             // postionLocalSection is the slot right after General where Location sections go;
             // postionEndSection is the next free slot and grows with every insert. E.g. in asset
@@ -239,24 +239,24 @@ namespace ZALROBEX.Adapters
             int postionEndSection = 1;
             
 
-            if (AssetMode == (int)AssetMode_EntityKind.Asset)
+            if (AssetMode == (int)AssetSections.Asset)
             {
 
-                AddSection(context, (int)AMSectionKind.TaskList, Resource.String.Section_TaskList, "TaskList");
+                AddSection(context, (int)AMSectionType.TaskList, Resource.String.Section_TaskList, "TaskList");
                 postionEndSection++;
 
             }
 
             DataTable dtTask = new DataTable(),dtTicket=new DataTable();
 
-            if (AssetMode == (int)AssetMode_EntityKind.Task)
+            if (AssetMode == (int)AssetSections.Task)
             {
-                dtTask = AssetData.GetSctn(context,typeId_task,(int)AssetMode_EntityKind.General, (int)AssetMode_EntityKind.Task);
-                dtTicket = AssetData.GetSctn(context, typeId_ticket, (int)AssetMode_EntityKind.General, (int)AssetMode_EntityKind.Equipment);
+                dtTask = AssetData.GetSctn(context,typeId_task,(int)AMSectionType.General, (int)AssetSections.Task);
+                dtTicket = AssetData.GetSctn(context, typeId_ticket, (int)AMSectionType.General, (int)AssetSections.Ticket);
             
             }
 
-            if (AssetMode == (int)AssetMode_EntityKind.Task)
+            if (AssetMode == (int)AssetSections.Task)
             {
                  if (ServerSettings.AssetTaskLocationEnable)
                  {
@@ -267,7 +267,7 @@ namespace ZALROBEX.Adapters
                          int localSectionPostion = postionEndSection;
                          foreach (DataRow dr in dtTask.Rows)
                          {
-                             if (Convert.ToInt32(dr["Sort_Order"]) != (int)AMSortKind.Location)
+                             if (Convert.ToInt32(dr["Sort_Order"]) != -1)
                              {
                                  break;
                              }
@@ -284,7 +284,7 @@ namespace ZALROBEX.Adapters
                                      IsRequired = Convert.ToBoolean(dr["IsRequired"]),
                                      AddNum = 1,
                                      Loaded = false,
-                                     SubAssetMode = (int)AssetMode_EntityKind.Task
+                                     SubAssetMode = (int)AssetSections.Task
                                  };
                                  aSection.Bookmark = "Location";
                                  InsertSection(localSectionPostion, aSection);
@@ -296,7 +296,7 @@ namespace ZALROBEX.Adapters
 
                  if (ServerSettings.AMEnableMapSection)
                  {
-                     AddSection(context, (int)AMSectionKind.MapSection, Resource.String.WorkMapSection, "MapSection", coordRequired);
+                     AddSection(context, (int)AMSectionType.MapSection, Resource.String.WorkMapSection, "MapSection", coordRequired);
                      postionEndSection++;
                  }
             }
@@ -306,7 +306,7 @@ namespace ZALROBEX.Adapters
             DataTable dt = new DataTable();
 
             
-            dt = AssetData.GetSctn(context, typeId, (int)AssetMode_EntityKind.General, (int)AssetMode_EntityKind.Asset);
+            dt = AssetData.GetSctn(context, typeId, (int)AMSectionType.General, (int)AssetSections.Asset);
             if (dt != null)
             {
 
@@ -329,11 +329,11 @@ namespace ZALROBEX.Adapters
                     Section aSection = new Section
                     {
                         Id = Convert.ToInt32(dr["Sctn_ID"]),
-                        Name = AssetMode ==(int)AssetMode_EntityKind.Task? "Associated Asset" :Convert.ToString(dr["Name"]),
+                        Name = AssetMode ==(int)AssetSections.Task? "Associated Asset" :Convert.ToString(dr["Name"]),
                         IsRequired = Convert.ToBoolean(dr["IsRequired"]),
                         AddNum=1,
                         Loaded=false,
-                        SubAssetMode = (int)AssetMode_EntityKind.Asset
+                        SubAssetMode = (int)AssetSections.Asset
                     };
                     if (sid == -1)
                     {
@@ -349,7 +349,7 @@ namespace ZALROBEX.Adapters
             }
 
 
-            if (AssetMode == (int)AssetMode_EntityKind.Task)
+            if (AssetMode == (int)AssetSections.Task)
             {
                 if (dtTask != null && dtTask.Rows.Count > 0)
                 {
@@ -358,7 +358,7 @@ namespace ZALROBEX.Adapters
                     {
                         int sid = Convert.ToInt32(dr["Sort_Order"]);
                         // Location rows were already added above, so they are skipped here.
-                        if (sid != (int)AMSortKind.Location)
+                        if (sid != -1)
                         {
                             insertPosition = postionEndSection++;
 
@@ -369,7 +369,7 @@ namespace ZALROBEX.Adapters
                                 IsRequired = Convert.ToBoolean(dr["IsRequired"]),
                                 AddNum = 1,
                                 Loaded = false,
-                                SubAssetMode = (int)AssetMode_EntityKind.Task
+                                SubAssetMode = (int)AssetSections.Task
                             };
 
                             aSection.Bookmark = "DynamicSection";
@@ -394,7 +394,7 @@ namespace ZALROBEX.Adapters
                                 IsRequired = Convert.ToBoolean(dr["IsRequired"]),
                                 AddNum = 1,
                                 Loaded = false,
-                                SubAssetMode = (int)AssetMode_EntityKind.Equipment
+                                SubAssetMode = (int)AssetSections.Ticket
                             };
 
                             aSection.Bookmark = "DynamicSection";
@@ -408,14 +408,14 @@ namespace ZALROBEX.Adapters
             //ImageSection
             if (ServerSettings.ImgMemoEnabled)
             {
-                AddSection(context, (int)AMSectionKind.ImageSection, Resource.String.ActivitySection_Images, "ImageSection");
+                AddSection(context, (int)AMSectionType.ImageSection, Resource.String.ActivitySection_Images, "ImageSection");
             }
             try
             {
 
                 // update parent image
 
-                if (AssetMode == (int)AssetMode_EntityKind.Task && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
+                if (AssetMode == (int)AssetSections.Task && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
                 {
                     AssetData.UpdateTaskInAsset(context, TaskId, ParentAssetId, (int)ZALROBEX.Core.AssetType.AssetImgStatus.HasImg, "", true);
                 }

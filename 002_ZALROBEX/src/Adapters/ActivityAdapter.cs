@@ -84,29 +84,29 @@ namespace ZALROBEX.Adapters
         {
             switch (section.Id)
             {
-                case (int)ActivitySectionKind.General:
+                case (int)ActivitySectionType.General:
                     return new FActivity_General(this.activityID, this.routeCheckPointID, this.isNewActivity, this.hasActualTime);
 
-                case (int)ActivitySectionKind.Location:
+                case (int)ActivitySectionType.Location:
                     return new FActivity_Location(this.activityID, this.routeCheckPointID,this.checkPointID,forInspection);
-                case (int)ActivitySectionKind.Checklist:
+                case (int)ActivitySectionType.Checklist:
                     return new FActivity_Checklist(this.activityID, this.routeCheckPointID);
-                case (int)ActivitySectionKind.Notes:
+                case (int)ActivitySectionType.Notes:
                     // Notes and picture notes are editable only while the checkpoint is unsigned.
                     return new FActivity_Notes(this.activityID, this.routeCheckPointID, !isSigned);
-                case (int)ActivitySectionKind.PictureNotes:
+                case (int)ActivitySectionType.NewNotes:
                     return new FActivity_PictureNotes(this.activityID, this.routeCheckPointID, !isSigned);
-                case (int)ActivitySectionKind.Equipment:
+                case (int)ActivitySectionType.Equip:
                     return new FActivity_Equip(OwnerGuid);
-                case (int)ActivitySectionKind.Entity:
+                case (int)ActivitySectionType.Entity:
                     return new FActivity_Entity(routeCheckPointID, checkPointID, type, isSigned);
-                case (int)ActivitySectionKind.Evidence:
+                case (int)ActivitySectionType.Evidence:
                     return new FActivity_Evidence(routeCheckPointID, checkPointID, type, isSigned);
-                case (int)ActivitySectionKind.MapSection:
+                case (int)ActivitySectionType.Map:
                     return new FActivity_MapSection(routeCheckPointID, layerId, lat, lng);
-                case (int)ActivitySectionKind.Inventory:
+                case (int)ActivitySectionType.Inventory:
                     return new FActivity_Inventory(routeCheckPointID);
-                case (int)ActivitySectionKind.CustodyChange:
+                case (int)ActivitySectionType.CustodyChange:
                     return new FActivity_CustodyChange(routeCheckPointID);
                 default:
                     return null;
@@ -184,7 +184,7 @@ namespace ZALROBEX.Adapters
         /// </summary>
         public override void Refresh(IContext context)
         {
-            AddSection(context, (int)ActivitySectionKind.General, Resource.String.ActivitySection_General, "General");
+            AddSection(context, (int)ActivitySectionType.General, Resource.String.ActivitySection_General, "General");
             forInspection = false;
             type = "";
             string str;
@@ -192,13 +192,13 @@ namespace ZALROBEX.Adapters
             // optionally PictureNotes appear.
             if (routeCheckPointID != 0)
             {
-                str = context.GetResourceString(ResourceId.Section_Checklist);
+                str = context.GetResourceString(CoreRes.String.Checklist);
                 if (GTManager.ContainRequiredFieldByRouteCheckPoint(routeCheckPointID))
                 {
                     // A leading "* " in the tab title marks a section with required fields.
                     str = "* " + str;
                 }
-                AddSection((int)ActivitySectionKind.Checklist, str, "Checklist");
+                AddSection((int)ActivitySectionType.Checklist, str, "Checklist");
                 var cpInfo = GTManager.GetCheckpointInfo(context, routeCheckPointID);
                 // For an owned checkpoint, a signature recorded on the activity counts as signed
                 // even if the checkpoint info says otherwise.
@@ -223,42 +223,42 @@ namespace ZALROBEX.Adapters
                     case 1:
                         type = activity.Resources.GetString(Resource.String.Section_Entity);
                         activity.SetTitle(Resource.String.Section_Entity);
-                        AddSection((int)ActivitySectionKind.Entity, cpInfo.EntityType, "Entity");
+                        AddSection((int)ActivitySectionType.Entity, cpInfo.EntityType, "Entity");
                         forInspection = true;
                         break;
                     case 2:
                         type = activity.Resources.GetString(Resource.String.Facility);
                         activity.SetTitle(Resource.String.Facility);
-                        AddSection((int)ActivitySectionKind.Entity, cpInfo.EntityType, "Entity");
-                        AddSection(context, (int)ActivitySectionKind.Inventory, Resource.String.ActivitySection_Inventory, "Inventory");
+                        AddSection((int)ActivitySectionType.Entity, cpInfo.EntityType, "Entity");
+                        AddSection(context, (int)ActivitySectionType.Inventory, Resource.String.ActivitySection_Inventory, "Inventory");
                         forInspection = true;
                         break;
                     case 3:
                         type = activity.Resources.GetString(Resource.String.Section_Evidence);
                         activity.SetTitle(Resource.String.Section_Evidence);
-                        AddSection(context, (int)ActivitySectionKind.Evidence, Resource.String.Section_Evidence, "Evidence");
-                        AddSection(context, (int)ActivitySectionKind.CustodyChange, Resource.String.ActivitySection_Inventory, "CustodyChange");
+                        AddSection(context, (int)ActivitySectionType.Evidence, Resource.String.Section_Evidence, "Evidence");
+                        AddSection(context, (int)ActivitySectionType.CustodyChange, Resource.String.ActivitySection_Inventory, "CustodyChange");
                         forInspection = true;
                         break;
                 }
             }
 
-            str = context.GetResourceString(ResourceId.Section_Location);
+            str = context.GetResourceString(CoreRes.String.Location);
             if (GTManager.ContainRequiredField(Global.g_InitialInfo.TLElement))
             {
                 str = "* " + str;
             }
-            AddSection((int)ActivitySectionKind.Location, str, "Location");
+            AddSection((int)ActivitySectionType.Location, str, "Location");
             // The map section appears only for inspection owner types and only when the server
             // enables it.
             if (forInspection && ServerSettings.EnableInspectionMap)
             {
-                AddSection(context, (int)ActivitySectionKind.MapSection, Resource.String.WorkMapSection, "MapSection");
+                AddSection(context, (int)ActivitySectionType.Map, Resource.String.WorkMapSection, "MapSection");
             }
-            AddSection(context, (int)ActivitySectionKind.Notes, Resource.String.ActivitySection_Notes, "Notes");
+            AddSection(context, (int)ActivitySectionType.Notes, Resource.String.ActivitySection_Notes, "Notes");
 
             if (ServerSettings.ImgMemoEnabled)
-                AddSection(context, (int)ActivitySectionKind.PictureNotes, Resource.String.NewNote, "NewNotes");
+                AddSection(context, (int)ActivitySectionType.NewNotes, Resource.String.NewNote, "NewNotes");
         }
     }
 

@@ -31,11 +31,11 @@ namespace ZALROBEX.Adapters
         {
             switch (section.Id)
             {
-                case (int)CPSectionKind.General:
+                case (int)CPSectionType.General:
                     return new FCP_General(checkpointId);
-                case (int)CPSectionKind.Location:
+                case (int)CPSectionType.Location:
                     return new FCP_Location(checkpointId);
-                case (int)CPSectionKind.MapSection:
+                case (int)CPSectionType.MapSection:
                     return new FCP_MapSection(checkpointId);
                 default:
                     return null;
@@ -92,9 +92,9 @@ namespace ZALROBEX.Adapters
         {
             ClearSections();
 
-            AddSection(context, (int)CPSectionKind.General, Resource.String.ActivitySection_General, "General");
-            AddSection(context, (int)CPSectionKind.Location, Resource.String.CP_Section_Location, "Location");
-            AddSection(context, (int)CPSectionKind.MapSection, Resource.String.WorkMapSection, "MapSection");
+            AddSection(context, (int)CPSectionType.General, Resource.String.ActivitySection_General, "General");
+            AddSection(context, (int)CPSectionType.Location, Resource.String.CP_Section_Location, "Location");
+            AddSection(context, (int)CPSectionType.MapSection, Resource.String.WorkMapSection, "MapSection");
         }
     }
 }

@@ -42,7 +42,7 @@ namespace ZALROBEX.Screens.Asset
 			{
 				// Only asset mode 12 has a default photo.
 				return AssetMode == 12 && AssetData.ExistedDefaultPhoto (
-					this, AssetEntityId, AssetMode);
+					this, AssetEntityId, AssetMode, true);
 			}
 		}
 

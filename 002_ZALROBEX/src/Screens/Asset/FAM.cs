@@ -36,7 +36,7 @@ namespace ZALROBEX.Screens.Asset
         private int AssetMode
         {
             // Falls back to asset mode when the caller gives no mode.
-            get { return Intent.GetIntExtra("AssetMode", (int)MajorObjective.Asset); }
+            get { return Intent.GetIntExtra("AssetMode", (int)Core.AssetSections.Asset); }
         }
 
         private string AMGuid
@@ -75,7 +75,7 @@ namespace ZALROBEX.Screens.Asset
 
             if (IsNew)
             {
-                if(AssetMode == (int)MajorObjective.Asset)
+                if(AssetMode == (int)Core.AssetSections.Asset)
                     SetTitle(Resource.String.lbl_fsm_asset_mode);              
                 else
                     SetTitle(Resource.String.lbl_new_fsm_task_asset);
@@ -85,7 +85,7 @@ namespace ZALROBEX.Screens.Asset
                 long assetId = AssetId;
                 long taskId = TSK_ID;
 
-                if (AssetMode == (int)MajorObjective.Asset)
+                if (AssetMode == (int)Core.AssetSections.Asset)
                 {
                     // The id is shown in the title only when it is positive, which skips the -1
                     // default.
@@ -144,13 +144,13 @@ namespace ZALROBEX.Screens.Asset
             long parentAssetID = Convert.ToInt64(ParentAssetId);
 
 
-            if (AssetMode == (int)MajorObjective.FSM)
+            if (AssetMode == (int)Core.AssetSections.Task)
             {
                 if (parentAssetID != 0)
                 {
 
-                    int typeId = Convert.ToInt32(AssetData.GetTypeValue(this, parentAssetID, 0, (int)MajorObjective.Asset,false));
-                    string barCode = AssetData.GetItemValue(this, "Asset Tag Number", typeId, parentAssetID, (int)MajorObjective.Asset);
+                    int typeId = Convert.ToInt32(AssetData.GetTypeValue(this, parentAssetID, 0, (int)Core.AssetSections.Asset,false));
+                    string barCode = AssetData.GetItemValue(this, "Asset Tag Number", typeId, parentAssetID, (int)Core.AssetSections.Asset);
 
 
 
@@ -187,8 +187,8 @@ namespace ZALROBEX.Screens.Asset
                             // The scanned asset's data is stored locally before the task is
                             // pointed at it, so the reset below refers to records that already
                             // exist on the device.
-                            AssetData.UpdateMobileAMData(this, ds, (int)MajorObjective.Asset, true);
-                            AssetData.ResetAssetForTask(this, resumeAssetId, resumeAssetEntityId, entityOriginId, TaskId);
+                            AssetData.UpdateMobileAMData(this, ds, (int)Core.AssetSections.Asset, true);
+                            AssetData.ResetAssetForTask(this, resumeAssetId, resumeAssetEntityId, entityOriginId, TSK_ID);
                             parentAssetID = resumeAssetEntityId;
                             // The new entity id is written back into the launching Intent, so
                             // later reads of this extra on the same screen see the linked asset.
@@ -199,8 +199,8 @@ namespace ZALROBEX.Screens.Asset
                         {
                             // The tag is stored as the "Asset Tag Number" item of the parent
                             // asset's type, the same item that is read at the top of this branch.
-                            int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)MajorObjective.Asset);
-                            AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, parentAssetID, (int)MajorObjective.Asset, false);
+                            int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)Core.AssetSections.Asset);
+                            AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, parentAssetID, (int)Core.AssetSections.Asset, false);
 
                             ResumeAssetSectionInTask(typeId);
                         }
@@ -211,9 +211,9 @@ namespace ZALROBEX.Screens.Asset
                 }
                 else
                 {
-                    int taskCategoryId = Convert.ToInt32(AssetData.GetTypeValue(this, 0, TaskId, (int)MajorObjective.FSM));
+                    int taskCategoryId = Convert.ToInt32(AssetData.GetTypeValue(this, 0, TSK_ID, (int)Core.AssetSections.Task));
                     int statusId = AssetData.GetTaskTypeIdByName(this, "Maintenance - New Installation");
-                    var statuse = AssetData.GetTaskStatus(this, TaskId);
+                    var statuse = AssetData.GetTaskStatus(this, TSK_ID);
 
                     bool isVisible = false;
 
@@ -238,8 +238,8 @@ namespace ZALROBEX.Screens.Asset
                         long entityOriginId = Convert.ToInt64(ds.Tables[0].Rows[0]["EntityOriginId"]);
                         long resumeAssetId = Convert.ToInt64(ds.Tables[0].Rows[0]["AssetId"]);
                         long resumeAssetEntityId = Convert.ToInt64(ds.Tables[0].Rows[0]["AssetEntityId"]);
-                        AssetData.UpdateMobileAMData(this, ds, (int)MajorObjective.Asset, true);
-                        AssetData.ResetAssetForTask(this, resumeAssetId, resumeAssetEntityId, entityOriginId, TaskId);
+                        AssetData.UpdateMobileAMData(this, ds, (int)Core.AssetSections.Asset, true);
+                        AssetData.ResetAssetForTask(this, resumeAssetId, resumeAssetEntityId, entityOriginId, TSK_ID);
                         parentAssetID = resumeAssetEntityId;
                         Intent.PutExtra("AMCurrentAssetId", resumeAssetEntityId);
 
@@ -254,11 +254,11 @@ namespace ZALROBEX.Screens.Asset
                 }
 
             }
-            else if (AssetMode == (int)MajorObjective.Asset)
+            else if (AssetMode == (int)Core.AssetSections.Asset)
             {
 
-                int typeId = AssetData.GetTypeValue(this, AssetEntityId, TaskId, (int)MajorObjective.Asset);
-                string barCode = AssetData.GetItemValue(this, "Asset Tag Number", typeId, AssetEntityId, (int)MajorObjective.Asset);
+                int typeId = AssetData.GetTypeValue(this, AssetEntityId, TSK_ID, (int)Core.AssetSections.Asset);
+                string barCode = AssetData.GetItemValue(this, "Asset Tag Number", typeId, AssetEntityId, (int)Core.AssetSections.Asset);
 
 
 
@@ -277,8 +277,8 @@ namespace ZALROBEX.Screens.Asset
                         }
                         else
                         {
-                            int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)MajorObjective.Asset);
-                            AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, AssetEntityId, (int)MajorObjective.Asset, false);
+                            int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)Core.AssetSections.Asset);
+                            AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, AssetEntityId, (int)Core.AssetSections.Asset, false);
 
                             ResumeAssetSectionInTask(typeId);
                         }
@@ -294,8 +294,8 @@ namespace ZALROBEX.Screens.Asset
                         }
                         else
                         {
-                            int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)MajorObjective.Asset);
-                            AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, AssetEntityId, (int)MajorObjective.Asset, false);
+                            int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)Core.AssetSections.Asset);
+                            AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, AssetEntityId, (int)Core.AssetSections.Asset, false);
 
                             ResumeAssetSectionInTask(typeId);
                         }
@@ -313,8 +313,8 @@ namespace ZALROBEX.Screens.Asset
                     }
                     else
                     {
-                        int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)MajorObjective.Asset);
-                        AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, AssetEntityId, (int)MajorObjective.Asset, false);
+                        int itemId = AssetData.GetItemIdByName(this, "Asset Tag Number", typeId, (int)Core.AssetSections.Asset);
+                        AssetData.UpdateItemValue(this, typeId, itemId, barcode, 1, true, AssetEntityId, (int)Core.AssetSections.Asset, false);
 
                         ResumeAssetSectionInTask(typeId);
                     }

@@ -74,7 +74,7 @@ namespace ZALROBEX.Screens.Asset
 
         public Action RefreshDelegate { get; set; }
 
-        int assetMode = (int)AssetModes.ASSIGNMENT;
+        int assetMode = (int)AssetSections.Asset;
         public FAM_General()
         {
 
@@ -114,19 +114,19 @@ namespace ZALROBEX.Screens.Asset
             this.detailView = RescoHelper.CreateDetailView(Activity);
 
             // START << BUILD UI
-            if (assetMode == (int)AssetModes.ASSIGNMENT)
+            if (assetMode == (int)AssetSections.Asset)
             {
                 RescoHelper.AddLabel(Activity, this.detailView, "Asset Type");
                 this.item_Type = RescoHelper.AddComboBox(Activity, this.detailView, "dType", "", "Name", "Type_ID");
                 item_Type.Label = "Type";
             }
-            else if (assetMode == (int)AssetModes.TASK)
+            else if (assetMode == (int)AssetSections.Task)
             {
                 RescoHelper.AddLabel(Activity, this.detailView, "Task Type");
                 this.item_Type = RescoHelper.AddComboBox(Activity, this.detailView, "dType", "", "Name", "Type_ID");
                 item_Type.Label = "Type";
             }
-            if (assetMode == (int)AssetModes.TASK)
+            if (assetMode == (int)AssetSections.Task)
             {
 
                 RescoHelper.AddLabel(Activity, this.detailView, "Title");
@@ -159,7 +159,7 @@ namespace ZALROBEX.Screens.Asset
 
             }
 
-            if (assetMode == (int)AssetModes.TASK)
+            if (assetMode == (int)AssetSections.Task)
             {
                 RescoHelper.AddLabel(Activity, this.detailView, "Assigned On");
                 this.item_StartDate = RescoHelper.AddDateTime(Activity, this.detailView, "dAssignedDate", "");
@@ -191,12 +191,12 @@ namespace ZALROBEX.Screens.Asset
             // END << BUILD UI
 
             // START << DEFINE LAYOUT
-            if (assetMode == (int)AssetModes.ASSIGNMENT)
+            if (assetMode == (int)AssetSections.Asset)
             {
                 // One group, holding the asset type label and combo box.
                 this.detailView.SetupGroups(2);
             }
-            else if (assetMode == (int)AssetModes.TASK)
+            else if (assetMode == (int)AssetSections.Task)
             {
                 // One group of two rows (label and field) per field: 12 for the task fields, plus
                 // 4 when the ticket fields were added.
@@ -228,7 +228,7 @@ namespace ZALROBEX.Screens.Asset
 
             // Runs after the severity and start date have been bound, since the calculation reads
             // both.
-            if (assetMode == (int)AssetModes.TASK && isNew)
+            if (assetMode == (int)AssetSections.Task && isNew)
             {
                 UpdateDefaultDueDate();
             }
@@ -238,18 +238,18 @@ namespace ZALROBEX.Screens.Asset
             {
                 UpdateData();
 
-                if (assetMode == (int)AssetModes.ASSIGNMENT)
+                if (assetMode == (int)AssetSections.Asset)
                 {
                     AssetData.UpdateAssetTypeValue(this, assetEntityId);
                 }
-                else if (assetMode == (int)AssetModes.TASK)
+                else if (assetMode == (int)AssetSections.Task)
                 {
                     // In task mode the due date lookup uses assetEntityId, while
                     // UpdateDefaultDueDate uses parentEntityId.
                     int SiteType = AssetData.GetSiteTypeByAssetId(this, assetEntityId);
                     int Severity = this.AMSeverityId;
                     DateTime StartDate = this.StartDate;
-                    long _AssetType = AssetData.GetTypeValue(this, assetEntityId, 0, (int)AssetModes.ASSIGNMENT);
+                    long _AssetType = AssetData.GetTypeValue(this, assetEntityId, 0, (int)AssetSections.Asset);
                     int DueDateHrs = AssetData.GetDefaultHoursForDueDate(this, SiteType, Severity, _AssetType);
                     if (item_DueDate.DateTime == DateTime.MinValue || item_DueDate.DateTime == DateTime.MaxValue)
                     {
@@ -265,7 +265,7 @@ namespace ZALROBEX.Screens.Asset
             };
 
             // type cannot be modified after creation
-            if (assetId > 0 && assetMode == (int)AssetModes.ASSIGNMENT)
+            if (assetId > 0 && assetMode == (int)AssetSections.Asset)
             {
                 item_Type.IsEnabled = false;
             }
@@ -279,14 +279,14 @@ namespace ZALROBEX.Screens.Asset
         /// </summary>
         public void UpdateDefaultDueDate()
         {
-            if (this.assetMode == (int)AssetModes.ASSIGNMENT)
+            if (this.assetMode == (int)AssetSections.Asset)
                 return;
 
 
             int SiteType = AssetData.GetSiteTypeByAssetId(this, parentEntityId);
             int Severity = this.AMSeverityId;
             DateTime StartDate = this.StartDate;
-            int _AssetType = AssetData.GetTypeValue(this, parentEntityId, 0, (int)AssetModes.ASSIGNMENT);
+            int _AssetType = AssetData.GetTypeValue(this, parentEntityId, 0, (int)AssetSections.Asset);
             int DueDateHrs = AssetData.GetDefaultHoursForDueDate(this, SiteType, Severity, _AssetType);
             // A value of -9999 or below means no default hours were found, so no due date is
             // proposed.
@@ -329,9 +329,9 @@ namespace ZALROBEX.Screens.Asset
                 bool IsAssetDownloaded = AssetData.IsAssetDownloaded(this, assetSource.EntityOriginId, false);
                 if (!IsAssetDownloaded)
                 {
-                    var itemDetail = AssetManager.GetSelectItemDetail(this, assetSource.EntityId.ToString(), (int)ItemDetailView.BASIC, (int)AssetModes.ASSIGNMENT, assetSource.Sectionid);
-                    AssetData.UpdateMobileAMData(this, itemDetail, (int)AssetModes.ASSIGNMENT, true);
-                    AssetData.CacheAM(this, assetSource.EntityId, (int)AssetModes.ASSIGNMENT);
+                    var itemDetail = AssetManager.GetSelectItemDetail(this, assetSource.EntityId.ToString(), 0, (int)AssetSections.Asset, assetSource.Sectionid, false);
+                    AssetData.UpdateMobileAMData(this, itemDetail, (int)AssetSections.Asset, true);
+                    AssetData.CacheAM(this, assetSource.EntityId, (int)AssetSections.Asset);
                 }
 
                 // The task is re-linked before the due date is worked out, so the date uses the
@@ -341,7 +341,7 @@ namespace ZALROBEX.Screens.Asset
                 int SiteType = AssetData.GetSiteTypeByAssetId(this, assetSource.EntityId);
                 int Severity = this.AMSeverityId;
                 DateTime StartDate = this.StartDate;
-                long _AssetType = AssetData.GetTypeValue(this, assetSource.EntityId, 0, (int)AssetModes.ASSIGNMENT);
+                long _AssetType = AssetData.GetTypeValue(this, assetSource.EntityId, 0, (int)AssetSections.Asset);
                 int DueDateHrs = AssetData.GetDefaultHoursForDueDate(this, SiteType, Severity, _AssetType);
                 // A default due date is proposed only while the field holds no real date (MinValue
                 // or MaxValue), so a date already entered is kept.
@@ -735,15 +735,15 @@ namespace ZALROBEX.Screens.Asset
                     amStatusTable.Columns.Add("StatusID");
                     amStatusTable.Columns.Add("StatusName");
                     DataRow dr = amStatusTable.NewRow();
-                    dr["StatusID"] = (int)TaskStatus.TaskCreated;
+                    dr["StatusID"] = (int)enumAMStatus.Task_Created;
                     dr["StatusName"] = "Task Created";
                     amStatusTable.Rows.Add(dr);
                     dr = amStatusTable.NewRow();
-                    dr["StatusID"] = (int)TaskStatus.TaskDue;
+                    dr["StatusID"] = (int)enumAMStatus.Task_Due;
                     dr["StatusName"] = "Task Due";
                     amStatusTable.Rows.Add(dr);
                     dr = amStatusTable.NewRow();
-                    dr["StatusID"] = (int)TaskStatus.TaskCompeleted;
+                    dr["StatusID"] = (int)enumAMStatus.Task_Completed;
                     dr["StatusName"] = "Task Completed";
                     amStatusTable.Rows.Add(dr);
                     dr = amStatusTable.NewRow();
@@ -751,7 +751,7 @@ namespace ZALROBEX.Screens.Asset
                     // tasks, so the status list has three or four rows.
                     if (ServerSettings.EnableCloseTask)
                     {
-                        dr["StatusID"] = (int)TaskStatus.TaskClosed;
+                        dr["StatusID"] = (int)enumAMStatus.Task_Closed;
                         dr["StatusName"] = "Task Closed";
                         amStatusTable.Rows.Add(dr);
                         dr = amStatusTable.NewRow();
@@ -876,16 +876,16 @@ namespace ZALROBEX.Screens.Asset
                     // In task mode the asset list is filtered around the parent entity rather than
                     // the asset's own entity id.
                     long tEntityId = this.assetEntityId;
-                    if (assetMode == (int)AssetModes.TASK)
+                    if (assetMode == (int)AssetSections.Task)
                         tEntityId = parentEntityId;
                     // -1 is passed when there is no entity to read a type from; otherwise the type
                     // is read from parentEntityId.
                     int AssetType = -1;
                     if (tEntityId > 0)
                     {
-                        AssetType = AssetData.GetTypeValue(this, parentEntityId, 0, (int)AssetModes.ASSIGNMENT, false);
+                        AssetType = AssetData.GetTypeValue(this, parentEntityId, 0, (int)AssetSections.Asset, false);
                     }
-                    var ds = AssetManager.GetAMAssetList(this, "", AssetType, (int)AssetModes.ASSIGNMENT, tEntityId);
+                    var ds = AssetManager.GetAMAssetList(this, "", AssetType, (int)AssetSections.Asset, tEntityId);
                     if (ds != null && ds.Tables.Count > 0)
                     {
                         foreach (DataRow dr in ds.Tables[0].Rows)
@@ -969,7 +969,7 @@ namespace ZALROBEX.Screens.Asset
         {
             DateTime dtNow = DateTime.Now;
 
-            if (assetMode == (int)AssetModes.TASK)
+            if (assetMode == (int)AssetSections.Task)
             {
                 // The assigned date defaults to now and is replaced below when the record has its
                 // own assigned date.
@@ -977,7 +977,7 @@ namespace ZALROBEX.Screens.Asset
             }
             item_Type.DataSource = AMTypeView;
 
-            if (assetMode == (int)AssetModes.TASK)
+            if (assetMode == (int)AssetSections.Task)
             {
                 item_Resolution.DataSource = AMResolutionView;
                 if (AMAssignee != null && AMAssignee.Count > 0)
@@ -1024,7 +1024,7 @@ namespace ZALROBEX.Screens.Asset
 
             DataTable dtLocal = new DataTable();
 
-            if (assetMode == (int)AssetModes.ASSIGNMENT)
+            if (assetMode == (int)AssetSections.Asset)
             {
                 dtLocal = AssetData.GetAssetDetail(this, assetEntityId, true);
             }
@@ -1035,7 +1035,7 @@ namespace ZALROBEX.Screens.Asset
             if (dtLocal != null && dtLocal.Rows.Count != 0)
             {
                 DataRow dr = dtLocal.Rows[0];
-                if (assetMode == (int)AssetModes.ASSIGNMENT)
+                if (assetMode == (int)AssetSections.Asset)
                 {
                     this.AMTypeId = Convert.ToInt64(dr["For_Sctn"]);
                     if (assetId > 0)
@@ -1052,7 +1052,7 @@ namespace ZALROBEX.Screens.Asset
                     this.AMTypeId = Convert.ToInt64(dr["For_Type"]);
                     this.item_Type.IsEnabled = true;
                 }
-                if (assetMode == (int)AssetModes.TASK)
+                if (assetMode == (int)AssetSections.Task)
                 {
                     // The site time zone is applied first, and a stored TimezoneId further down
                     // overrides it.
@@ -1065,15 +1065,15 @@ namespace ZALROBEX.Screens.Asset
                         AMResolution = Convert.ToInt32(dr["Disposition"]);
                     }
                 }
-                if (assetMode == (int)AssetModes.TASK && dtLocal.Columns.Contains("Title"))
+                if (assetMode == (int)AssetSections.Task && dtLocal.Columns.Contains("Title"))
                 {
                     AMTitle = string.IsNullOrEmpty(dr["Title"].ToString()) ? "" : dr["Title"].ToString();
                 }
-                if (assetMode == (int)AssetModes.TASK && dr["Assign_Date"] != DBNull.Value)
+                if (assetMode == (int)AssetSections.Task && dr["Assign_Date"] != DBNull.Value)
                 {
                     item_StartDate.Value = DataHelper.ToDateTime(dr["Assign_Date"]);
                 }
-                if (assetMode == (int)AssetModes.TASK)
+                if (assetMode == (int)AssetSections.Task)
                 {
                     if (dr["Due_Date"] != DBNull.Value)
                     {
@@ -1136,11 +1136,11 @@ namespace ZALROBEX.Screens.Asset
             {
                 if (this.AMTypeView != null && this.AMTypeView.Count != 0)
                 {
-                    if (assetMode == (int)AssetModes.ASSIGNMENT)
+                    if (assetMode == (int)AssetSections.Asset)
                     {
                         this.item_Type.SelectedIndex = 0;
                     }
-                    else if (assetMode == (int)AssetModes.TASK)
+                    else if (assetMode == (int)AssetSections.Task)
                     {
                         // A new task defaults to the type named "Maintenance - New Installation";
                         // if it is not in the list, the type stays unselected.
@@ -1156,7 +1156,7 @@ namespace ZALROBEX.Screens.Asset
                     }
                 }
 
-                if (assetMode == (int)AssetModes.TASK)
+                if (assetMode == (int)AssetSections.Task)
                 {
                     this.item_Resolution.SelectedIndex = -1;
                     if (Global.AppState.SiteTimeZoneId > 0)
@@ -1171,13 +1171,13 @@ namespace ZALROBEX.Screens.Asset
                 }
 
                 // Hide Replace Asset if loading data as default (which means Todo Task)
-                if (assetMode == (int)AssetModes.TASK)
+                if (assetMode == (int)AssetSections.Task)
                 {
                     this.item_ReplaceAsset.Visible = false;
                 }
             }
             // Ticket fields exist only when parentEntityId > 0, and BindTicketData writes to them.
-            if (assetMode == (int)AssetModes.TASK && taskId > 0)
+            if (assetMode == (int)AssetSections.Task && taskId > 0)
             {
                 BindTicketData();
             }
@@ -1231,7 +1231,7 @@ namespace ZALROBEX.Screens.Asset
         public override bool OnUpdateData()
         {
             // Asset
-            if (assetMode == (int)AssetModes.ASSIGNMENT)
+            if (assetMode == (int)AssetSections.Asset)
             {
                 // Time assigned is the date & time it is created
                 DateTime StartDate = DateTime.Now;
@@ -1252,7 +1252,7 @@ namespace ZALROBEX.Screens.Asset
                 AssetData.UpdateAssetGeneral(this, assetId, taskId, assetMode, isNew, sectiontype, TaskStatus, Disposition, StartDate, DueDate, CompleteDate, AssetTitle, Notes, -1, -1, -1, -1, -1, ppguid, assetEntityId, -1, Istaskpart);
             }
             // Task
-            else if (assetMode == (int)AssetModes.TASK)
+            else if (assetMode == (int)AssetSections.Task)
             {
                 DateTime StartDate = Convert.ToDateTime(item_StartDate.Value);
                 // Seconds are dropped from all three dates so only hour and minute are stored.

@@ -39,7 +39,7 @@ namespace ZALROBEX.Screens.Asset
         {
             get
             {
-                if (AssetMode == (int)MobileMode.Faultmgt_asset)
+                if (AssetMode == (int)AssetSections.Asset)
                 {
                     return true;
                 }

@@ -130,7 +130,7 @@ namespace ZALROBEX.Screens.Asset
                 // here.
                 string _taskId = adapter[position]["TSK_ID"].ToString();
                 if (_taskId!="0")
-                EditAsset("0", _taskId , (int)MobileMode.Faultmgt_task , AssetEntityID.ToString() );
+                EditAsset("0", _taskId , (int)AssetSections.Task , AssetEntityID.ToString() );
             
             }
           
@@ -158,7 +158,7 @@ namespace ZALROBEX.Screens.Asset
             assetLimit = ServerSettings.MaxAssetNumber;
             taskLimit = ServerSettings.MaxTaskNumber;
 
-            if (_assetMode == (int)MobileMode.Faultmgt_asset)
+            if (_assetMode == (int)AssetSections.Asset)
             {
                 // A limit of -1 means no limit. Example: with limit 50 and new id -51, the abs
                 // value 51 exceeds it, so the new item is refused.
@@ -168,7 +168,7 @@ namespace ZALROBEX.Screens.Asset
                     return;
                 }
             }
-            else if (_assetMode == (int)MobileMode.Faultmgt_task)
+            else if (_assetMode == (int)AssetSections.Task)
             {
                 if (_taskId == "0" && taskLimit != -1 && Math.Abs(newAssetID) > taskLimit)
                 {
@@ -180,30 +180,30 @@ namespace ZALROBEX.Screens.Asset
             bool isNew;
             // An item counts as existing when the id for its own mode is not "0"; the linked
             // parent or child is cached with it so the edit screen can load both.
-            if ((_assetMode == (int)MobileMode.Faultmgt_asset && _assetId != "0") || (_assetMode == (int)MobileMode.Faultmgt_task && _taskId != "0"))
+            if ((_assetMode == (int)AssetSections.Asset && _assetId != "0") || (_assetMode == (int)AssetSections.Task && _taskId != "0"))
             {
                 isNew = false;
-                if (_assetMode == (int)MobileMode.Faultmgt_asset)
+                if (_assetMode == (int)AssetSections.Asset)
                 {
                     AssetData.CacheAM(this, Convert.ToInt64(_assetId), _assetMode);
                     
                         if (_taskId != "0")
-                            AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)MobileMode.Faultmgt_task);
+                            AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)AssetSections.Task);
                     
                 }
                 else
                 {
-                    AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)MobileMode.Faultmgt_task);
+                    AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)AssetSections.Task);
                     if (_parentAssetId != "0")
-                        AssetData.CacheAM(this, Convert.ToInt64(_parentAssetId), (int)MobileMode.Faultmgt_asset);
+                        AssetData.CacheAM(this, Convert.ToInt64(_parentAssetId), (int)AssetSections.Asset);
                 }
             }
             else
             {
                 isNew = true;
-                if (_assetMode == (int)MobileMode.Faultmgt_asset)
+                if (_assetMode == (int)AssetSections.Asset)
                     _assetId = newAssetID.ToString();
-                else if (_assetMode == (int)MobileMode.Faultmgt_task)
+                else if (_assetMode == (int)AssetSections.Task)
                     _taskId = newAssetID.ToString();
             }
             Intent intent = new Intent(Activity, typeof(FAM));

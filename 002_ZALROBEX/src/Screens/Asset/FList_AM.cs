@@ -50,7 +50,7 @@ namespace ZALROBEX.Screens.Asset
         /// The screen starts in asset mode. The Select button's context menu or a scan that finds
         /// several tasks can switch it to task mode later.
         /// </summary>
-        private int assetMode = (int)ZALROBEX.Core.DM.AssetMode.assetMode;
+        private int assetMode = (int)AssetSections.Asset;
 
         public int AssetMode { get { return assetMode; } set { assetMode = value; } }
 
@@ -94,14 +94,14 @@ namespace ZALROBEX.Screens.Asset
 
             // The list is bound only when the user has at least one of view, create or edit rights
             // for the current mode. Otherwise the empty view stays on screen.
-            if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+            if (AssetMode == (int)AssetSections.Asset)
             {
                 if (ServerSettings.EnableViewAsset || ServerSettings.EnableCreateAsset || ServerSettings.EnableEditAsset)
                 {
                     BindData();
                 }
             }
-            else if(AssetMode == (int)Core.DM.AssetMode.taskMode)
+            else if(AssetMode == (int)AssetSections.Task)
             {
                 if (ServerSettings.EnableViewTask || ServerSettings.EnableCreateTask || ServerSettings.EnableEditTask)
                 {
@@ -235,7 +235,7 @@ namespace ZALROBEX.Screens.Asset
                     break;
                 
                 case Resource.Id.menu_new_as:
-                    if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+                    if (AssetMode == (int)AssetSections.Asset)
                     {
                         EditAsset(0, 0);                        
                     }
@@ -243,7 +243,7 @@ namespace ZALROBEX.Screens.Asset
                     {
                         // The four-string overload maps its arguments in the order assetId,
                         // assetEntityId, taskId, mode. So this is a new task with no parent asset.
-                        EditAsset("0", "0", "0", (int)Core.DM.AssetMode.taskMode);
+                        EditAsset("0", "0", "0", (int)AssetSections.Task);
                     }
                     break;
 
@@ -265,7 +265,7 @@ namespace ZALROBEX.Screens.Asset
 
             // Direct NFC reading is switched on only while no sync is running. SyncWillEnd
             // switches it on again once a sync has finished.
-            if ((!Global.g_onSync) && (ServerSettings.NfcScanMode == (int)AL.Scanner.NfcScanMode.NFC_DIRECTLY))
+            if ((!Global.g_onSync) && (ServerSettings.NfcScanMode == (int)CPScanMode.NFC))
                 EnableNfc();
         }
 
@@ -290,7 +290,7 @@ namespace ZALROBEX.Screens.Asset
             base.SyncWillEnd(alert);
             EnableButtons(true);
 
-            if (ServerSettings.NfcScanMode == (int)AL.Scanner.NfcScanMode.NFC_DIRECTLY)
+            if (ServerSettings.NfcScanMode == (int)CPScanMode.NFC)
                 EnableNfc();
         }
 
@@ -330,11 +330,11 @@ namespace ZALROBEX.Screens.Asset
         /// </summary>
         public override void BindData()
         {
-            if (assetMode == (int)Core.DM.AssetMode.assetMode && !ServerSettings.EnableViewAsset && !ServerSettings.EnableCreateAsset && !ServerSettings.EnableEditAsset)
+            if (assetMode == (int)AssetSections.Asset && !ServerSettings.EnableViewAsset && !ServerSettings.EnableCreateAsset && !ServerSettings.EnableEditAsset)
             {
                 return;
             }
-            if (assetMode == (int)Core.DM.AssetMode.taskMode && !ServerSettings.EnableViewTask && !ServerSettings.EnableCreateTask && !ServerSettings.EnableEditTask)
+            if (assetMode == (int)AssetSections.Task && !ServerSettings.EnableViewTask && !ServerSettings.EnableCreateTask && !ServerSettings.EnableEditTask)
             {
                 return;
             }
@@ -348,7 +348,7 @@ namespace ZALROBEX.Screens.Asset
 
             DataView dv = existingAssets.DefaultView;
 
-            if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+            if (AssetMode == (int)AssetSections.Asset)
             {
                 // Newest first, with name as the tie breaker. Rows are keyed by AssetEntityId in
                 // asset mode and by TSK_Id in task mode.
@@ -413,19 +413,19 @@ namespace ZALROBEX.Screens.Asset
                        {
                            // GetNewAMID supplies the new record's id. The same value serves as
                            // both the asset id and the entity id.
-                           long newAssetId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)Core.DM.AssetMode.assetMode);
+                           long newAssetId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)AssetSections.Asset);
                            long newAssetEntityId = newAssetId;
                            
                            // With an empty code the new asset is created without a tag number.
                            if (barcode != "")//assign barcode value to barcode field
                            {
-                               int TypeIdOfUpdatedItem = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, newAssetEntityId, 0, (int)Core.DM.AssetMode.assetMode));
-                               int updatedItemId = ZALROBEX.Core.DAL.AssetData.GetItemIdByName(this, "Asset Tag Number", TypeIdOfUpdatedItem, (int)Core.DM.AssetMode.assetMode);
+                               int TypeIdOfUpdatedItem = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, newAssetEntityId, 0, (int)AssetSections.Asset));
+                               int updatedItemId = ZALROBEX.Core.DAL.AssetData.GetItemIdByName(this, "Asset Tag Number", TypeIdOfUpdatedItem, (int)AssetSections.Asset);
 
                                // The scanned code is written into the new asset's "Asset Tag
                                // Number" item before the editor opens, so the edit screen shows
                                // it.
-                               ZALROBEX.Core.DAL.AssetData.UpdateItemValue(this, TypeIdOfUpdatedItem, updatedItemId, barcode, 1, true, newAssetEntityId, (int)Core.DM.AssetMode.assetMode,false);
+                               ZALROBEX.Core.DAL.AssetData.UpdateItemValue(this, TypeIdOfUpdatedItem, updatedItemId, barcode, 1, true, newAssetEntityId, (int)AssetSections.Asset,false);
                            }
 
                            EditAsset(newAssetId, newAssetEntityId, true);
@@ -455,9 +455,9 @@ namespace ZALROBEX.Screens.Asset
 
                            // A task id is reserved before the task row is written.
                            // CreateUpdateTask then stores the task under that id.
-                           long newTaskId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)Core.DM.AssetMode.taskMode);                           
+                           long newTaskId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)AssetSections.Task);                           
 
-                           int typeId = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, assetEntityId, 0, (int)Core.DM.AssetMode.assetMode));
+                           int typeId = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, assetEntityId, 0, (int)AssetSections.Asset));
                            
                            string guid = System.Guid.NewGuid().ToString();
 
@@ -469,7 +469,7 @@ namespace ZALROBEX.Screens.Asset
                            ZALROBEX.Core.DAL.AssetData.CreateUpdateTask(this, assetId, assetEntityId, typeId, newTaskId, TSK_TYPE_Id, "", guid,entityOriginalId);
 
                            //open the task editing detailed field
-                           EditAsset("0", newTaskId.ToString(),(int)Core.DM.AssetMode.taskMode, assetEntityId.ToString(), assetEntityId.ToString(),false);         
+                           EditAsset("0", newTaskId.ToString(),(int)AssetSections.Task, assetEntityId.ToString(), assetEntityId.ToString(),false);         
                            
                            ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, AssetMode, barcode, 30, 30, barcode);
                            searchText.Text = barcode;
@@ -492,29 +492,29 @@ namespace ZALROBEX.Screens.Asset
                        
                        // The asset entity id is passed as the parent asset, so that the asset is
                        // cached together with the task.
-                       EditAsset("0", task_Id.ToString(), (int)Core.DM.AssetMode.taskMode,assetEntityId.ToString(),"0",false);
+                       EditAsset("0", task_Id.ToString(), (int)AssetSections.Task,assetEntityId.ToString(),"0",false);
                    }
                    else if(taskCount > 1)
                    {
                         //open the task tab and search the asset plus all the tasks about it.
                         ShowMessage("There are more than one task containing the asset, please check them and choose one to open. ");
 
-                        ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, (int)Core.DM.AssetMode.assetMode, barcode, 30, 30, barcode);
+                        ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, (int)AssetSections.Asset, barcode, 30, 30, barcode);
                         searchText.Text = barcode;
                         amCompleteTSKInList.Value = 30;
                         amTaskSearchType.Value = 0;
                         // The scan result is stored locally before the switch to task mode, so
                         // that BindData can list the asset's tasks.
-                        ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)Core.DM.AssetMode.assetMode);
+                        ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)AssetSections.Asset);
 
                         // Finds the menu resource id mapped to task mode. If no such entry exists,
                         // FirstOrDefault gives key 0 and GetString fails.
-                        int nodeToClick = assetMenuItems.Where(x => x.Value == (int)Core.DM.AssetMode.taskMode).FirstOrDefault().Key;
+                        int nodeToClick = assetMenuItems.Where(x => x.Value == (int)AssetSections.Task).FirstOrDefault().Key;
 
                         assetResId = nodeToClick;
                         // The mode must change before BindData and EnableButtons, because both
                         // branch on AssetMode.
-                        AssetMode = (int) Core.DM.AssetMode.taskMode;
+                        AssetMode = (int) AssetSections.Task;
 
                         AssetButton.Text = Resources.GetString(assetResId);
 
@@ -542,7 +542,7 @@ namespace ZALROBEX.Screens.Asset
         {
             DataView dv = table.DefaultView;
 
-            if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+            if (AssetMode == (int)AssetSections.Asset)
             {
                 dv.Sort = "EntityDateTime desc, Name asc";
                 adapter = new CPListAdapter(Activity, dv, "DisplayName", "AssetEntityId");
@@ -567,7 +567,7 @@ namespace ZALROBEX.Screens.Asset
 
             // "New" is driven by create rights in asset mode. In task mode with create-task rights
             // it is always disabled here.
-            if (AssetMode == (int)Core.DM.AssetMode.assetMode && ServerSettings.EnableCreateAsset)
+            if (AssetMode == (int)AssetSections.Asset && ServerSettings.EnableCreateAsset)
             {
                 AL.ControlHelper.EnableMenuItem(newMenuItem, enabled);
             }
@@ -578,8 +578,8 @@ namespace ZALROBEX.Screens.Asset
                         
             // Without any view, create or edit rights for the mode, scanning and search are locked
             // regardless of the enabled flag. The else branch does not re-enable the search box.
-            if ((AssetMode == (int)Core.DM.AssetMode.assetMode && !ServerSettings.EnableViewAsset && !ServerSettings.EnableCreateAsset && !ServerSettings.EnableEditAsset) ||
-                (AssetMode == (int)Core.DM.AssetMode.taskMode && !ServerSettings.EnableViewTask && !ServerSettings.EnableCreateTask && !ServerSettings.EnableEditTask))
+            if ((AssetMode == (int)AssetSections.Asset && !ServerSettings.EnableViewAsset && !ServerSettings.EnableCreateAsset && !ServerSettings.EnableEditAsset) ||
+                (AssetMode == (int)AssetSections.Task && !ServerSettings.EnableViewTask && !ServerSettings.EnableCreateTask && !ServerSettings.EnableEditTask))
             {
                 AL.ControlHelper.EnableMenuItem(scanMenuItem, false);
                 AL.ControlHelper.EnableMenuItem(nfcMenuItem, false);
@@ -614,7 +614,7 @@ namespace ZALROBEX.Screens.Asset
         /// </summary>
         private void EditAsset(long assetId, long assetEntityId)
         {
-            EditAsset(assetId.ToString(), "0", (int)Core.DM.AssetMode.assetMode, "0",assetEntityId.ToString(),false);
+            EditAsset(assetId.ToString(), "0", (int)AssetSections.Asset, "0",assetEntityId.ToString(),false);
         }
 
         /// <summary>
@@ -623,7 +623,7 @@ namespace ZALROBEX.Screens.Asset
         /// </summary>
         private void EditAsset(long assetId, long assetEntityId, bool IsNewAssetByBarcode)
         {
-            EditAsset(assetId.ToString(), "0", (int)Core.DM.AssetMode.assetMode, "0", assetEntityId.ToString(),IsNewAssetByBarcode);
+            EditAsset(assetId.ToString(), "0", (int)AssetSections.Asset, "0", assetEntityId.ToString(),IsNewAssetByBarcode);
         }
 
         private void EditAsset(string _assetId, string _assetEntityId, string _taskId, int _assetMode)
@@ -642,7 +642,7 @@ namespace ZALROBEX.Screens.Asset
             long newAMId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, _assetMode);
             int maxNewAssetId = ServerSettings.MaxAssetNumber;
             int maxNewTaskId = ServerSettings.MaxTaskNumber;
-            if (_assetMode == (int)Core.DM.AssetMode.assetMode)
+            if (_assetMode == (int)AssetSections.Asset)
             {
                 // New local ids are compared by absolute value, so negative ids also count toward
                 // the limit. For example, with MaxAssetNumber 20, a new id of -21 is blocked. A
@@ -653,7 +653,7 @@ namespace ZALROBEX.Screens.Asset
                     return;
                 }
             }
-            else if (_assetMode == (int)Core.DM.AssetMode.taskMode)
+            else if (_assetMode == (int)AssetSections.Task)
             {
                 if (_taskId == "0" && maxNewTaskId != -1 && Math.Abs(newAMId) > maxNewTaskId)
                 {
@@ -665,7 +665,7 @@ namespace ZALROBEX.Screens.Asset
             bool isNew; 
             // An existing record means a non-zero id for the mode being opened. `&&` binds tighter
             // than `||`, so each mode is tested with its own id.
-            if (_assetMode == (int)Core.DM.AssetMode.assetMode && _assetId != "0" || _assetMode == (int)Core.DM.AssetMode.taskMode && _taskId != "0")
+            if (_assetMode == (int)AssetSections.Asset && _assetId != "0" || _assetMode == (int)AssetSections.Task && _taskId != "0")
             {
                 if(IsNewAssetByBarcode)
                 {
@@ -675,12 +675,12 @@ namespace ZALROBEX.Screens.Asset
                 {
                     isNew = false;
                 }
-                if (_assetMode == (int) Core.DM.AssetMode.assetMode)
+                if (_assetMode == (int) AssetSections.Asset)
                 {
                     // When a task id is given with an asset, the task is cached first. The asset
                     // itself is cached by its entity id.
                     if(_taskId != "0")
-                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)Core.DM.AssetMode.taskMode);
+                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)AssetSections.Task);
                     
                     ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_assetEntityId), _assetMode);
                 }
@@ -688,14 +688,14 @@ namespace ZALROBEX.Screens.Asset
                 {
                     ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_taskId), _assetMode);
                     if(_parentAssetId != "0")
-                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_parentAssetId), (int)Core.DM.AssetMode.assetMode);                    
+                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_parentAssetId), (int)AssetSections.Asset);                    
                 }
             }
             else
             {
                 isNew = true;
 
-                if (_assetMode == (int)Core.DM.AssetMode.assetMode)
+                if (_assetMode == (int)AssetSections.Asset)
                 {
                     // In a new asset, the same reserved id becomes both the asset id and the
                     // entity id.
@@ -706,10 +706,10 @@ namespace ZALROBEX.Screens.Asset
                     
                     if (_taskId != "0")
                     {
-                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)Core.DM.AssetMode.taskMode);
+                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_taskId), (int)AssetSections.Task);
                     }
                 }
-                else if (_assetMode == (int)Core.DM.AssetMode.taskMode) //here creating new task, need to cache the parentAssetId
+                else if (_assetMode == (int)AssetSections.Task) //here creating new task, need to cache the parentAssetId
                 {
                     _taskId = newAMId.ToString();
                     
@@ -718,7 +718,7 @@ namespace ZALROBEX.Screens.Asset
                     // A new task caches its parent asset only when one was given. "0" means there
                     // is no parent.
                     if(_parentAssetId != "0")
-                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_parentAssetId), (int) Core.DM.AssetMode.assetMode);
+                        ZALROBEX.Core.DAL.AssetData.CacheAM(this, Convert.ToInt64(_parentAssetId), (int) AssetSections.Asset);
                 }
             }
 
@@ -776,15 +776,15 @@ namespace ZALROBEX.Screens.Asset
                         {
                             if (result == AL.DialogResult.OK)
                             {
-                                long newAssetId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)Core.DM.AssetMode.assetMode);
+                                long newAssetId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)AssetSections.Asset);
                                 long newAssetEntityId = newAssetId;
 
                                 if (barcode != "")//assign barcode value to barcode field
                                 {
-                                    int TypeIdOfUpdatedItem = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, newAssetEntityId, 0, (int)Core.DM.AssetMode.assetMode));
-                                    int updatedItemId = ZALROBEX.Core.DAL.AssetData.GetItemIdByName(this, "Asset Tag Number", TypeIdOfUpdatedItem, (int)Core.DM.AssetMode.assetMode);
+                                    int TypeIdOfUpdatedItem = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, newAssetEntityId, 0, (int)AssetSections.Asset));
+                                    int updatedItemId = ZALROBEX.Core.DAL.AssetData.GetItemIdByName(this, "Asset Tag Number", TypeIdOfUpdatedItem, (int)AssetSections.Asset);
 
-                                    ZALROBEX.Core.DAL.AssetData.UpdateItemValue(this, TypeIdOfUpdatedItem, updatedItemId, barcode, 1, true, newAssetEntityId, (int)Core.DM.AssetMode.assetMode, false);
+                                    ZALROBEX.Core.DAL.AssetData.UpdateItemValue(this, TypeIdOfUpdatedItem, updatedItemId, barcode, 1, true, newAssetEntityId, (int)AssetSections.Asset, false);
                                 }
 
                                 EditAsset(newAssetId, newAssetEntityId, true);
@@ -815,9 +815,9 @@ namespace ZALROBEX.Screens.Asset
                                 long assetEntityId = Convert.ToInt64(dt_AM.Tables["dt_Asset"].Rows[0]["AssetEntityId"]);//Asset_Entity_Id
                                 long entityOriginalId = Convert.ToInt64(dt_AM.Tables["dt_Asset"].Rows[0]["EntityOriginId"]);
 
-                                long newTaskId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)Core.DM.AssetMode.taskMode);                              
+                                long newTaskId = ZALROBEX.Core.DAL.AssetData.GetNewAMID(this, (int)AssetSections.Task);                              
 
-                                int typeId = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, assetEntityId, 0, (int)Core.DM.AssetMode.assetMode));
+                                int typeId = Convert.ToInt32(ZALROBEX.Core.DAL.AssetData.GetTypeValue(this, assetEntityId, 0, (int)AssetSections.Asset));
                                 
                                 string guid = System.Guid.NewGuid().ToString();
 
@@ -826,8 +826,8 @@ namespace ZALROBEX.Screens.Asset
                                 ZALROBEX.Core.DAL.AssetData.CreateUpdateTask(this, assetId, assetEntityId, typeId, newTaskId, TSK_TYPE_Id, "", guid, entityOriginalId);
 
                                 //open the task editing detailed field
-                                ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)Core.DM.AssetMode.assetMode,true);
-                                EditAsset("0", newTaskId.ToString(), (int)Core.DM.AssetMode.taskMode, assetEntityId.ToString(), assetEntityId.ToString(), false);
+                                ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)AssetSections.Asset,true);
+                                EditAsset("0", newTaskId.ToString(), (int)AssetSections.Task, assetEntityId.ToString(), assetEntityId.ToString(), false);
 
                                 ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, assetMode, barcode, 30, 30, barcode);
                                 searchText.Text = barcode;
@@ -852,13 +852,13 @@ namespace ZALROBEX.Screens.Asset
                             long task_Id = Convert.ToInt64(dt_AM.Tables["dt_Task"].Rows[0]["TSK_Id"]);
                             long assetEntityId = Convert.ToInt64(dt_AM.Tables["dt_Asset"].Rows[0]["AssetEntityId"]);
 
-                            ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, (int)Core.DM.AssetMode.assetMode, barcode, 30, 30, barcode);
+                            ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, (int)AssetSections.Asset, barcode, 30, 30, barcode);
                             searchText.Text = barcode;
                             amCompleteTSKInList.Value = 30;
                             amTaskSearchType.Value = 0;
 
-                            ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)Core.DM.AssetMode.assetMode,true);
-                            EditAsset("0", task_Id.ToString(), (int)Core.DM.AssetMode.taskMode, assetEntityId.ToString(), "0", false);
+                            ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)AssetSections.Asset,true);
+                            EditAsset("0", task_Id.ToString(), (int)AssetSections.Task, assetEntityId.ToString(), "0", false);
                         }
                         else
                         {
@@ -870,11 +870,11 @@ namespace ZALROBEX.Screens.Asset
                         //open the asset tab and search it plus all the task about it.
                         ShowMessage("There are more than one task containing the asset, please check them and choose one to open. ");
 
-                        ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, (int)Core.DM.AssetMode.assetMode, barcode, 30, 30, barcode);
+                        ZALROBEX.Core.DAL.AssetData.SetAssetSearchTerm(this, (int)AssetSections.Asset, barcode, 30, 30, barcode);
                         searchText.Text = barcode;
                         amCompleteTSKInList.Value = 30;
                         amTaskSearchType.Value = 0;
-                        ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)Core.DM.AssetMode.assetMode,true);
+                        ZALROBEX.Core.DAL.AssetData.UpdateMobileAMData(this, dt_AM, (int)AssetSections.Asset,true);
 
                         BindData();
 
@@ -932,8 +932,8 @@ namespace ZALROBEX.Screens.Asset
         private void InitAssetMenu()
         {
             assetMenuItems = new Dictionary<int, int>();
-            assetMenuItems.Add(Resource.String.amMenu_asset, (int)Core.DM.AssetMode.assetMode);
-            assetMenuItems.Add(Resource.String.amMenu_task, (int)Core.DM.AssetMode.taskMode);
+            assetMenuItems.Add(Resource.String.amMenu_asset, (int)AssetSections.Asset);
+            assetMenuItems.Add(Resource.String.amMenu_task, (int)AssetSections.Task);
 
             // A previously chosen mode label is kept. Otherwise the label comes from the entry
             // with the lowest mode value.
@@ -968,7 +968,7 @@ namespace ZALROBEX.Screens.Asset
             {
                 Dictionary<int, int> detailMenuItems = new Dictionary<int, int>();
                 
-                if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+                if (AssetMode == (int)AssetSections.Asset)
                 {
                     if (ServerSettings.EnableViewAsset || ServerSettings.EnableEditAsset)
                     {
@@ -977,7 +977,7 @@ namespace ZALROBEX.Screens.Asset
                         detailMenuItems.Add(Resource.String.amMenu_view, 1);
                     }
                 }
-                else if (AssetMode == (int)Core.DM.AssetMode.taskMode)
+                else if (AssetMode == (int)AssetSections.Task)
                 {
                     if (ServerSettings.EnableViewTask || ServerSettings.EnableEditTask)
                     {
@@ -993,7 +993,7 @@ namespace ZALROBEX.Screens.Asset
 
                 
 
-                if (assetMode == (int) Core.DM.AssetMode.assetMode)
+                if (assetMode == (int) AssetSections.Asset)
                 {
                     if (ServerSettings.EnableDecommissionAsset)
                     {
@@ -1028,7 +1028,7 @@ namespace ZALROBEX.Screens.Asset
             }
             else if (itemId == Resource.String.amMenu_view)
             {
-                if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+                if (AssetMode == (int)AssetSections.Asset)
                 {
                     // Reads the row at CheckedItemPosition. If the list has no checked item this
                     // is -1, and the indexer fails.
@@ -1042,12 +1042,12 @@ namespace ZALROBEX.Screens.Asset
                     long assetId1 = ZALROBEX.Core.DAL.AssetData.GetAssetIdByTaskId(this, taskId);
                     long parentAssetId = ZALROBEX.Core.DAL.AssetData.GetParentAssetIdByTaskId(this, taskId);
                     // A task opens with its parent asset, so the editor can cache both.
-                    EditAsset("0", taskId.ToString(), (int)Core.DM.AssetMode.taskMode, parentAssetId.ToString(), "0",false);
+                    EditAsset("0", taskId.ToString(), (int)AssetSections.Task, parentAssetId.ToString(), "0",false);
                 }
             }
             else if (itemId == Resource.String.amMenu_new)
             {
-                if (AssetMode == (int)Core.DM.AssetMode.assetMode)
+                if (AssetMode == (int)AssetSections.Asset)
                 {
                     // In asset mode the entity id is used as the parent of the new task. In task
                     // mode the asset is found through the selected task.
@@ -1057,7 +1057,7 @@ namespace ZALROBEX.Screens.Asset
                 {
                     assetId = ZALROBEX.Core.DAL.AssetData.GetAssetIdByTaskId(this, Convert.ToInt64(adapter[assetList.CheckedItemPosition]["TSK_Id"]));
                 }
-                EditAsset("0", "0", (int)Core.DM.AssetMode.taskMode, assetId.ToString(),"0",false);
+                EditAsset("0", "0", (int)AssetSections.Task, assetId.ToString(),"0",false);
             }
             else if (itemId == Resource.String.barcodeMenuBarcode)
             {

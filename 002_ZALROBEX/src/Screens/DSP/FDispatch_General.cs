@@ -14,7 +14,6 @@ using Resco.Controls.CommonControls;
 
 using ZALROBEX.Core;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Services;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.BL;
@@ -73,7 +72,7 @@ namespace ZALROBEX.Screens.DSP
                 {
                     // The type table is loaded once, on first access, and cached for the life of
                     // the fragment.
-                    dspTypeTable = ZALROBEX.Core.DAL.DBData.GetType(this, ZALROBEX.Core.Services.ScreenOption.DISPATCH);
+                    dspTypeTable = ZALROBEX.Core.DAL.DBData.GetType(this, ZALROBEX.Core.Constants.Cat_DSP);
                 }
                 if (dspTypeTable != null)
                 {

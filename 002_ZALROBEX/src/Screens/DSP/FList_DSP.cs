@@ -628,7 +628,7 @@ namespace ZALROBEX.Screens.DSP
                         BindData();
                         // Clearing starts a full sync straight away, as the confirmation text
                         // tells the user.
-                        SyncManager.SyncData(this);
+                        SyncManager.SyncData(this, 1);
                     }
 
                 });
@@ -668,7 +668,7 @@ namespace ZALROBEX.Screens.DSP
                         EventManager.UpdateDispatchStatus(Convert.ToInt32(Activity_ID), enumOfficerActivityStatus.ClearAll, PP_GUID);//sync the dispatch status to server
                         Global.g_Dispatch.Save();
                         BindData();
-                        SyncManager.SyncData(this);
+                        SyncManager.SyncData(this, 1);
                     }
 
                 });
@@ -764,7 +764,7 @@ namespace ZALROBEX.Screens.DSP
             if (Global.NewDispatchFeatureInZALROBEX)
             ControlHelper.EnableMenuItem(newMenuItem, enabled);
             else
-            ControlHelper.DisableMenuItem(newMenuItem);
+            ControlHelper.DisableMenuItem(newMenuItem, false);
 
             if(alwaysEnableFreshButton)
              ControlHelper.EnableMenuItem(refreshMenuItem, true);

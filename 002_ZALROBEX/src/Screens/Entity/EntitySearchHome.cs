@@ -193,7 +193,7 @@ namespace ZALROBEX.Screens.Entity
             if (contextMenuGroup == 0)
             {
                 menu.SetHeaderTitle(Resource.String.newIRs);
-                DataTable dt = DBData.GetType(this);
+                DataTable dt = DBData.GetType(this, 0);
                 if (dt == null)
                     return;
 
@@ -345,7 +345,7 @@ namespace ZALROBEX.Screens.Entity
             df.DOption = EntityData.GetOptionData(this, currentEntityTypeId);
             df.DText = EntityData.GetTextData(this, currentEntityTypeId);
             df.Owner_ID = 0;
-            df.BuildForm(1);
+            df.BuildForm(1, true);
             df.LoadDate();
             df.SetupGroups(false, 2);
             detailView.DataSource = df;

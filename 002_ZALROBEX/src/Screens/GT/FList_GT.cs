@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using ZALROBEX.AL;
-using ZALROBEX.AL.Core.Scanner;
 using ZALROBEX.AL.Scanner;
 using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
@@ -297,7 +296,7 @@ namespace ZALROBEX.Screens.GT
 
             // NFC is re-armed on resume only for an active route in UID-and-coordinates mode,
             // since OnPause always turns it off.
-            if (ActiveRouteID != -1 && ServerSettings.NfcScanMode == (int)PreferenceScanMode.NfcUidCoordinates)
+            if (ActiveRouteID != -1 && ServerSettings.NfcScanMode == (int)CPScanMode.NFC)
             {
                 EnableNfc();
             }
@@ -350,7 +349,7 @@ namespace ZALROBEX.Screens.GT
 
                     EnableScanButton(true);
 
-                    if (ServerSettings.NfcScanMode == (int)PreferenceScanMode.NfcUidCoordinates)
+                    if (ServerSettings.NfcScanMode == (int)CPScanMode.NFC)
                     {
                         EnableNfc();
                     }
@@ -419,7 +418,7 @@ namespace ZALROBEX.Screens.GT
                         // read, then the post start time is stamped, and only then is the dataset
                         // saved and the list rebuilt.
                         Global.g_Activity.SetRouteStatus(this, ActiveRouteID, enumRouteStatus.Started, iNewActivity_ID);
-                        GTManager.GetActiveRouteInfo(ActiveRouteID, ActiveRouteType, ref RouteStartIndex, ref RouteEndIndex, ref RouteCheckPointID, ref Activity_ID, ref Found, null, ref SelfInitiatedRevisit, ref checkpointStatus);
+                        GTManager.GetActiveRouteInfo(ActiveRouteID, ActiveRouteType, ref RouteStartIndex, ref RouteEndIndex, ref RouteCheckPointID, ref Activity_ID, ref Found, null, ref SelfInitiatedRevisit, out checkpointStatus);
 
                         DataRow[] rows = Global.g_Activity.TActivity.Select("Activity_ID = " + iNewActivity_ID.ToString());
 
@@ -445,7 +444,7 @@ namespace ZALROBEX.Screens.GT
 
                         LogManager.AddDeviceLog(this, string.Format("Start Route {0}", ActiveRouteID));
 
-                        if (ServerSettings.NfcScanMode == (int)PreferenceScanMode.NfcUidCoordinates)
+                        if (ServerSettings.NfcScanMode == (int)CPScanMode.NFC)
                         {
                             EnableNfc();
                         }
@@ -482,7 +481,7 @@ namespace ZALROBEX.Screens.GT
                                 Global.g_Activity.SetRouteStatus(this, ActiveRouteID, enumRouteStatus.Completed, iNewActivity_ID);
                                 GTManager.SetCheckPointStatus(this, Convert.ToInt64(Global.g_ActivityList[selectedIndex]["RouteID"]), iNewActivity_ID);
 
-                                GTManager.GetActiveRouteInfo(ActiveRouteID, ActiveRouteType, ref RouteStartIndex, ref RouteEndIndex, ref RouteCheckPointID, ref Activity_ID, ref Found, null, ref SelfInitiatedRevisit, ref checkpointStatus);
+                                GTManager.GetActiveRouteInfo(ActiveRouteID, ActiveRouteType, ref RouteStartIndex, ref RouteEndIndex, ref RouteCheckPointID, ref Activity_ID, ref Found, null, ref SelfInitiatedRevisit, out checkpointStatus);
 
                                 DataRow[] rows = Global.g_Activity.TActivity.Select("Activity_ID = " + iNewActivity_ID.ToString());
 

@@ -256,31 +256,31 @@ namespace ZALROBEX.Screens.Home
 
             if (ServerSettings.EnableRosterOnOff)
             {
-                list.Add(new NavItem((int)AppNav.Roster, this.Resources.GetString(Resource.String.Roster)));
+                list.Add(new NavItem((int)MainMenuItem.RosterOnOrOff, this.Resources.GetString(Resource.String.Roster)));
             }
-            list.Add(new NavItem((int)AppNav.Gt, this.Resources.GetString(Resource.String.navGT)));
-			list.Add(new NavItem((int)AppNav.Ir, this.Resources.GetString(Resource.String.navIR)));
+            list.Add(new NavItem((int)MainMenuItem.Activities, this.Resources.GetString(Resource.String.navGT)));
+			list.Add(new NavItem((int)MainMenuItem.IR, this.Resources.GetString(Resource.String.navIR)));
 			
 			if (ServerSettings.EnableDispatch)
-				list.Add(new NavItem((int)AppNav.Dsp, this.Resources.GetString(Resource.String.navDSP)));
+				list.Add(new NavItem((int)MainMenuItem.Dispatches, this.Resources.GetString(Resource.String.navDSP)));
 
 			if (ServerSettings.EnableAsset)
-				list.Add(new NavItem((int)AppNav.Asset, this.Resources.GetString(Resource.String.Asset)));
+				list.Add(new NavItem((int)MainMenuItem.AssetManage, this.Resources.GetString(Resource.String.Asset)));
 
 			if (ServerSettings.EnablePostOrder)
-				list.Add(new NavItem((int)AppNav.Po, this.Resources.GetString(Resource.String.navPO)));
+				list.Add(new NavItem((int)MainMenuItem.PostOrder, this.Resources.GetString(Resource.String.navPO)));
 			if (ServerSettings.EnableEntitySearch)
-				list.Add(new NavItem((int)AppNav.EntitySearch, this.Resources.GetString(Resource.String.Entity)));
+				list.Add(new NavItem((int)MainMenuItem.EntitySearch, this.Resources.GetString(Resource.String.Entity)));
 			if (ServerSettings.EnableCheckpointManagement)
-				list.Add(new NavItem((int)AppNav.CheckpointManagement, this.Resources.GetString(Resource.String.navCP)));
+				list.Add(new NavItem((int)MainMenuItem.CPManage, this.Resources.GetString(Resource.String.navCP)));
 		
 
-			list.Add(new NavItem((int)AppNav.About, this.Resources.GetString(Resource.String.navAboutTitle)));
+			list.Add(new NavItem((int)MainMenuItem.About, this.Resources.GetString(Resource.String.navAboutTitle)));
 
 			if (ServerSettings.EnableHelp)
-				list.Add(new NavItem((int)AppNav.Help, this.Resources.GetString(Resource.String.navHelpTitle)));
+				list.Add(new NavItem((int)MainMenuItem.Help, this.Resources.GetString(Resource.String.navHelpTitle)));
 
-			list.Add(new NavItem((int)AppNav.Logout, this.Resources.GetString(Resource.String.navLogout)));
+			list.Add(new NavItem((int)MainMenuItem.Logout, this.Resources.GetString(Resource.String.navLogout)));
 
 			return list.ToArray();
 		}
@@ -292,7 +292,7 @@ namespace ZALROBEX.Screens.Home
             // entries are left out.
             switch (navAdapter.GetItem(itemPosition).Id)
 			{
-                case (int)AppNav.Roster:
+                case (int)MainMenuItem.RosterOnOrOff:
                     // When the same screen type is already shown, it is replaced with itself, so
                     // its state is kept rather than rebuilt.
                     if (viewFragment == null || !(viewFragment is Screens.Roster.FRoster_OnOrOff))
@@ -300,60 +300,60 @@ namespace ZALROBEX.Screens.Home
                         viewFragment = new Screens.Roster.FRoster_OnOrOff();
                     }
                     break;
-                case (int)AppNav.Gt:
+                case (int)MainMenuItem.Activities:
 					if(viewFragment == null || !(viewFragment is Screens.GT.FList_GT))
 					{
 						viewFragment = new Screens.GT.FList_GT();
 					}
 					break;
-				case (int)AppNav.Ir:
+				case (int)MainMenuItem.IR:
 					if(viewFragment == null || !(viewFragment is Screens.IR.FList_IR))
 					{
 						viewFragment = new Screens.IR.FList_IR();
 					}
 					break;
-				case (int)AppNav.Dsp:
+				case (int)MainMenuItem.Dispatches:
 					if(viewFragment == null || !(viewFragment is Screens.DSP.FList_DSP))
 					{
 						viewFragment = new Screens.DSP.FList_DSP();
 					}
 					break;
-				case (int)AppNav.Asset:
+				case (int)MainMenuItem.AssetManage:
 					if (viewFragment == null || !(viewFragment is Screens.Asset.FList_AM))
 					{
 						viewFragment = new Screens.Asset.FList_AM();
 					}
 					break;
-				case (int)AppNav.Logout:
+				case (int)MainMenuItem.Logout:
 					if(viewFragment == null || !(viewFragment is Screens.Logout.FLogout))
 					{
 						viewFragment = new Screens.Logout.FLogout();
 					}
 					break;
-				case (int)AppNav.Po:
+				case (int)MainMenuItem.PostOrder:
 					if(viewFragment == null || !(viewFragment is Screens.PO.FList_PO))
 					{
 						viewFragment = new Screens.PO.FList_PO();
 					}
 					break;
-				case (int)AppNav.EntitySearch:
+				case (int)MainMenuItem.EntitySearch:
 					if (viewFragment == null || !(viewFragment is Screens.Entity.EntitySearchHome))
 					{
 						viewFragment = new Screens.Entity.EntitySearchHome();
 					}
 					break;
-				case (int)AppNav.CheckpointManagement:
+				case (int)MainMenuItem.CPManage:
 					if(viewFragment == null || !(viewFragment is Screens.CPM.FList_CP))
 						viewFragment = new Screens.CPM.FList_CP();
 					
 				break;
-				case (int)AppNav.About:
+				case (int)MainMenuItem.About:
 					if(viewFragment == null || !(viewFragment is Screens.About.FSysInfo))
 					{
 						viewFragment = new Screens.About.FSysInfo();
 					}
 					break;
-				case (int)AppNav.Help:
+				case (int)MainMenuItem.Help:
 					if(viewFragment == null || !(viewFragment is Screens.Help.FHelp))
 					{
 						viewFragment = new Screens.Help.FHelp();

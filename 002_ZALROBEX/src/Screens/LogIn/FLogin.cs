@@ -158,7 +158,7 @@ namespace ZALROBEX.Screens.LogIn
 
             progressDialog = ProgressDialog.Show(this, "", this.Resources.GetString(Resource.String.LoginMessage));
             RunTask(
-                () => success = AuthManager.AuthenticateUser(this, userName, password, ref shiftTemplateData),
+                () => success = AuthManager.AuthenticateUser(this, userName, password, out shiftTemplateData),
                 () =>
                 {
                     progressDialog.Dismiss();

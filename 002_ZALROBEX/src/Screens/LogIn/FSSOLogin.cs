@@ -121,7 +121,7 @@ namespace ZALROBEX.Screens.LogIn
                 RunOnUiThread(() =>
                 {
                     // Runs on the UI thread, so authentication blocks the UI while it runs.
-                    success = AuthManager.AuthenticateUser(this, userName, password, ref shiftTemplateData);
+                    success = AuthManager.AuthenticateUser(this, userName, password, out shiftTemplateData);
 
 
 

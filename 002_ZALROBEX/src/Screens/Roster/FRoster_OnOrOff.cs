@@ -83,19 +83,19 @@ namespace ZALROBEX.Screens.Roster
                 label_Title = RescoHelper.AddRosterLabel(Activity, detailView, IsRosterOn ? Resources.GetString(Resource.String.rosteron) : Resources.GetString(Resource.String.rosteroff), bold: true);
                 label_Required = RescoHelper.AddRosterLabel(Activity, detailView, Resources.GetString(Resource.String.requiredField) ?? "", false, true);
                 label_Required.LabelForeColor = Android.Graphics.Color.Red;
-                item_Officer = RescoHelper.AddRosterTextBox(Activity, detailView, "dOfficerName", Resources.GetString(Resource.String.officer) ?? "Officer Name");
-                item_RosterOnTime = RescoHelper.AddRosterTextBox(Activity, detailView, "dRosterOnTime", Resources.GetString(Resource.String.rosteronTime) ?? "Roster On Time");
-                item_Site = RescoHelper.AddRosterTextBox(Activity, detailView, "dSite", Resources.GetString(Resource.String.site) ?? "Site");
+                item_Officer = RescoHelper.AddRosterTextBox(Activity, detailView, "dOfficerName", Resources.GetString(Resource.String.officer) ?? "Officer Name", "", false);
+                item_RosterOnTime = RescoHelper.AddRosterTextBox(Activity, detailView, "dRosterOnTime", Resources.GetString(Resource.String.rosteronTime) ?? "Roster On Time", "", false);
+                item_Site = RescoHelper.AddRosterTextBox(Activity, detailView, "dSite", Resources.GetString(Resource.String.site) ?? "Site", "", false);
                 item_Shift = RescoHelper.AddRosterComboBox(Activity, detailView, "dShift", Resources.GetString(Resource.String.shift) + " *", "ShiftName", "ShiftID", true);
                 item_Shift2 = RescoHelper.AddRosterTextBox(Activity, detailView, "dShift2", Resources.GetString(Resource.String.shift) ?? "Shift", "", false, true);
                 item_Shift.LabelForeColor = Color.Red;
                 item_District = RescoHelper.AddRosterComboBox(Activity, detailView, "dDistrict", Resources.GetString(Resource.String.district) ?? "District", "DistrictName", "DistrictID");
-                item_District2 = RescoHelper.AddRosterTextBox(Activity, detailView, "dDistrict2", Resources.GetString(Resource.String.district) ?? "District");
+                item_District2 = RescoHelper.AddRosterTextBox(Activity, detailView, "dDistrict2", Resources.GetString(Resource.String.district) ?? "District", "", false);
                 item_Callsign = RescoHelper.AddRosterComboBox(Activity, detailView, "dCallsign", Resources.GetString(Resource.String.callsign) + " *", "CallSignName", "CallSignId");
-                item_Callsign2 = RescoHelper.AddRosterTextBox(Activity, detailView, "dCallsign2", Resources.GetString(Resource.String.callsign) ?? "Callsign");
+                item_Callsign2 = RescoHelper.AddRosterTextBox(Activity, detailView, "dCallsign2", Resources.GetString(Resource.String.callsign) ?? "Callsign", "", false);
                 item_Callsign.LabelForeColor = Color.Red;
-                item_RosterOn = RescoHelper.AddRosterButton(Activity, detailView, Resources.GetString(Resource.String.rosteron) ?? "Roster On");
-                item_RosterOff = RescoHelper.AddRosterButton(Activity, detailView, Resources.GetString(Resource.String.rosteroff) ?? "Roster Off");
+                item_RosterOn = RescoHelper.AddRosterButton(Activity, detailView, Resources.GetString(Resource.String.rosteron) ?? "Roster On", "");
+                item_RosterOff = RescoHelper.AddRosterButton(Activity, detailView, Resources.GetString(Resource.String.rosteroff) ?? "Roster Off", "");
                 item_RosterOn.Clicked += delegate (object sender, EventArgs e)
                 {
                     // The button is disabled first so a second tap cannot send a duplicate
