@@ -527,8 +527,8 @@ namespace ZALROBEX.AL
             }
             catch (Exception ex)
             {
-				parent.Activity.LogDebug(ex.ToString());
-				parent.Activity.LogException(ex, "DynamicForm.ItemChanged");
+				parent.LogDebug(ex.ToString());
+				parent.LogException(ex, "DynamicForm.ItemChanged");
 			}
 		}
 
@@ -580,8 +580,8 @@ namespace ZALROBEX.AL
 			}
 			catch (Exception ex)
 			{
-				parent.Activity.LogDebug(ex.ToString());
-				parent.Activity.LogException(ex, "DynamicForm.ItemChanged");
+				parent.LogDebug(ex.ToString());
+				parent.LogException(ex, "DynamicForm.ItemChanged");
 			}
 		}
 
@@ -673,7 +673,7 @@ namespace ZALROBEX.AL
 
 
                     if (InstDelegate != null)
-                        InstDelegate.Update(parent.Activity, Owner_ID, SectionId, this.add_Num);
+                        InstDelegate.Update(parent, Owner_ID, SectionId, this.add_Num);
 
                 }
                 else
@@ -695,7 +695,7 @@ namespace ZALROBEX.AL
 
 
                     if (InstDelegate != null)
-                        InstDelegate.Update(parent.Activity, Owner_ID, SectionId, this.add_Num);
+                        InstDelegate.Update(parent, Owner_ID, SectionId, this.add_Num);
 
                 }
                 else
@@ -1050,7 +1050,7 @@ namespace ZALROBEX.AL
 
             if (typeId != -1)
             {
-                accessList = ZALROBEX.Core.DAL.DBData.GetAccessList(parent.Activity, typeId.ToString(), docCat);
+                accessList = ZALROBEX.Core.DAL.DBData.GetAccessList(parent, typeId.ToString(), docCat);
                 rows = accessList.Select("Item_ID=-1 and Option_ID=-1 and Sctn_ID=-1 and IR_Typ_ID=" + typeId);
                 if (rows.Length > 0) 
                     accessType = Convert.ToInt32(rows[0]["Access_Type"]);
@@ -1246,8 +1246,8 @@ namespace ZALROBEX.AL
             }
             catch (Exception ex)
             {
-				parent.Activity.LogDebug(ex.ToString());
-				parent.Activity.LogException(ex, "DynamicForm.BuildForm");
+				parent.LogDebug(ex.ToString());
+				parent.LogException(ex, "DynamicForm.BuildForm");
 				return false;
             }
             finally
@@ -1923,7 +1923,7 @@ namespace ZALROBEX.AL
 			if (Editable)
                 ShowItem();
             if(InstDelegate != null)
-                InstDelegate.Update(this.parent.Activity, Owner_ID, SectionId, add_Num);
+                InstDelegate.Update(this.parent, Owner_ID, SectionId, add_Num);
 
         }
 
@@ -1939,10 +1939,10 @@ namespace ZALROBEX.AL
             RemoveData(ByOwnerID, true);
 
             if (Delegate != null)
-                Delegate.DeleteEntity(parent.Activity, Owner_ID, SectionId, add_Num);
+                Delegate.DeleteEntity(parent, Owner_ID, SectionId, add_Num);
             
             if (InstDelegate != null)
-                InstDelegate.Delete(this.parent.Activity, Owner_ID, SectionId, add_Num);
+                InstDelegate.Delete(this.parent, Owner_ID, SectionId, add_Num);
 
         }
 
@@ -2253,7 +2253,7 @@ namespace ZALROBEX.AL
             // in the tables.
             if (warningText != "")
             {
-				this.parent.Activity.ShowWarning(warningText);
+				this.parent.ShowWarning(warningText);
 				return false;
             }
             // This checks the last question, which the loop never closes off.
@@ -2270,7 +2270,7 @@ namespace ZALROBEX.AL
             {
                 String alertContact = (Cat == 2 ? "Required on Close Field " : "Required Field ") + AlertStr + " cannot be empty!";
                 if (Cat != 2) { 
-                    this.parent.Activity.ShowWarning(alertContact);
+                    this.parent.ShowWarning(alertContact);
                 }
                 
                 if (Cat == 2)

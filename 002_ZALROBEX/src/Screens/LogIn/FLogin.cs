@@ -81,7 +81,7 @@ namespace ZALROBEX.Screens.LogIn
                 passwordText.Text = pwd;
             }
 
-            setupView.SetLinkStyle(Global.AppState.SiteName ?? Resources.GetString(Resource.String.Setup_SelectSite) ?? "");
+            TextViewHelper.SetLinkStyle(setupView, Global.AppState.SiteName ?? Resources.GetString(Resource.String.Setup_SelectSite) ?? "");
 
             ServerSettings.SiteChooseAtNextLogon = AppSettings.GetBool(this, "SiteSetupAtNextLogon", false);
 

@@ -74,7 +74,7 @@ namespace ZALROBEX.Screens.Setup
                     if (siteList.SelectedItemPosition == -1)
                         return;
 
-                    DataRow row = adapter[siteList.SelectedItemPosition];
+                    DataRowView row = adapter[siteList.SelectedItemPosition];
                     // The chosen site is stored before the login guard, so repeated taps during a
                     // login still update it.
                     SiteManager.UpdateSite(this, row);
@@ -174,8 +174,8 @@ namespace ZALROBEX.Screens.Setup
                 // failure.
                 if (Global.g_InitialInfo.TVersion.Rows.Count == 0)
                 {
-                    Log.Error("No version information returned!");
-                    ShowWarning(Resource.String.E_GetInitialDataFailed);                    
+                    Android.Util.Log.Error("FSetup_Site", "No version information returned!");
+                    ShowWarning(Resources.GetString(Resource.String.E_GetInitialDataFailed));                    
 
                     return false;
                 }
