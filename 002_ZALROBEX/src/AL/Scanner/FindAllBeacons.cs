@@ -42,7 +42,7 @@ namespace ZALROBEX.AL.Scanner
             BeaconManager.StartRanging(region);
         }
 
-        protected virtual void HandleRanging(object sender, RangingEventArgs e)
+        protected virtual void HandleRanging(object sender, BeaconManager.RangingEventArgs e)
         {
             // Only beacons whose proximity UUID equals one of these two fixed values, ignoring
             // case, are passed on. The event fires even when none match.
