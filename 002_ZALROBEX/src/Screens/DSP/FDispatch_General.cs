@@ -198,7 +198,7 @@ namespace ZALROBEX.Screens.DSP
             // below) stay editable.
             if (Activity_ID > 0) { contentEnableFlag = false; }
 
-            item_Type1 = new Resco.Controls.DetailView.DetailItemTextBox(Resources.GetString(ZALROBEX.CE.Resource.String.dsp_type) + "")
+            item_Type1 = new Resco.Controls.DetailView.DetailItemTextBox(Resources.GetString(Resource.String.dsp_type) + "")
             {
                 Name = "dType",
                 LabelAlignment = ContentAlignment.Left,
@@ -210,7 +210,7 @@ namespace ZALROBEX.Screens.DSP
             }
             else
             {
-                RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_type) + "");
+                RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_type) + "");
                 item_Type = RescoHelper.AddComboBox(Activity, detailView, "dType", "", "Name", "Type_ID");
                 item_Type.IsEnabled = contentEnableFlag;
             }
@@ -219,29 +219,29 @@ namespace ZALROBEX.Screens.DSP
             // elsewhere checks dStartDate_R for null to learn whether they were created.
             if (!Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXLicenseCheckVersion))
             {
-                label_RequiredStartDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_required_start_time) + "");
+                label_RequiredStartDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_required_start_time) + "");
                 item_RequiredStartDate = RescoHelper.AddDateTime(Activity, detailView, "dStartDate_R", "");
 
-                label_RequiredEndDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_required_end_time) + "");
+                label_RequiredEndDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_required_end_time) + "");
                 item_RequiredEndDate = RescoHelper.AddDateTime(Activity, detailView, "dEndDate_R", "");
             }
 
             if (Global.NewDispatchFeatureInZALROBEX)
             {
-                RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_time_cal_received) + "");
+                RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_time_cal_received) + "");
                 item_TimeCallReceived = RescoHelper.AddDateTime(Activity, detailView, "dCallTime", "");
                 item_TimeCallReceived.IsEnabled = contentEnableFlag;
             }
 
             if (ActualTimeVisible)
             {
-                label_ActualStartDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_actual_start_time) + "");
+                label_ActualStartDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_actual_start_time) + "");
                 item_ActualStartDate = RescoHelper.AddDateTime(Activity, detailView, "dStartDate_A", "");
 
                 if (Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXLicenseCheckVersion) && !Global.NewDispatchFeatureInZALROBEX)
                     item_ActualStartDate.IsEnabled = false;
 
-                label_ActualEndDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_actual_end_time) + "");
+                label_ActualEndDate = RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_actual_end_time) + "");
                 item_ActualEndDate = RescoHelper.AddDateTime(Activity, detailView, "dEndDate_A", "");
 
                 item_ActualStartDate.IsEnabled = contentEnableFlag;
@@ -250,7 +250,7 @@ namespace ZALROBEX.Screens.DSP
 
             if (Global.NewDispatchFeatureInZALROBEX)
             {
-                RescoHelper.AddLabel(Activity, detailView, Resources.GetString(ZALROBEX.CE.Resource.String.dsp_description) + "");
+                RescoHelper.AddLabel(Activity, detailView, Resources.GetString(Resource.String.dsp_description) + "");
                 item_Description = RescoHelper.AddTextArea(Activity, detailView, "tDesc", "", contentEnableFlag);
             }
 
@@ -439,13 +439,13 @@ namespace ZALROBEX.Screens.DSP
             if (ActualTimeVisible)
             {
                 DateTime ActualStartTime = Convert.ToDateTime(dStartDate_A.Value);
-                ActualStartTime = TimeZoneHelper.GetServerTimeFromClientTime(ActualStartTime, Global.AppState.SiteTimeZoneOffset);
+                ActualStartTime = Global.GetServerTimeFromClientTime(ActualStartTime, Global.AppState.SiteTimeZoneOffset);
                 // Seconds and milliseconds are cut so times are stored to the minute. For example,
                 // 14:05:37.250 becomes 14:05:00.000.
                 tempdata.StartDate = ActualStartTime.AddSeconds(-ActualStartTime.Second).AddMilliseconds(-ActualStartTime.Millisecond);
 
                 DateTime ActualEndTime = Convert.ToDateTime(dEndDate_A.Value);
-                ActualEndTime = TimeZoneHelper.GetServerTimeFromClientTime(ActualEndTime, Global.AppState.SiteTimeZoneOffset);
+                ActualEndTime = Global.GetServerTimeFromClientTime(ActualEndTime, Global.AppState.SiteTimeZoneOffset);
 
                 // An empty actual end time converts to DateTime.MinValue. In that case the
                 // dispatch is sent as in progress (251) rather than complete (250).

@@ -156,7 +156,7 @@ namespace ZALROBEX.Screens.GT
             // The start time is cut to whole minutes, e.g. 14:07:39 becomes 14:07:00, and then
             // converted from server time to client time.
             DateTime start = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
-            this.item_StartDate.Value = TimeZoneHelper.GetClientTimeFromServerTime(start, Global.AppState.SiteTimeZoneOffset);
+            this.item_StartDate.Value = Global.GetClientTimeFromServerTime(start, Global.AppState.SiteTimeZoneOffset);
             this.item_StartDate.IsEnabled = false;
 
             this.item_EndDate.Value = null;
@@ -264,7 +264,7 @@ namespace ZALROBEX.Screens.GT
 
             // Converts client time back to server time and drops seconds and milliseconds,
             // matching the minute precision used on load.
-            DateTime start = TimeZoneHelper.GetServerTimeFromClientTime(Convert.ToDateTime(this.item_StartDate.Value), Global.AppState.SiteTimeZoneOffset);
+            DateTime start = Global.GetServerTimeFromClientTime(Convert.ToDateTime(this.item_StartDate.Value), Global.AppState.SiteTimeZoneOffset);
             result.StartDate = start.AddSeconds(-start.Second).AddMilliseconds(-start.Millisecond);
 
             DateTime end = Convert.ToDateTime(this.item_EndDate.Value);
@@ -275,7 +275,7 @@ namespace ZALROBEX.Screens.GT
                 if (!ServerSettings.Edit_Scan_End_Time || end == DateTime.MinValue)
                     end = DateTime.Now;
             }
-            end = TimeZoneHelper.GetServerTimeFromClientTime(end, Global.AppState.SiteTimeZoneOffset);
+            end = Global.GetServerTimeFromClientTime(end, Global.AppState.SiteTimeZoneOffset);
             // An end time gives status 16, or 8 for route activities. Without one, the status
             // comes from the combo box, or is 1 with MinValue as the end for route activities.
             if (end != DateTime.MinValue)

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Android.App;
 using Android.Media;
 using Android.OS;
