@@ -19,7 +19,16 @@ namespace ZALROBEX.Core
 			Pending = 60,
 			Rejected = 61,
 			ConditionUnlock = 62,
-			locked = 63
+			locked = 63,
+			// The statuses the IR general section lists, after the ones above.
+			InProgress = 6,
+			OnHold = 7,
+			Monitor = 8,
+			Closed = 9,
+			Imported = 10,
+			CreatedOnMobile = 11,
+			NeedToExport = 12,
+			Exported = 13
 		}
 
 		/// <summary>

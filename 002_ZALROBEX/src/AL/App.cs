@@ -50,12 +50,6 @@ namespace ZALROBEX.AL
             DBConnect.Version = version;
             AppStateManager.InitAppState((IContext)activity);
             Global.AppState.ZalroBexVersion = version;
-
-            // The data service URL saved by setup is the one the app starts with.
-            if (string.IsNullOrEmpty(ServiceSettings.DataServiceUrl))
-            {
-                ServiceSettings.DataServiceUrl = AppSettings.GetString(activity, "WebServiceUrl", "");
-            }
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ namespace ZALROBEX.Screens.Setup
                 {
                     LogDebug("Get shift template");
 
-                    if (!authService.GetShiftTemplates(this, ref shiftTemplateData))
+                    if (!authService.GetShiftTemplates(this, out shiftTemplateData))
                         return false;
                 }
 
