@@ -20,9 +20,7 @@ using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
 using ZALROBEX.Core.BL;
-using ApplicationContext = ZALROBEX.Core.DM.ApplicationContext;
 using ZALROBEX.Screens.Shared;
-using DetailViewMode = ZALROBEX.Core.DM.DetailViewMode;
 
 namespace ZALROBEX.Screens.Asset
 {

@@ -13,7 +13,7 @@ using System.Linq;
 
 namespace ZALROBEX.Screens.DSP
 {
-    [Activity(UiOptions = UiOptions.ActionBarOverlay)]
+    [Activity(UiOptions = UiOptions.SplitActionBarWhenNarrow)]
     public class EditDSPPictureNote : EditPictureNote
     {
         string pp_Guid = "";
