@@ -1,4 +1,5 @@
-// Stand-in for the Android platform (Mono.Android): the peer of a java.util.UUID.
+// Stand-in for the Android platform (Mono.Android): java.util.UUID, holding a .NET Guid, and the peer the
+// beacon bindings get from their Java side.
 using System;
 using Android.Runtime;
 
@@ -7,8 +8,18 @@ namespace Java.Util
     [Register("java/util/UUID", DoNotGenerateAcw = true)]
     public sealed class UUID : Java.Lang.Object
     {
+        readonly System.Guid value;
+
         internal UUID(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
+
+        public UUID(System.Guid value) { this.value = value; }
+
+        public static UUID FromString(string name) { return new UUID(System.Guid.Parse(name)); }
+
+        public static UUID RandomUUID() { return new UUID(System.Guid.NewGuid()); }
+
+        public override string ToString() { return value.ToString(); }
     }
 }
