@@ -103,7 +103,19 @@ namespace ZALROBEX.Core
 		Completed		= COMPLETED,
 		// A dispatch as downloaded (sent to the officer) and as acknowledged back to the server.
 		DownloadedPending = SENT,
-		Pending			= Received
+		Pending			= Received,
+		// The names the dispatch screens use, after their menu labels (Accept = On Hold, In-Progress
+		// = On Scene, Complete = Clear); the two recall codes appear nowhere else.
+		New				= UN_ASSIGNED,
+		Open			= SENT,
+		Notified		= SENT,
+		Acknowledged	= OnHold,
+		InProgress		= OnScene,
+		InProgressOtherOfficer = OnScene,
+		Complete		= Cleared,
+		ClearAll		= EndAll,
+		RecallCreate	= 483,
+		InProgressRecallWarningCreate = 484
 	}
 	#endregion
 

@@ -35,6 +35,16 @@ namespace Xamarin.Auth
             ReportNotAvailable();
         }
 
+        /// <summary>
+        /// The browser intent a provider's page would open in; here it only reports that sign-in
+        /// is not available.
+        /// </summary>
+        public Android.Content.Intent GetUI(Android.Content.Context context)
+        {
+            ReportNotAvailable();
+            return new Android.Content.Intent(Android.Content.Intent.ActionView);
+        }
+
         public void OnCancelled()
         {
             Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(null));

@@ -50,7 +50,7 @@ namespace ZALROBEX.AL
                 .SetMessage(message)
                 .SetCancelable(false)
                 .SetPositiveButton(Resource.String.CommonOK, (sender, e) => onResult(DialogResult.OK))
-                .SetNegativeButton(Android.Resource.String.Cancel, (sender, e) => onResult(DialogResult.Cancel))
+                .SetNegativeButton(Resource.String.CommonCancel, (sender, e) => onResult(DialogResult.Cancel))
                 .Show();
         }
     }

@@ -66,7 +66,12 @@ namespace ZALROBEX.Core.DAL
 		Completed = 8,
 		Unstarted = Scheduled,
 		Need2Do = Scheduled,
-		Checked = Completed
+		Checked = Completed,
+		// The marker states of the route map.
+		Arriving = Scheduled,
+		Arrived = InProgress,
+		Leaved = Completed,
+		Inited = Skipped
 	}
 	#endregion
 

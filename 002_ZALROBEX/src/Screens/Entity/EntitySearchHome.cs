@@ -294,7 +294,7 @@ namespace ZALROBEX.Screens.Entity
                     }
                     else
                     {
-                        args.View.FindViewById<CheckBox>(Resource.Id.check).Checked = listAdapter.SelectRow(args.Position);
+                        args.View.FindViewById<CheckBox>(Resource.Id.cbEntity).Checked = listAdapter.SelectRow(args.Position);
                     }
                 }
 

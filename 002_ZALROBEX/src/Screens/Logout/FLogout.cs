@@ -59,7 +59,7 @@ namespace ZALROBEX.Screens.Logout
                     // finishes while this screen is open.
                     this.isLoggingOut = true;
                     LogManager.AddDeviceLog(this, "Logout");
-                    StartSyncService(SYNC_ACTION.SYNC_PREPARELOGOUT);
+                    StartSyncService(ServiceMode.SyncLogoutInfo);
 
                     //Reset the logged in device token state.
                     AppState.DeviceToken = "";
