@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using MVME;
 using ZALROBEX.AL;
 using ZALROBEX.Core;
 using ZALROBEX.Core.DAL;

@@ -219,18 +219,18 @@ namespace ZALROBEX.Screens.Asset
         {
             switch (item.ItemId)
             {
-                case Resource.String.menu_scan_am_barcode:
+                case Resource.String.Scan:
                     // The scan item is disabled while a barcode scan is in progress, so that a
                     // second scan cannot be started.
                     EnableScanButton(false);
                     ScanManager.ScanBarcode(Activity, this);
                     break;
                 
-                case Resource.String.menu_scan_am_nfc:
+                case Resource.String.Nfc:
                     ScanManager.ScanNfc(Activity, this);
                     break;
                 
-                case Resource.String.menu_scan_am_beacon:
+                case Resource.String.Beacon:
                     ScanManager.ScanBeacon(Activity, this, false);
                     break;
                 

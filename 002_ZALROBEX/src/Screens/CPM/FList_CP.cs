@@ -64,15 +64,15 @@ namespace ZALROBEX.Screens.CPM
 		public override bool OnOptionsItemSelected (Android.Views.IMenuItem item)
 		{
 			switch (item.ItemId) {			
-			case Resource.Id.barcodeMenuItem:
+			case Resource.String.Scan:
 				// The scan buttons are disabled while a barcode scan is in progress.
 				EnableScanButton (false);
 				ScanManager.ScanBarcode (this.Activity, this);
 				break;
-			case Resource.Id.nfcMenuItem:
+			case Resource.String.Nfc:
 				ScanManager.ScanNfc (this.Activity, this);
 				break;
-			case Resource.Id.beaconMenuItem:
+			case Resource.String.Beacon:
 				ScanManager.ScanBeacon (this.Activity, this, false);
 				break;
 		    case Resource.Id.newMenuItem:

@@ -161,19 +161,19 @@ namespace ZALROBEX.Screens.GT
                     Refresh();
                     break;
 
-                case Resource.String.rsBarcodeScan:
+                case Resource.String.Scan:
                     // The scan buttons are disabled before barcode and NFC scans start. The beacon
                     // scan leaves them enabled.
                     EnableScanButton(false);
                     ScanManager.ScanBarcode(Activity, this);
                     break;
 
-                case Resource.String.rsNfcScan:
+                case Resource.String.Nfc:
                     EnableScanButton(false);
                     ScanManager.ScanNfc(Activity, this);
                     break;
 
-                case Resource.String.strBeaconScan:
+                case Resource.String.Beacon:
                     ScanManager.ScanBeacon(Activity, this, false);
                     break;
 

@@ -6,8 +6,6 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Com.D3mobile.D3Android.External;
-using MAppScan;
 using Android.Content.Res;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Screens.LogIn;
