@@ -31,6 +31,30 @@ namespace Android.App
             set { appAssembly = value; resourceType = null; }
         }
 
+        /// <summary>Forgets everything the phone holds in memory (screens, dialogs, queued work, cached preferences and
+        /// strings, device readings), as if the app's process had ended; folders and app assembly stay as set.</summary>
+        public static void Reset()
+        {
+            lock (Activities) { Activities.Clear(); }
+            Dialogs.Clear();
+            Toasts.Clear();
+            Notifications.Clear();
+            OtherIntents.Clear();
+            Crashes.Clear();
+            ContextMenu = null;
+            lock (Receivers) { Receivers.Clear(); }
+            lock (Services) { Services.Clear(); }
+            lock (byName) { byName.Clear(); }
+            application = null;
+            Looper.MainLooper.Clear();
+            ResetHooks?.Invoke();
+        }
+
+        /// <summary>Parts that keep process-wide state register here to be cleared by Reset.</summary>
+        internal static event Action ResetHooks;
+
+        internal static void OnReset(Action reset) { ResetHooks += reset; }
+
         /// <summary>The app's Resources folder (layout/, values/, menu/, xml/). Default: 002_ZALROBEX/Resources found upwards from the app assembly or the current folder.</summary>
         public static string ResourceDirectory
         {
@@ -181,9 +205,25 @@ namespace Android.App
 
         static Application application;
 
+        /// <summary>The app's Application: its own subclass marked [Application] when it has one (made and told OnCreate on first use).</summary>
         public static Application Application
         {
-            get { return application ?? (application = new Application()); }
+            get
+            {
+                if (application == null)
+                {
+                    Type own = AppAssembly == null ? null : AppAssembly.GetTypes().FirstOrDefault(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract && t.GetCustomAttributes(typeof(ApplicationAttribute), false).Length > 0);
+                    if (own == null) { application = new Application(); }
+                    else
+                    {
+                        // Xamarin apps give their Application a (IntPtr, JniHandleOwnership) constructor: it gets default values.
+                        ConstructorInfo ctor = own.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).OrderBy(c => c.GetParameters().Length).First();
+                        application = (Application)ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+                        application.OnCreate();
+                    }
+                }
+                return application;
+            }
         }
 
         /// <summary>Starts the app's launcher activity: the one marked [Activity(MainLauncher = true)].</summary>
