@@ -10,7 +10,6 @@ using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.DL;
 using ZALROBEX.Core.DM;
-using ZALROBEX.Core.SAL;
 
 namespace ZALROBEX.AL
 {
@@ -61,8 +60,6 @@ namespace ZALROBEX.AL
             if (Global.g_InitialInfo == null)
             {
                 Global.g_InitialInfo = new InitialInfoDataSet();
-                ServiceSettings.RetryTimes = ServerSettings.ServiceConnectionRetryTimes;
-                ServiceSettings.UseCustomHttpClient = ServerSettings.UseCustomHttpClient;
             }
         }
 
