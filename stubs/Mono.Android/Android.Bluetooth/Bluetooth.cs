@@ -19,19 +19,4 @@ namespace Android.Bluetooth
 
         public bool Disable() { IsEnabled = false; return true; }
     }
-
-    public class BluetoothDevice : Java.Lang.Object
-    {
-        public string Address { get; set; }
-
-        public string Name { get; set; }
-    }
-
-    public class BluetoothGattService : Java.Lang.Object
-    {
-    }
-
-    public class BluetoothGattCharacteristic : Java.Lang.Object
-    {
-    }
 }

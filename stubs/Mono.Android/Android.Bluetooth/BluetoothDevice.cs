@@ -7,6 +7,12 @@ namespace Android.Bluetooth
     [Register("android/bluetooth/BluetoothDevice", DoNotGenerateAcw = true)]
     public class BluetoothDevice : Java.Lang.Object
     {
+        public BluetoothDevice() { }
+
+        public string Address { get; set; }
+
+        public string Name { get; set; }
+
         protected BluetoothDevice(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }

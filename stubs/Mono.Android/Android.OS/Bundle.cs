@@ -54,10 +54,6 @@ namespace Android.OS
         void WriteToParcel(Parcel dest, ParcelableWriteFlags flags);
     }
 
-    public interface IParcelableCreator
-    {
-    }
-
     public sealed class Parcel : Java.Lang.Object
     {
     }
