@@ -48,6 +48,23 @@ namespace Android.OS
         public double GetDouble(string key, double defaultValue) { return Get(key, defaultValue); }
     }
 
+    public interface IParcelable
+    {
+        int DescribeContents();
+        void WriteToParcel(Parcel dest, ParcelableWriteFlags flags);
+    }
+
+    public sealed class Parcel : Java.Lang.Object
+    {
+    }
+
+    [System.Flags]
+    public enum ParcelableWriteFlags
+    {
+        None = 0,
+        ReturnValue = 1
+    }
+
     public interface IBinder
     {
     }

@@ -6,11 +6,9 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Com.D3mobile.D3Android.External;
-using MAppScan;
 using Android.Content.Res;
 using ZALROBEX.Core.BL;
-using ZALROBEX.BL;
+using ZALROBEX.Screens.LogIn;
 
 namespace ZALROBEX.Screens.Home
 {

@@ -17,7 +17,7 @@ using ZALROBEX.Core.DM;
 using ZALROBEX.Core.Helper;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Screens.Home;
-using ZALROBEX.Core.Global;
+using ZALROBEX.Core;
 using ZALROBEX.Screens;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Screens.Shared;
@@ -121,7 +121,7 @@ namespace ZALROBEX.Screens.LogIn
                 RunOnUiThread(() =>
                 {
                     // Runs on the UI thread, so authentication blocks the UI while it runs.
-                    success = AuthManager.AuthenticateUser(this, userName, password, ref shiftTemplateData);
+                    success = AuthManager.AuthenticateUser(this, userName, password, out shiftTemplateData);
 
 
 

@@ -10,7 +10,7 @@ using ZALROBEX.Core.BL;
 using ZALROBEX.AL;
 using ZALROBEX.AL.Services;
 using ZALROBEX.Screens.Home;
-using ZALROBEX.AL.DispatchChat;
+using ZALROBEX.Screens.LogIn;
 using Android.Preferences;
 using Xamarin.Essentials;
 using static ZALROBEX.Core.Global;
@@ -59,7 +59,7 @@ namespace ZALROBEX.Screens.Logout
                     // finishes while this screen is open.
                     this.isLoggingOut = true;
                     LogManager.AddDeviceLog(this, "Logout");
-                    StartSyncService(SYNC_ACTION.SYNC_PREPARELOGOUT);
+                    StartSyncService(ServiceMode.SyncLogoutInfo);
 
                     //Reset the logged in device token state.
                     AppState.DeviceToken = "";

@@ -13,12 +13,10 @@ using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DAL;
 using ZALROBEX.Core.SAL;
 using ZALROBEX.Core.Helper;
-using ZALROBEX.Core.Presenter;
 
 using ZALROBEX.Screens.Home;
 
 using ZALROBEX.Screens.Shared;
-using ZALROBEX.Classes;
 using ZALROBEX.Adapters;
 
 namespace ZALROBEX.Screens.Setup
@@ -76,7 +74,7 @@ namespace ZALROBEX.Screens.Setup
                     if (siteList.SelectedItemPosition == -1)
                         return;
 
-                    DataRow row = adapter[siteList.SelectedItemPosition];
+                    DataRowView row = adapter[siteList.SelectedItemPosition];
                     // The chosen site is stored before the login guard, so repeated taps during a
                     // login still update it.
                     SiteManager.UpdateSite(this, row);
@@ -166,7 +164,7 @@ namespace ZALROBEX.Screens.Setup
                 {
                     LogDebug("Get shift template");
 
-                    if (!authService.GetShiftTemplates(this, ref shiftTemplateData))
+                    if (!authService.GetShiftTemplates(this, out shiftTemplateData))
                         return false;
                 }
 
@@ -176,8 +174,8 @@ namespace ZALROBEX.Screens.Setup
                 // failure.
                 if (Global.g_InitialInfo.TVersion.Rows.Count == 0)
                 {
-                    Log.Error("No version information returned!");
-                    ShowWarning(Resource.String.E_GetInitialDataFailed);                    
+                    Android.Util.Log.Error("FSetup_Site", "No version information returned!");
+                    ShowWarning(Resources.GetString(Resource.String.E_GetInitialDataFailed));                    
 
                     return false;
                 }
