@@ -22,6 +22,14 @@ namespace BackOffice
 
         public int Port { get; private set; }
 
+        /// <summary>
+        /// What the server keeps.
+        /// </summary>
+        public Store Store
+        {
+            get { return store; }
+        }
+
         public string DataServiceUrl
         {
             get { return "http://127.0.0.1:" + Port + DataPath; }

@@ -22,7 +22,7 @@ namespace ZALROBEX.Tests
     /// </summary>
     public class ServerTests : IDisposable
     {
-        readonly Server server = new Server();
+        internal readonly Server server = new Server();
         readonly TestContext context = new TestContext();
         readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
 
@@ -48,7 +48,7 @@ namespace ZALROBEX.Tests
             try { Directory.Delete(folder, true); } catch { }
         }
 
-        bool SetUp(string password)
+        internal bool SetUp(string password)
         {
             return AdminManager.GetWebServiceUrl(context, server.AdminServiceUrl, "admin@sample.test", CUtils.EncryptTripleDES(password));
         }
