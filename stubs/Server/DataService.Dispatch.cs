@@ -18,7 +18,7 @@ namespace BackOffice
         /// <summary>
         /// What a device may change of an activity and of its request; column names as the app's.
         /// </summary>
-        private static readonly string[] ActivityColumns = {
+        private static readonly string[] DispatchActivityColumns = {
             "Activity_Actual_Starting_Time", "Activity_Actual_Complete_Time", "Time_Call_Received", "Activity_Status_ID",
             "Latitude", "Longitude", "AssociatedLayerID", "OnOffSite", "Request_Description" };
         private static readonly string[] RequestColumns = { "LocationSectionID", "DynamicForm_Type_ID", "REQUEST_DATE_TIME" };
@@ -112,7 +112,7 @@ namespace BackOffice
                 object requestId = store.Scalar("SELECT Request_ID FROM DSP_Activity WHERE Activity_ID = ?", activityId);
 
                 // -999: the device holds no status change for it, so the status stays.
-                Set("DSP_Activity", "Activity_ID", activityId, row, ActivityColumns.Where(c => c != "Activity_Status_ID" || row[c].ToString() != "-999"));
+                Set("DSP_Activity", "Activity_ID", activityId, row, DispatchActivityColumns.Where(c => c != "Activity_Status_ID" || row[c].ToString() != "-999"));
                 if (request != null)
                     Set("DSP_Request", "Request_ID", requestId, request, RequestColumns);
 
