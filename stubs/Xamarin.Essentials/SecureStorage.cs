@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.Essentials' SecureStorage (the phone's key store): the values are kept in
-// SecureStorage.xml under the app's data folder, named by the ZALROBEX_DATA environment variable
-// or, when that is not set, the program's base folder.
+// SecureStorage.xml in the app's data folder (the Android stand-in's Platform.DataDirectory).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,10 +17,7 @@ namespace Xamarin.Essentials
         {
             get
             {
-                string folder = Environment.GetEnvironmentVariable("ZALROBEX_DATA");
-                if (string.IsNullOrEmpty(folder))
-                    folder = AppDomain.CurrentDomain.BaseDirectory;
-                return Path.Combine(folder, "SecureStorage.xml");
+                return Path.Combine(Android.App.Platform.DataDirectory, "SecureStorage.xml");
             }
         }
 

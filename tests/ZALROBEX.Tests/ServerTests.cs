@@ -36,6 +36,7 @@ namespace ZALROBEX.Tests
 
             Directory.CreateDirectory(folder);
             Global.UserDataPath = folder;
+            Android.App.Platform.DataDirectory = folder;
             Global.UserDatabaseFile = Path.Combine(folder, Constants.UserDatabaseName);
             Global.SystemDatabaseFile = Path.Combine(folder, Constants.SystemDatabaseName);
             Global.AppState = new AppState();
