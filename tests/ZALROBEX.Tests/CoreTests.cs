@@ -133,7 +133,7 @@ namespace ZALROBEX.Tests
     /// <summary>
     /// Records what the core shows and logs.
     /// </summary>
-    class TestContext : IContext
+    public class TestContext : IContext
     {
         public readonly List<int> Warnings = new List<int>();
         public readonly List<string> Errors = new List<string>();

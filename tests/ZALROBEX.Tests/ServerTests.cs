@@ -17,16 +17,16 @@ using ZALROBEX.Core.SAL;
 namespace ZALROBEX.Tests
 {
     /// <summary>
-    /// Set-up, log-in and site choice through the core's own managers against the back office's
-    /// stand-in, started here on a free port with the sample data.
+    /// The back office's stand-in, started on a free port with the sample data, and a fresh data
+    /// folder for the core, set up the way the app sets its paths.
     /// </summary>
-    public class ServerTests : IDisposable
+    public abstract class ServerTestBase : IDisposable
     {
-        readonly Server server = new Server();
-        readonly TestContext context = new TestContext();
-        readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
+        protected readonly Server server = new Server();
+        protected readonly TestContext context = new TestContext();
+        protected readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
 
-        public ServerTests()
+        protected ServerTestBase()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -36,6 +36,9 @@ namespace ZALROBEX.Tests
 
             Directory.CreateDirectory(folder);
             Global.UserDataPath = folder;
+            Global.UserDatabaseFile = Path.Combine(folder, Constants.UserDatabaseName);
+            Global.SystemDatabaseFile = Path.Combine(folder, Constants.SystemDatabaseName);
+            Global.PostOrderPath = Path.Combine(folder, "PostOrder");
             Global.AppState = new AppState();
             Global.AppState.ZalroBexVersion = "12.7.246.0";
             Global.g_InitialInfo = null;
@@ -48,10 +51,38 @@ namespace ZALROBEX.Tests
             try { Directory.Delete(folder, true); } catch { }
         }
 
-        bool SetUp(string password)
+        protected bool SetUp(string password)
         {
             return AdminManager.GetWebServiceUrl(context, server.AdminServiceUrl, "admin@sample.test", CUtils.EncryptTripleDES(password));
         }
+
+        /// <summary>
+        /// Logs in and chooses the site as FLogin and FSetup_Site do. The sign-in stops at the
+        /// licence check, which the stand-in refuses; the state it has built by then (user, server
+        /// version, password, initial info of the site) is what the jobs behind it use.
+        /// </summary>
+        protected void LogIn(string userName, string password, string siteName)
+        {
+            DataSet shiftTemplates;
+            SetUp("admin123");
+            CPManager.ScopeLocationUpdated = false;
+            EntityManager.EntityDataUpdated = false;
+            AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates);
+            foreach (DataRowView site in SiteManager.GetSites(context))
+            {
+                if (site["Name"].ToString() == siteName)
+                    SiteManager.UpdateSite(context, site);
+            }
+            AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates);
+            context.Errors.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Set-up, log-in and site choice through the core's own managers.
+    /// </summary>
+    public class ServerTests : ServerTestBase
+    {
 
         [Fact]
         public void AdminAccountGetsTheDataServiceSettings()

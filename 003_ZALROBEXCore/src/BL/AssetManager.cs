@@ -265,7 +265,7 @@ namespace ZALROBEX.Core.BL
                                 }
                                 fileName = ms + "---" + fileName;
                                 assetService.UploadAMImg(context, fileName, memo, imageData,
-                                    taskId, sectorId, guidId, 14, imageId, editState, false);
+                                    newTaskId, sectorId, guidId, 14, imageId, editState, false);
                                 if (System.IO.File.Exists(image))
                                 {
                                     System.IO.File.Delete(image);
