@@ -43,10 +43,21 @@ namespace BackOffice
         /// The active user whose name and password these are, or null. A password argument is in
         /// the TripleDES form (CUtils) that the app sends to servers older than the SOAP header;
         /// an empty one means the AuthHeader carries the password, in the AesCrypto form.
+        /// RosterService sends the password argument as the app keeps it, which for servers that
+        /// take the header is the AesCrypto form too.
         /// </summary>
         private DataRow FindUser(string userName, string password)
         {
             string plain = null;
+            string stored = null;
+            try
+            {
+                if (!string.IsNullOrEmpty(password))
+                    stored = AesCrypto.Decrypt(password);
+            }
+            catch (Exception)
+            {
+            }
             try
             {
                 if (!string.IsNullOrEmpty(password))
@@ -58,9 +69,9 @@ namespace BackOffice
             {
                 // A password that does not decode matches no one.
             }
-            if (string.IsNullOrEmpty(userName) || plain == null)
+            if (string.IsNullOrEmpty(userName) || (plain == null && stored == null))
                 return null;
-            DataTable users = store.Select("User", "SELECT * FROM Users WHERE UserName = ? COLLATE NOCASE AND Password = ? AND Active = 1", userName, plain);
+            DataTable users = store.Select("User", "SELECT * FROM Users WHERE UserName = ? COLLATE NOCASE AND Password IN (?, ?) AND Active = 1", userName, plain, stored);
             return users.Rows.Count == 0 ? null : users.Rows[0];
         }
 

@@ -1,0 +1,58 @@
+using System.Data;
+using System.Linq;
+using Xunit;
+using ZALROBEX.Core;
+using ZALROBEX.Core.DM;
+using ZALROBEX.Core.SAL;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// Roster on and off through RosterService, as FRoster_OnOrOff calls it, at North Warehouse,
+    /// where officer3 is on duty as Bravo 1.
+    /// </summary>
+    public class RosterTests : ServerTestBase
+    {
+        readonly RosterService service;
+
+        public RosterTests()
+        {
+            LogIn("officer1", "pass1", "North Warehouse");
+            DeviceInfo.DeviceID = "device-11";
+            service = new RosterService(new ServiceProvider());
+        }
+
+        [Fact]
+        public void OfficerRostersOnWithACallSignOfTheListAndOff()
+        {
+            Assert.True(service.IsRosterOn(context));
+            Assert.Equal(11, System.Convert.ToInt32(service.GetDefaultCallsignInfo(context, -1, -1)[0]["CallSignId"]));
+            DataView callSigns = service.GetCallSigns(context, 2, 1, "No callsign");
+            Assert.Equal(new[] { "No callsign", "Alpha 2" }, callSigns.Cast<DataRowView>().Select(r => r["CallSignName"].ToString()));
+
+            Assert.True(service.RosterOn(context, 1, "North", 12, "Alpha 2", 2, ""));
+            Assert.False(service.IsRosterOn(context));
+            DataView info = service.GetRosterInfo(context);
+            Assert.Equal("North Warehouse", info[0]["SiteName"]);
+            Assert.Equal("Alpha 2", info[0]["CallsignName"]);
+            Assert.Equal("Night", info[0]["ShiftName"]);
+
+            Assert.True(service.RosterOff(context));
+            Assert.True(service.IsRosterOn(context));
+            Assert.Empty(context.Errors);
+        }
+
+        [Fact]
+        public void RosterOnRefusesMissingFieldsATakenCallSignAndASecondRoster()
+        {
+            Assert.False(service.RosterOn(context, 1, "North", -1, "", 1, "Callsign"));
+            Assert.False(service.RosterOn(context, 2, "South", 21, "Bravo 1", 1, ""));
+            Assert.Contains(CoreRes.String.RSTUnavailableCallsign, context.Warnings);
+            Assert.True(service.IsRosterOn(context));
+
+            Assert.True(service.RosterOn(context, 1, "North", 11, "Alpha 1", 1, ""));
+            Assert.False(service.RosterOn(context, 1, "North", 12, "Alpha 2", 2, ""));
+            Assert.Contains(CoreRes.String.RSTAlreadyRoster, context.Warnings);
+        }
+    }
+}
