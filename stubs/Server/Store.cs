@@ -16,8 +16,14 @@ namespace BackOffice
     {
         private readonly SqliteConnection connection;
 
+        /// <summary>
+        /// The data folder, which also holds the files the services hand out.
+        /// </summary>
+        public string DataDir { get; private set; }
+
         public Store(string dataDir)
         {
+            DataDir = dataDir;
             connection = new SqliteConnection("Data Source=:memory:");
             connection.Open();
             // Later files may add tables and rows to earlier ones, so they run in name order.
