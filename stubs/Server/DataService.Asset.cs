@@ -52,16 +52,16 @@ namespace BackOffice
                 store.Execute("DELETE FROM Asset WHERE AssetID = ?", assetId);
                 store.Execute("DELETE FROM AssetText WHERE AssetID = ?", assetId);
                 store.Execute("DELETE FROM AssetOption WHERE AssetID = ?", assetId);
-                Insert("Asset", row, "AssetID", assetId, "AssetEntityID", entityId,
+                KeepRow("Asset", row, "AssetID", assetId, "AssetEntityID", entityId,
                     "EntityOriginID", old.Rows.Count > 0 ? old.Rows[0]["EntityOriginID"] : entityId,
                     "Group_ID", old.Rows.Count > 0 ? old.Rows[0]["Group_ID"] : siteId);
                 assetOfEntity[Convert.ToInt64(row["AssetEntityID"])] = assetId;
                 retAsset.Rows.Add(oldId, assetId, entityId, row["PP_Guid"]);
             }
             foreach (DataRow row in Rows(data, "Dt_Text_Asset"))
-                Insert("AssetText", row, "AssetID", assetOfEntity[Convert.ToInt64(row["For_Asset"])]);
+                KeepRow("AssetText", row, "AssetID", assetOfEntity[Convert.ToInt64(row["For_Asset"])]);
             foreach (DataRow row in Rows(data, "Dt_Option_Asset"))
-                Insert("AssetOption", row, "AssetID", assetOfEntity[Convert.ToInt64(row["For_Asset"])]);
+                KeepRow("AssetOption", row, "AssetID", assetOfEntity[Convert.ToInt64(row["For_Asset"])]);
 
             foreach (DataRow row in Rows(data, "Dt_Task"))
             {
@@ -70,7 +70,7 @@ namespace BackOffice
                 long taskId = old.Rows.Count > 0 ? oldId : Convert.ToInt64(store.Scalar("SELECT IFNULL(MAX(TSK_ID), 0) + 1 FROM Task"));
                 foreach (string table in new[] { "Task", "TaskText", "TaskOption", "TaskAsset" })
                     store.Execute("DELETE FROM " + table + " WHERE TSK_ID = ?", taskId);
-                Insert("Task", row, "TSK_ID", taskId, "For_Group", old.Rows.Count > 0 ? old.Rows[0]["For_Group"] : siteId);
+                KeepRow("Task", row, "TSK_ID", taskId, "For_Group", old.Rows.Count > 0 ? old.Rows[0]["For_Group"] : siteId);
                 // A task made on the device from a scan has no status or assignment date yet.
                 store.Execute("UPDATE Task SET CreateDate = IFNULL(CreateDate, ?), Assign_Date = IFNULL(Assign_Date, IFNULL(CreateDate, ?)), " +
                     "Status = IFNULL(Status, ?) WHERE TSK_ID = ?", DateTime.Now, DateTime.Now, TaskCreated, taskId);
@@ -78,9 +78,9 @@ namespace BackOffice
                 retTask.Rows.Add(oldId, taskId);
             }
             foreach (DataRow row in Rows(data, "Dt_Text_Task"))
-                Insert("TaskText", row, "TSK_ID", taskIds[Convert.ToInt64(row["For_Task"])]);
+                KeepRow("TaskText", row, "TSK_ID", taskIds[Convert.ToInt64(row["For_Task"])]);
             foreach (DataRow row in Rows(data, "Dt_Option_Task"))
-                Insert("TaskOption", row, "TSK_ID", taskIds[Convert.ToInt64(row["For_Task"])]);
+                KeepRow("TaskOption", row, "TSK_ID", taskIds[Convert.ToInt64(row["For_Task"])]);
             foreach (DataRow row in Rows(data, "Dt_Task_Entity"))
             {
                 // The task's asset is one sent with it, or one the server knows by either entity id.
@@ -88,7 +88,7 @@ namespace BackOffice
                 object assetId = assetOfEntity.ContainsKey(entityId) ? assetOfEntity[entityId]
                     : store.Scalar("SELECT AssetID FROM Asset WHERE AssetEntityID = ? OR EntityOriginID = ?", entityId, row["EntityOriginId"]);
                 if (assetId != null)
-                    Insert("TaskAsset", row, "TSK_ID", taskIds[Convert.ToInt64(row["TSK_ID"])], "AssetID", assetId);
+                    KeepRow("TaskAsset", row, "TSK_ID", taskIds[Convert.ToInt64(row["TSK_ID"])], "AssetID", assetId);
             }
 
             DataSet ds = new DataSet();
@@ -135,7 +135,7 @@ namespace BackOffice
             List<long> assets = Ids(store.Select("Asset", "SELECT a.AssetID FROM Asset a WHERE a.Group_ID = ? AND (" + TagOf("a") + ") = ?",
                 siteId, AssetTagItem, barcode));
             List<long> tasks = Ids(store.Select("Task", "SELECT t.TSK_ID FROM Task t WHERE IFNULL(t.Status, 0) < ? AND t.TSK_ID IN " +
-                "(SELECT TSK_ID FROM TaskAsset WHERE AssetID IN (" + Marks(assets.Count) + "))", new object[] { TaskCompleted }.Concat(assets.Cast<object>()).ToArray()));
+                "(SELECT TSK_ID FROM TaskAsset WHERE AssetID IN " + Marks(assets.Count) + ")", new object[] { TaskCompleted }.Concat(assets.Cast<object>()).ToArray()));
             return AMRecords(assets, tasks, docCat, true);
         }
 
@@ -240,7 +240,7 @@ namespace BackOffice
                 assetIds = Ids(store.Select("Asset", "SELECT a.AssetID FROM Asset a WHERE a.Group_ID = ? AND (? = '' OR EXISTS " +
                     "(SELECT 1 FROM AssetText x WHERE x.AssetID = a.AssetID AND x.For_Text LIKE ?))", siteId, search ?? "", like));
                 args.AddRange(assetIds.Cast<object>());
-                taskIds = Ids(store.Select("Task", tasks + " AND t.TSK_ID IN (SELECT TSK_ID FROM TaskAsset WHERE AssetID IN (" + Marks(assetIds.Count) + "))", args.ToArray()));
+                taskIds = Ids(store.Select("Task", tasks + " AND t.TSK_ID IN (SELECT TSK_ID FROM TaskAsset WHERE AssetID IN " + Marks(assetIds.Count) + ")", args.ToArray()));
             }
             else
             {
@@ -248,7 +248,7 @@ namespace BackOffice
                 taskIds = Ids(store.Select("Task", tasks + " AND (? = '' OR t.Case_Number LIKE ? OR t.Title LIKE ? OR t.Narrative LIKE ? " +
                     "OR EXISTS (SELECT 1 FROM TaskText x WHERE x.TSK_ID = t.TSK_ID AND x.For_Text LIKE ?) " +
                     "OR EXISTS (SELECT 1 FROM TaskAsset k JOIN AssetText x ON x.AssetID = k.AssetID WHERE k.TSK_ID = t.TSK_ID AND x.For_Text LIKE ?))", args.ToArray()));
-                assetIds = Ids(store.Select("Asset", "SELECT DISTINCT AssetID FROM TaskAsset WHERE TSK_ID IN (" + Marks(taskIds.Count) + ")", taskIds.Cast<object>().ToArray()));
+                assetIds = Ids(store.Select("Asset", "SELECT DISTINCT AssetID FROM TaskAsset WHERE TSK_ID IN " + Marks(taskIds.Count), taskIds.Cast<object>().ToArray()));
             }
             return AMRecords(assetIds, taskIds, docCat, detail);
         }
@@ -262,8 +262,8 @@ namespace BackOffice
         {
             object[] assets = assetIds.Cast<object>().ToArray();
             object[] tasks = taskIds.Cast<object>().ToArray();
-            string inAssets = "(" + Marks(assets.Length) + ")";
-            string inTasks = "(" + Marks(tasks.Length) + ")";
+            string inAssets = Marks(assets.Length);
+            string inTasks = Marks(tasks.Length);
             List<DataTable> assetTables = new List<DataTable>
             {
                 store.Select("Dt_Asset", "SELECT a.AssetID AS AssetId, a.AssetEntityID AS AssetEntityId, a.For_Sctn, a.EntityDateTime, a.EntityEditorID AS EntityEditorId, " +
@@ -311,11 +311,6 @@ namespace BackOffice
                 "WHERE g.AssetID = " + alias + ".AssetID AND n.Name = ? ORDER BY g.Add_Num LIMIT 1";
         }
 
-        private static string Marks(int count)
-        {
-            return string.Join(", ", Enumerable.Repeat("?", count));
-        }
-
         private static List<long> Ids(DataTable table)
         {
             return table.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r[0])).ToList();
@@ -326,31 +321,6 @@ namespace BackOffice
             if (data == null || data.Tables[table] == null)
                 return new DataRow[0];
             return data.Tables[table].Rows.Cast<DataRow>();
-        }
-
-        /// <summary>
-        /// Adds a row to a store table: the given column/value pairs, and for its other columns
-        /// the uploaded row's values of the same name (letter case aside).
-        /// </summary>
-        private void Insert(string table, DataRow row, params object[] namesAndValues)
-        {
-            List<string> columns = new List<string>();
-            List<object> values = new List<object>();
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-            {
-                columns.Add((string)namesAndValues[i]);
-                values.Add(namesAndValues[i + 1]);
-            }
-            foreach (DataRow column in store.Select("Columns", "PRAGMA table_info(" + table + ")").Rows)
-            {
-                string name = column["name"].ToString();
-                if (!columns.Contains(name, StringComparer.OrdinalIgnoreCase) && row.Table.Columns.Contains(name))
-                {
-                    columns.Add(name);
-                    values.Add(row[name]);
-                }
-            }
-            store.Execute("INSERT INTO " + table + " (" + string.Join(", ", columns) + ") VALUES (" + Marks(columns.Count) + ")", values.ToArray());
         }
     }
 }

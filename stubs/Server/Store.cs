@@ -17,7 +17,7 @@ namespace BackOffice
         private readonly SqliteConnection connection;
 
         /// <summary>
-        /// The data folder, which also holds the files the services hand out.
+        /// The data folder: besides the *.sql files it holds the files some calls hand out.
         /// </summary>
         public string DataDir { get; private set; }
 

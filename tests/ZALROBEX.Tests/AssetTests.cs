@@ -18,7 +18,7 @@ namespace ZALROBEX.Tests
     {
         public AssetTests()
         {
-            LogIn("officer1", "pass1", "Harbour Gate");
+            LogIn("officer1", "pass1", 1);
         }
 
         static DataRow[] Rows(DataSet ds, string table)

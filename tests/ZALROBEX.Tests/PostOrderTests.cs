@@ -15,7 +15,9 @@ namespace ZALROBEX.Tests
         [Fact]
         public void RefreshUnzipsTheSitesPagesAndKeepsTheOfficersLevel()
         {
-            LogIn("officer1", "pass1", "Harbour Gate");
+            LogIn("officer1", "pass1", 1);
+            // The post order info of a site chosen before is dropped with the site choice (SiteManager.UpdateSite).
+            POData.DeleteInfo(context);
             using (ServiceProvider sp = new ServiceProvider())
             {
                 POManager.UpdatePostOrder(context, sp);

@@ -17,7 +17,7 @@ namespace ZALROBEX.Tests
 
         public RosterTests()
         {
-            LogIn("officer1", "pass1", "North Warehouse");
+            LogIn("officer1", "pass1", 2);
             DeviceInfo.DeviceID = "device-11";
             service = new RosterService(new ServiceProvider());
         }

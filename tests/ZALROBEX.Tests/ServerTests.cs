@@ -17,14 +17,14 @@ using ZALROBEX.Core.SAL;
 namespace ZALROBEX.Tests
 {
     /// <summary>
-    /// The back office's stand-in, started on a free port with the sample data, and a fresh data
-    /// folder for the core, set up the way the app sets its paths.
+    /// Starts the back office's stand-in on a free port with the sample data, for the core's
+    /// own managers on a fresh data folder.
     /// </summary>
     public abstract class ServerTestBase : IDisposable
     {
-        protected readonly Server server = new Server();
-        protected readonly TestContext context = new TestContext();
-        protected readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
+        internal readonly Server server = new Server();
+        internal readonly TestContext context = new TestContext();
+        internal readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-tests-" + Guid.NewGuid().ToString("N"));
 
         protected ServerTestBase()
         {
@@ -51,39 +51,34 @@ namespace ZALROBEX.Tests
             try { Directory.Delete(folder, true); } catch { }
         }
 
-        protected bool SetUp(string password)
+        internal bool SetUp(string password)
         {
             return AdminManager.GetWebServiceUrl(context, server.AdminServiceUrl, "admin@sample.test", CUtils.EncryptTripleDES(password));
         }
 
         /// <summary>
-        /// Logs in and chooses the site as FLogin and FSetup_Site do. The sign-in stops at the
-        /// licence check, which the stand-in refuses; the state it has built by then (user, server
-        /// version, password, initial info of the site) is what the jobs behind it use.
+        /// Signs in to the site and leaves the state a licensed log-in leaves: the licence check
+        /// refuses, so the log-in's last step (the login id) is taken here.
         /// </summary>
-        protected void LogIn(string userName, string password, string siteName)
+        internal void LogIn(string userName, string password, int siteId)
         {
             DataSet shiftTemplates;
             SetUp("admin123");
             CPManager.ScopeLocationUpdated = false;
             EntityManager.EntityDataUpdated = false;
-            AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates);
-            foreach (DataRowView site in SiteManager.GetSites(context))
-            {
-                if (site["Name"].ToString() == siteName)
-                    SiteManager.UpdateSite(context, site);
-            }
-            AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates);
+            Global.AppState.SiteId = siteId;
+            Assert.False(AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates));
+            Global.AppState.LoginId = Global.g_InitialInfo.TVersion.Rows[0]["LoginID"].ToString();
             context.Errors.Clear();
         }
     }
 
     /// <summary>
-    /// Set-up, log-in and site choice through the core's own managers.
+    /// Set-up, log-in and site choice through the core's own managers against the back office's
+    /// stand-in.
     /// </summary>
     public class ServerTests : ServerTestBase
     {
-
         [Fact]
         public void AdminAccountGetsTheDataServiceSettings()
         {
