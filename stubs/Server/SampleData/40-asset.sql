@@ -5,7 +5,8 @@ INSERT INTO Settings VALUES (1, 'LimitAssetNumber', '3');
 INSERT INTO Settings VALUES (NULL, 'MaxAssetNumber', '5');
 INSERT INTO Settings VALUES (NULL, 'MaxTaskNumber', '5');
 
--- Asset forms, laid out as the app's form database keeps them: each asset type is one section.
+-- Asset and task forms and their lookups, laid out as the app's form database (the system database
+-- GetIRDBFile hands over) keeps them. Each asset type is one section.
 CREATE TABLE ADy_Sctn (Type TEXT, Sctn_ID INTEGER, Name TEXT);
 INSERT INTO ADy_Sctn VALUES ('Asset', 1201, 'Pump');
 INSERT INTO ADy_Sctn VALUES ('Asset', 1202, 'Generator');
@@ -33,6 +34,8 @@ INSERT INTO ADy_Item VALUES (0, 1202, 4, 1, 12024, 1, 'Date of Decommission');
 INSERT INTO ADy_Item VALUES (0, 1202, 5, 1, 12025, 1, 'Decommissioned By');
 INSERT INTO ADy_Item VALUES (0, 1202, 6, 1, 12026, 1, 'Reason of Decommission');
 
+CREATE TABLE ADy_Selected_Element (For_Item INTEGER, For_Option INTEGER, Show_Item INTEGER);
+
 -- Task forms: task types with one "Work" section.
 CREATE TABLE TDy_Type (Cat INTEGER, Name TEXT, Sort_Order INTEGER, Type_ID INTEGER, [DESC] TEXT, CoordRequired BIT);
 INSERT INTO TDy_Type VALUES (14, 'Maintenance - New Installation', 1, 1401, '', 0);
@@ -51,7 +54,11 @@ INSERT INTO TDy_Element VALUES (0, 1, 'Text Box');
 CREATE TABLE TDy_Item (Attribute NUMERIC, For_Sctn INTEGER, Sort_Order INTEGER, Initial_Load BIT, Item_ID INTEGER, For_Element INTEGER, Name TEXT);
 INSERT INTO TDy_Item VALUES (0, 1451, 1, 1, 14511, 1, 'Work Done');
 
--- Lookups of the task's general page.
+CREATE TABLE TDy_Access (IR_Typ_ID INTEGER, Sctn_ID INTEGER, Item_ID INTEGER, Option_ID INTEGER, Access_Type INTEGER);
+CREATE TABLE TDy_Option (For_Element INTEGER, Name TEXT, Option_ID INTEGER, Sort_Order INTEGER);
+CREATE TABLE TDy_Selected_Element (For_Item INTEGER, For_Option INTEGER, Show_Item INTEGER);
+
+-- Lookups of the task's general page; a due date is due after the SLA rule's hours (-1 matches any value).
 CREATE TABLE Asset_Severity (ID INTEGER, Name TEXT, ColorID INTEGER);
 INSERT INTO Asset_Severity VALUES (1, 'Low', 1);
 INSERT INTO Asset_Severity VALUES (2, 'High', 2);
@@ -63,6 +70,20 @@ INSERT INTO Asset_MaintenanceGroup VALUES (2, 'Electrical');
 CREATE TABLE Asset_Assignees (ID INTEGER, First_Name TEXT, Last_Name TEXT, TimeZoneId INTEGER, Name TEXT);
 INSERT INTO Asset_Assignees VALUES (11, 'Olive', 'Officer', 0, 'Olive Officer');
 INSERT INTO Asset_Assignees VALUES (12, 'Oscar', 'Guard', 0, 'Oscar Guard');
+
+CREATE TABLE Asset_Timezone (ID INTEGER, Name TEXT);
+INSERT INTO Asset_Timezone VALUES (0, 'UTC');
+
+CREATE TABLE Asset_Location (LocationId INTEGER, Address TEXT, City TEXT, County TEXT, Province TEXT, PostalCode TEXT, Country TEXT,
+    Latitude NUMERIC, Longitude NUMERIC);
+CREATE TABLE Asset_Sites (SiteID INTEGER, SiteCode TEXT, SiteName TEXT, Division TEXT, SiteFunction TEXT, ManagedArea TEXT, ManagedBy TEXT,
+    SiteType INT, TimeZoneId INTEGER, VSOC_SiteID INTEGER, LocationId INT);
+INSERT INTO Asset_Sites VALUES (1, 'HG', 'Harbour Gate', 'Port', 'Gate', 'East', 'Sample Security', 1, 0, 1, NULL);
+INSERT INTO Asset_Sites VALUES (2, 'NW', 'North Warehouse', 'Logistics', 'Warehouse', 'North', 'Sample Security', 1, 0, 2, NULL);
+
+CREATE TABLE Asset_SLARules (RuleID INTEGER, SiteType INTEGER, Severity INTEGER, Hours INTEGER, Active BIT, AssetType INTEGER);
+INSERT INTO Asset_SLARules VALUES (1, -1, 2, 24, 1, -1);
+INSERT INTO Asset_SLARules VALUES (2, -1, -1, 72, 1, -1);
 
 -- Assets: AssetEntityID is the current version of the record, EntityOriginID its first one.
 CREATE TABLE Asset (AssetID INTEGER, AssetEntityID INTEGER, EntityOriginID INTEGER, For_Sctn INTEGER, Group_ID INTEGER,
