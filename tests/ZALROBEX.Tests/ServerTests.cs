@@ -39,6 +39,7 @@ namespace ZALROBEX.Tests
             Android.App.Platform.DataDirectory = folder;
             Global.UserDatabaseFile = Path.Combine(folder, Constants.UserDatabaseName);
             Global.SystemDatabaseFile = Path.Combine(folder, Constants.SystemDatabaseName);
+            Global.PostOrderPath = Path.Combine(folder, "PostOrder");
             Global.AppState = new AppState();
             Global.AppState.ZalroBexVersion = "12.7.246.0";
             Global.g_InitialInfo = null;
@@ -64,6 +65,8 @@ namespace ZALROBEX.Tests
         {
             DataSet shiftTemplates;
             SetUp("admin123");
+            CPManager.ScopeLocationUpdated = false;
+            EntityManager.EntityDataUpdated = false;
             Global.AppState.SiteId = siteId;
             Assert.False(AuthManager.AuthenticateUser(context, userName, password, out shiftTemplates));
             Global.AppState.LoginId = Global.g_InitialInfo.TVersion.Rows[0]["LoginID"].ToString();
