@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// The program as the phone starts it: the device host loads the app and opens its first screen.
+    /// </summary>
+    public class StartTests : IDisposable
+    {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "zalrobex-device-" + Guid.NewGuid().ToString("N"));
+
+        [Fact]
+        public void FirstStartOnAnEmptyDataFolderShowsSetUp()
+        {
+            Device.Host host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
+            string screen = host.Start();
+            Assert.StartsWith("== FSetup ", screen);
+            Assert.Contains("nextButton: <Next>", screen);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(folder, true); } catch { }
+        }
+    }
+}
