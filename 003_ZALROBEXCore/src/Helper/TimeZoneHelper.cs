@@ -9,11 +9,6 @@ namespace ZALROBEX.Core.Helper
             return Global.GetClientTimeFromServerTime(dt, timeZoneOffset);
         }
 
-        public static DateTime GetServerTimeFromClientTime(DateTime dt, int timeZoneOffset)
-        {
-            return Global.GetServerTimeFromClientTime(dt, timeZoneOffset);
-        }
-
         /// <summary>
         /// Turns a clock time into the form route checkpoint times are stored in: the time since
         /// the post started, laid on the post date. A post starting 08:30 gives 00:15 on the post
