@@ -1,0 +1,30 @@
+using Device;
+using ZALROBEX.Core;
+using ZALROBEX.Core.BL;
+using ZALROBEX.Core.DAL;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// The phone on the back office's stand-in. The licence check refuses every site log-in, so a
+    /// job behind it begins from the state a licensed log-in leaves, prepared here.
+    /// </summary>
+    public abstract class DeviceTestBase : ServerTestBase
+    {
+        internal Host host;
+
+        /// <summary>
+        /// Signs in as the log-in screen does, takes the log-in's last steps (App.Load) and opens home.
+        /// </summary>
+        internal string OpenHome(string userName = "officer1", string password = "pass1", int siteId = 1)
+        {
+            LogIn(userName, password, siteId);
+            Global.g_Activity = new ActivityDataSet(context);
+            Global.g_ActivityList = null;
+            Global.g_Dispatch = new DispatchDataSet();
+            AppStateManager.SaveAppState(context);
+            host = new Host(typeof(ZALROBEX.Screens.Home.FHome).Assembly, folder);
+            return host.Start(typeof(ZALROBEX.Screens.Home.FHome));
+        }
+    }
+}
