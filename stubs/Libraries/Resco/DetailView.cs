@@ -83,30 +83,19 @@ namespace Resco.Controls.DetailView
                 if (i > 0 && IsGroupStart(i))
                     text.AppendLine();
                 if (Items[i].Visible)
-                    text.AppendLine().Append(Items[i].DescribeForHost(i));
+                    text.AppendLine().Append(Items[i].DescribeForHost());
             }
             return text.ToString();
         }
 
         /// <summary>
-        /// The visible item with this name, or else (for an item with no name) this label, or at this place ("#index").
+        /// The visible item with this name, or else (for an item with no name) this label.
         /// </summary>
         private DetailItem Find(string name)
         {
-            return Matches(name).FirstOrDefault();
-        }
-
-        /// <summary>
-        /// The items Find may mean, in order: a label row and the field labelled the same both match.
-        /// </summary>
-        private System.Collections.Generic.IEnumerable<DetailItem> Matches(string name)
-        {
-            int index;
-            if (name.StartsWith("#") && int.TryParse(name.Substring(1), out index))
-                return Items.Where((i, at) => at == index && i.Visible);
             var visible = Items.Where(i => i.Visible).ToList();
-            return visible.Where(i => i.Name == name).Concat(
-                visible.Where(i => string.IsNullOrEmpty(i.Name) && string.Equals((i.Label ?? "").Trim(), name, StringComparison.OrdinalIgnoreCase)));
+            return visible.FirstOrDefault(i => i.Name == name)
+                ?? visible.FirstOrDefault(i => string.IsNullOrEmpty(i.Name) && string.Equals((i.Label ?? "").Trim(), name, StringComparison.OrdinalIgnoreCase));
         }
 
         public override bool HostHas(string name)
@@ -125,12 +114,14 @@ namespace Resco.Controls.DetailView
 
         public override bool HostType(string name, string text)
         {
-            return Matches(name).Any(item => item.IsEnabled && item.Type(text));
+            DetailItem item = Find(name);
+            return item != null && item.IsEnabled && item.Type(text);
         }
 
         public override bool HostPick(string name, int index)
         {
-            return Matches(name).Any(item => item.IsEnabled && item.Pick(index));
+            DetailItem item = Find(name);
+            return item != null && item.IsEnabled && item.Pick(index);
         }
     }
 
