@@ -91,9 +91,12 @@ namespace BackOffice
             return 42241;
         }
 
+        /// <summary>
+        /// The version is asked before the user is checked (IsUserValid tells a wrong account), so
+        /// it is given to any caller.
+        /// </summary>
         public string GetAssemblyVersion(string userName, string password)
         {
-            User(userName, password);
             return Version;
         }
 
