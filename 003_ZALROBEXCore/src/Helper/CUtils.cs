@@ -29,15 +29,26 @@ namespace ZALROBEX.Core.Helper
             }
         }
 
+        /// <summary>
+        /// Text that is not in this form (e.g. a password stored in the AesCrypto form, read after
+        /// set-up has cleared the server version) gives "": the log-in screen reads it unguarded.
+        /// </summary>
         public static string DecryptTripleDES(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return text;
-            using (TripleDES des = Create())
-            using (ICryptoTransform decryptor = des.CreateDecryptor())
+            try
             {
-                byte[] data = Convert.FromBase64String(text);
-                return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 0, data.Length));
+                using (TripleDES des = Create())
+                using (ICryptoTransform decryptor = des.CreateDecryptor())
+                {
+                    byte[] data = Convert.FromBase64String(text);
+                    return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 0, data.Length));
+                }
+            }
+            catch (Exception ex) when (ex is CryptographicException || ex is FormatException)
+            {
+                return "";
             }
         }
 
