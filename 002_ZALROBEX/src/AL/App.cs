@@ -20,11 +20,16 @@ namespace ZALROBEX.AL
     public static class App
     {
         /// <summary>
-        /// Runs in every screen's OnCreate; the work is done once per process, on the first
-        /// screen.
+        /// Runs in every screen's OnCreate; past the device's description, the work is done once
+        /// per process, on the first screen.
         /// </summary>
         public static void Init(Activity activity)
         {
+            // The phone's description, sent with the log-in and the logs and shown on About.
+            DeviceInfo.DeviceID = Android.OS.Build.Serial;
+            DeviceInfo.SerialNumber = Android.OS.Build.Serial;
+            DeviceInfo.DeviceModel = Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model;
+            DeviceInfo.OS = "Android " + Android.OS.Build.VERSION.Release;
             if (Global.AppState != null)
                 return;
 
