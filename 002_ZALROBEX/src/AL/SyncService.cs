@@ -36,6 +36,9 @@ namespace ZALROBEX.AL
                 try
                 {
                     SyncManager.SyncData(new ServiceContext(this), mode);
+                    // The log-out's sync (FLogout) then tells the server that this device logged out.
+                    if ((mode & ServiceMode.SyncLogoutInfo) != 0)
+                        LogManager.UpdataLogoutInfo(new ServiceContext(this));
                 }
                 finally
                 {
