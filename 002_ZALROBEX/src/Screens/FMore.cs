@@ -44,7 +44,9 @@ namespace ZALROBEX.Screens
                 switch (adapter.GetValue(e.Position))
                 {
                     case "Logout":
-                        var intent = new Intent(this, typeof(FLogout));
+                        // FLogout is a fragment of home: home opens on its entry.
+                        var intent = new Intent(this, typeof(Home.FHome));
+                        intent.PutExtra("NavItem", (int)Home.MainMenuItem.Logout);
                         StartActivity(intent);
                         break;
                     case "About":

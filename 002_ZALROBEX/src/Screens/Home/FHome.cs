@@ -78,6 +78,10 @@ namespace ZALROBEX.Screens.Home
 			
 			navAdapter.SetDropDownViewResource (Resource.Layout.NavigationActionBarDropDownItem);
 			ActionBar.SetListNavigationCallbacks(navAdapter, this);
+			// FMore opens home on one of its entries.
+			for (int i = 0; i < navAdapter.Count; i++)
+				if (navAdapter.GetItem(i).Id == Intent.GetIntExtra("NavItem", -1))
+					ActionBar.SetSelectedNavigationItem(i);
 
             // The channel must exist before any notification is posted with CHANNEL_ID on API 26
             // and above, so it is created ahead of push registration.
