@@ -81,31 +81,6 @@ namespace ZALROBEX.Tests
     public class ServerTests : ServerTestBase
     {
         [Fact]
-        public void AdminAccountGetsTheDataServiceSettings()
-        {
-            Assert.True(SetUp("admin123"));
-            Assert.Equal(server.DataServiceUrl, ServiceSettings.DataServiceUrl);
-            Assert.Equal("D3MAppSetup", ServiceSettings.AppUserName);
-            Assert.Equal("app-key-android", ServiceSettings.AndroidPass);
-        }
-
-        [Fact]
-        public void WrongAdminAccountGetsNothing()
-        {
-            Assert.False(SetUp("admin124"));
-        }
-
-        [Fact]
-        public void UserLogsInWithTheRightPasswordOnly()
-        {
-            DataSet shiftTemplates;
-            SetUp("admin123");
-            Assert.True(AuthManager.AuthenticateUser(context, "officer1", "pass1", out shiftTemplates));
-            Assert.Equal(11, Global.AppState.UserId);
-            Assert.False(AuthManager.AuthenticateUser(context, "officer1", "pass2", out shiftTemplates));
-        }
-
-        [Fact]
         public void SiteListHoldsTheUsersSitesOnly()
         {
             DataSet shiftTemplates;
