@@ -14,6 +14,8 @@ namespace ZALROBEX.Tests
         [Fact]
         public void FirstStartOnAnEmptyDataFolderShowsSetUp()
         {
+            // A new process: App.Init reads the app's state from this data folder.
+            ZALROBEX.Core.Global.AppState = null;
             Device.Host host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
             string screen = host.Start();
             Assert.StartsWith("== FSetup ", screen);
