@@ -144,9 +144,15 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void HomeMenuFollowsTheSiteSettings()
+        public void HomeMenuFollowsTheSiteSettingsAndEachEntryOpens()
         {
-            Assert.Contains("nav: {*0=Roster, 1=Guard Tour, 2=Incident Reports, 3=Dispatch", OpenHome(siteId: 2));
+            Assert.Contains("nav: {*0=Roster, 1=Guard Tour, 2=Incident Reports, 3=Dispatch, 4=Asset, 5=Post Orders, 6=Entity Search, 7=Checkpoints, 8=About, 9=Help, 10=Log Out}", OpenHome(siteId: 2));
+            for (int i = 1; i <= 10; i++)
+            {
+                string screen = host.Send("pick nav " + i);
+                Assert.DoesNotContain("crash:", screen);
+                Assert.Contains("*" + i + "=", screen);
+            }
         }
 
         [Fact]
@@ -197,6 +203,7 @@ namespace ZALROBEX.Tests
         public void LogOutTellsTheServerAndReturnsToLogIn()
         {
             OpenHome();
+            // As after the sync that brings the IR configuration: the log-out's sync is then whole.
             Global.AppState.NeedInitIR = false;
             host.Send("pick nav 9");
             string screen = host.Send("tap action_logout");
