@@ -89,6 +89,16 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void UnreachableDataServiceIsRefusedAtTheLastStep()
+        {
+            SetUpAs("admin@sample.test", "admin123");
+            host.Send("type urlText http://127.0.0.1:1/Mws/ws.asmx");
+            string screen = host.Send("tap nextButton");
+            Assert.StartsWith("== FSetup_Step3", screen);
+            Assert.Contains("Cannot connect to the web service.", screen);
+        }
+
+        [Fact]
         public void LogInListsTheUsersSitesAndTheLicenceCheckRefusesTheChoice()
         {
             string sites = LogInAs("officer1", "pass1");
