@@ -40,6 +40,9 @@ namespace ZALROBEX.AL
                     ServiceContext context = new ServiceContext(this);
                     if (SyncManager.SyncData(context, mode) && Global.AppState.NeedInitIR)
                         Global.AppState.NeedInitIR = !IRManager.SyncInfo(context);
+                    // The log-out's sync (FLogout) then tells the server that this device logged out.
+                    if ((mode & ServiceMode.SyncLogoutInfo) != 0)
+                        LogManager.UpdataLogoutInfo(context);
                 }
                 finally
                 {

@@ -167,7 +167,11 @@ namespace ZALROBEX.Screens.LogIn
                     if (success)
                     {
                         if (Global.AppState.SiteId < 0 || ServerSettings.SiteChooseAtNextLogon)
+                        {
+                            // Saved so that a restart before the site is chosen goes on with the site step (FSplash).
+                            AppStateManager.SaveAppState(this);
                             StartActivity(typeof(Screens.Setup.FSetup_Site));
+                        }
                         else
                         {
 
