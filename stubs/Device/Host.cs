@@ -162,7 +162,14 @@ namespace Device
             Dialog dialog = Platform.Dialogs.LastOrDefault();
             if (dialog != null) { return dialog.View == null ? Enumerable.Empty<View>() : Visible(dialog.View); }
             Activity a = Platform.Current;
-            return a == null ? Enumerable.Empty<View>() : Visible(a.Window.DecorView);
+            return a == null ? Enumerable.Empty<View>() : Visible(a.Window.DecorView).Concat(Custom(a));
+        }
+
+        /// <summary>The action bar's own view (a save button, a title button), when the activity shows one.</summary>
+        static IEnumerable<View> Custom(Activity a)
+        {
+            ActionBar bar = a.ActionBar;
+            return bar.IsShowing && bar.DisplayShowCustom && bar.CustomView != null ? Visible(bar.CustomView) : Enumerable.Empty<View>();
         }
 
         static IEnumerable<View> Visible(View view)
@@ -307,6 +314,7 @@ namespace Device
                     {
                         sb.AppendLine("menu: " + string.Join(" | ", options.Select(i => "[" + i.HostName + "]" + (i.HostName == i.TitleFormatted ? "" : " " + i.TitleFormatted) + (i.IsEnabled ? "" : " (disabled)"))));
                     }
+                    if (bar.DisplayShowCustom && bar.CustomView != null) { Describe(bar.CustomView, sb, 0); }
                 }
                 Describe(activity.Window.DecorView, sb, 0);
             }
