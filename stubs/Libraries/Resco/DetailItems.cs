@@ -149,14 +149,15 @@ namespace Resco.Controls.DetailView
 
         /// <summary>
         /// One line for the host's screen: name, label, and the value when the row has room for one.
+        /// A value row with neither name nor label is named by its place in the view, "#index".
         /// </summary>
-        internal string DescribeForHost()
+        internal string DescribeForHost(int index)
         {
             string line = string.IsNullOrEmpty(Name) ? "" : Name + "  ";
             if (LabelPosition != ItemLabelPosition.None && !string.IsNullOrEmpty(Label))
                 line += Label + " ";
             if (GetActivePartBounds().Width > 0)
-                line += Shown();
+                line += (line.Length == 0 ? "#" + index + "  " : "") + Shown();
             return line.TrimEnd() + (IsEnabled ? "" : " (disabled)");
         }
 
