@@ -73,15 +73,40 @@ namespace Android.Webkit
             return null;
         }
 
-        /// <summary>The host's "tap NAME URL"-less tap follows nothing; the host sees the address and, for local pages, their text.</summary>
+        string Page()
+        {
+            if (data != null || Url == null || !Url.StartsWith("file://")) { return data; }
+            string path = new Uri(Url).LocalPath;
+            return File.Exists(path) ? File.ReadAllText(path) : "(page not found)";
+        }
+
+        /// <summary>A link of the page is tapped by its address ("tap Level1.html"); the client may take it, else the view goes there.</summary>
+        public override bool HostHas(string name) { return base.HostHas(name) || Link(name) != null; }
+
+        public override bool HostTap(string name)
+        {
+            string link = Link(name);
+            if (link == null) { return base.HostTap(name); }
+            string url = new Uri(new Uri(Url), link).ToString();
+            if (client == null || !client.ShouldOverrideUrlLoading(this, url)) { LoadUrl(url); }
+            return true;
+        }
+
+        string Link(string name)
+        {
+            string page = Page();
+            if (page == null || Url == null) { return null; }
+            foreach (Match m in Regex.Matches(page, "<a\\s[^>]*href\\s*=\\s*[\"']([^\"']+)[\"']", RegexOptions.IgnoreCase))
+            {
+                if (m.Groups[1].Value == name) { return name; }
+            }
+            return null;
+        }
+
+        /// <summary>The host sees the address and, for local pages, their text.</summary>
         public override string DescribeForHost()
         {
-            string text = data;
-            if (text == null && Url != null && Url.StartsWith("file://"))
-            {
-                string path = new Uri(Url).LocalPath;
-                text = File.Exists(path) ? File.ReadAllText(path) : "(page not found)";
-            }
+            string text = Page();
             if (text != null)
             {
                 text = Regex.Replace(Regex.Replace(text, "<(script|style)[^>]*>.*?</\\1>|<[^>]*>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase), "\\s+", " ").Trim();
