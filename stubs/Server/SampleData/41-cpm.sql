@@ -8,3 +8,7 @@ INSERT INTO ScopeLocation VALUES (2, 1, 1, 'Building', 12, 'Warehouse', -1, -1);
 INSERT INTO ScopeLocation VALUES (3, 1, 2, 'Floor', 21, 'Ground floor', 1, 11);
 INSERT INTO ScopeLocation VALUES (4, 1, 2, 'Floor', 22, 'First floor', 1, 11);
 INSERT INTO ScopeLocation VALUES (5, 2, 3, 'Yard', 31, 'North yard', -1, -1);
+
+-- The checkpoint screen lists the checklist types by the name their sections carry.
+ALTER TABLE CL_Section ADD COLUMN TypeName TEXT;
+UPDATE CL_Section SET TypeName = 'Door checklist' WHERE IR_Typ_ID = 1;
