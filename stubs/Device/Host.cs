@@ -119,7 +119,12 @@ namespace Device
                 case "quit": Quit = true; return "";
                 case "back": Platform.Back(); return "";
                 case "wait": Settle(TimeSpan.FromSeconds(words.Length > 1 ? Num(words[1]) : 5)); return "";
-                case "tap": Need(words, 2, "tap NAME [N]"); return Tap(words[1], words.Length > 2 ? Number(2) : 0);
+                case "tap":
+                    // A name may hold spaces ("tap Roster On"); a number after it is the index.
+                    Need(words, 2, "tap NAME [N]");
+                    double n;
+                    bool counted = words.Length > 2 && double.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out n);
+                    return Tap(string.Join(" ", words.Skip(1).Take(words.Length - (counted ? 2 : 1))), counted ? Number(words.Length - 1) : 0);
                 case "hold": Need(words, 2, "hold NAME [N]"); return Hold(words[1], words.Length > 2 ? Number(2) : 0);
                 case "type": Need(words, 2, "type NAME TEXT"); return Type(words[1], Rest(2));
                 case "pick": Need(words, 3, "pick NAME N"); return Pick(words[1], Number(2));
