@@ -84,7 +84,7 @@ namespace ZALROBEX.Core
 		public const int AlreadyRoster = CoreRes.String.RSTAlreadyRoster;
 		public const int RepeatedRoster = CoreRes.String.RSTRepeatedRoster;
 		public const int UnableCallsignActivate = CoreRes.String.RSTFailWithCallsign;
-		public const int AlreadyRollCall_RosterOFF = CoreRes.String.RSTOffFail;
+		public const string AlreadyRollCall_RosterOFF = "{0}{1} cannot roster off: callsign {2} still has open cases: {3}";
 		public const int RosterStatusNotFound = CoreRes.String.RSTGetInformationFail;
 	}
 }
