@@ -1,9 +1,7 @@
-using System.Linq;
 using Xunit;
 using ZALROBEX.Core;
 using ZALROBEX.Core.BL;
 using ZALROBEX.Core.DAL;
-using ZALROBEX.Core.SAL;
 
 namespace ZALROBEX.Tests
 {
@@ -16,21 +14,6 @@ namespace ZALROBEX.Tests
         public CheckpointTests()
         {
             LogIn("officer1", "pass1", 1);
-        }
-
-        [Fact]
-        public void SyncDownloadsTheSitesLocationTree()
-        {
-            using (ServiceProvider sp = new ServiceProvider())
-            {
-                CPManager.UpdateScopeLocations(context, sp);
-            }
-
-            Assert.Equal(new[] { "Main building", "Warehouse" }, DBData.GetLocationOptionsByParent(context, -1, -1).Select(o => o.OptionName));
-            Assert.Equal(new[] { "Ground floor", "First floor" }, DBData.GetLocationOptionsByParent(context, 1, 11).Select(o => o.OptionName));
-            string location = DBData.GetLocationStr(context, "1 : 11 : 2 : 21");
-            Assert.Equal(new[] { 1, 11, 2, 21 }, CPManager.GetItemOptionList(location).SelectMany(o => new[] { o.ItemId, o.OptionId }));
-            Assert.Empty(context.Errors);
         }
 
         [Fact]

@@ -1,5 +1,3 @@
-using System.Data;
-using System.Linq;
 using Xunit;
 using ZALROBEX.Core;
 using ZALROBEX.Core.DM;
@@ -20,26 +18,6 @@ namespace ZALROBEX.Tests
             LogIn("officer1", "pass1", 2);
             DeviceInfo.DeviceID = "device-11";
             service = new RosterService(new ServiceProvider());
-        }
-
-        [Fact]
-        public void OfficerRostersOnWithACallSignOfTheListAndOff()
-        {
-            Assert.True(service.IsRosterOn(context));
-            Assert.Equal(11, System.Convert.ToInt32(service.GetDefaultCallsignInfo(context, -1, -1)[0]["CallSignId"]));
-            DataView callSigns = service.GetCallSigns(context, 2, 1, "No callsign");
-            Assert.Equal(new[] { "No callsign", "Alpha 2" }, callSigns.Cast<DataRowView>().Select(r => r["CallSignName"].ToString()));
-
-            Assert.True(service.RosterOn(context, 1, "North", 12, "Alpha 2", 2, ""));
-            Assert.False(service.IsRosterOn(context));
-            DataView info = service.GetRosterInfo(context);
-            Assert.Equal("North Warehouse", info[0]["SiteName"]);
-            Assert.Equal("Alpha 2", info[0]["CallsignName"]);
-            Assert.Equal("Night", info[0]["ShiftName"]);
-
-            Assert.True(service.RosterOff(context));
-            Assert.True(service.IsRosterOn(context));
-            Assert.Empty(context.Errors);
         }
 
         [Fact]

@@ -1,0 +1,63 @@
+using Xunit;
+using ZALROBEX.Core;
+using ZALROBEX.Core.BL;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// The entity search (EntitySearchHome, EntitySearhIRs, EntityImageViewer) as officer1 works it at
+    /// Harbour Gate, where a search lists at most 3 entities.
+    /// </summary>
+    public class EntityScreenTests : DeviceTestBase
+    {
+        public EntityScreenTests()
+        {
+            OpenHome();
+            host.Send("pick nav 5");
+        }
+
+        [Fact]
+        public void SearchListsTheMatchesAndWarnsAtTheLimit()
+        {
+            string screen = host.Send("tap menu_advanceSearch");
+            Assert.Contains("resultlist: (3 rows)", screen);
+            Assert.Contains("toast: More than 3 results; only the first 3 are shown.", screen);
+
+            host.Send("tap menu_Back");
+            host.Send("type Make Transit");
+            screen = host.Send("tap menu_advanceSearch");
+            Assert.Contains("resultlist: (2 rows)\n  [0] \"GV-1001 Transit van\" | [ ] \n  [1] (image no_image) | \"GV-3003 Transit van\"", screen);
+            Assert.DoesNotContain("toast:", screen);
+        }
+
+        [Fact]
+        public void ResultOpensItsReportsAndItsPicture()
+        {
+            host.Send("type Plate GV-1001");
+            host.Send("tap menu_advanceSearch");
+            string screen = host.Send("pick resultlist 0");
+            Assert.StartsWith("== EntitySearhIRs", screen);
+            Assert.Contains("irlistview: (2 rows)\n  [0] \"Van at the gate after hours\"", screen);
+
+            host.Send("back");
+            Assert.StartsWith("== EntityImageViewer", host.Send("tap ivIconEntity 0"));
+        }
+
+        [Fact]
+        public void SelectedEntityStartsANewIR()
+        {
+            // The IR forms as the IR download leaves them (IRManager.SyncInfo).
+            Assert.True(IRManager.SyncInfo(context));
+            Global.AppState.NeedInitIR = false;
+
+            host.Send("type Plate GV-1001");
+            host.Send("tap menu_advanceSearch");
+            host.Send("tap cbEntity 0");
+            Assert.Contains("[0] Trespass", host.Send("tap menu_NewIR"));
+            Assert.StartsWith("== FIR \"New IR\"", host.Send("pick menu 0"));
+            string screen = "";
+            for (int i = 0; i < 5; i++) { screen = host.Send("tap rightButton"); }
+            Assert.Contains("NotesDetailNotesText: [\"GV-1001 Transit van\"]", screen);
+        }
+    }
+}
