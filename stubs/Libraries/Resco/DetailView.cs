@@ -83,19 +83,33 @@ namespace Resco.Controls.DetailView
                 if (i > 0 && IsGroupStart(i))
                     text.AppendLine();
                 if (Items[i].Visible)
-                    text.AppendLine().Append(Items[i].DescribeForHost());
+                    text.AppendLine().Append(Items[i].DescribeForHost(i));
             }
             return text.ToString();
         }
 
         /// <summary>
-        /// The visible item with this name, or else (for an item with no name) this label.
+        /// The visible item with this name, or else (for an item with no name) this label, or at this place ("#index").
         /// </summary>
         private DetailItem Find(string name)
         {
+            return Matches(name).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The items Find may mean, in order: a label row and the field labelled the same both match, and
+        /// a label row also names the field under it when that field has neither name nor label.
+        /// </summary>
+        private System.Collections.Generic.IEnumerable<DetailItem> Matches(string name)
+        {
+            int index;
+            if (name.StartsWith("#") && int.TryParse(name.Substring(1), out index))
+                return Items.Where((i, at) => at == index && i.Visible);
             var visible = Items.Where(i => i.Visible).ToList();
-            return visible.FirstOrDefault(i => i.Name == name)
-                ?? visible.FirstOrDefault(i => string.IsNullOrEmpty(i.Name) && string.Equals((i.Label ?? "").Trim(), name, StringComparison.OrdinalIgnoreCase));
+            var labelled = visible.Where(i => string.IsNullOrEmpty(i.Name) && string.Equals((i.Label ?? "").Trim(), name, StringComparison.OrdinalIgnoreCase)).ToList();
+            var under = labelled.Select(i => visible.IndexOf(i) + 1).Where(at => at < visible.Count).Select(at => visible[at])
+                .Where(i => string.IsNullOrEmpty(i.Name) && string.IsNullOrEmpty(i.Label));
+            return visible.Where(i => i.Name == name).Concat(labelled).Concat(under);
         }
 
         public override bool HostHas(string name)
@@ -112,27 +126,14 @@ namespace Resco.Controls.DetailView
             return true;
         }
 
-        /// <summary>
-        /// The item a heading row names: the one just below it when that has no name and no label.
-        /// </summary>
-        private DetailItem Below(DetailItem heading)
-        {
-            var visible = Items.Where(i => i.Visible).ToList();
-            int at = visible.IndexOf(heading) + 1;
-            DetailItem next = at > 0 && at < visible.Count ? visible[at] : null;
-            return next != null && next.IsEnabled && string.IsNullOrEmpty(next.Name) && string.IsNullOrEmpty(next.Label) ? next : null;
-        }
-
         public override bool HostType(string name, string text)
         {
-            DetailItem item = Find(name);
-            return item != null && item.IsEnabled && (item.Type(text) || (Below(item)?.Type(text) ?? false));
+            return Matches(name).Any(item => item.IsEnabled && item.Type(text));
         }
 
         public override bool HostPick(string name, int index)
         {
-            DetailItem item = Find(name);
-            return item != null && item.IsEnabled && (item.Pick(index) || (Below(item)?.Pick(index) ?? false));
+            return Matches(name).Any(item => item.IsEnabled && item.Pick(index));
         }
     }
 
