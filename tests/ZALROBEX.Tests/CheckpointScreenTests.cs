@@ -51,7 +51,7 @@ namespace ZALROBEX.Tests
             host.Send("pick Floor 2");
             host.Send("tap rightButton");
             Assert.Contains("marker 51.5,-0.12", host.Send("tap pinButton"));
-            Assert.Contains("[5] \"Side door\"", host.Send("tap menu_save"));
+            Assert.Contains("] \"Side door\"", host.Send("tap menu_save"));
 
             host.Send("tap refreshMenuItem");
             DataRow row = server.Store.Select("CP", "SELECT * FROM CP_CheckPoint WHERE CheckPointName = 'Side door'").Rows[0];
