@@ -22,8 +22,8 @@ namespace Android.App
         /// <summary>Feeds a barcode; false when nothing is scanning.</summary>
         public static bool ScanBarcode(string text) { return Raise(BarcodeScanned, h => h(text)); }
 
-        /// <summary>Feeds a beacon; false when nothing is ranging.</summary>
-        public static bool SeeBeacon(string uuid, string mac) { return Raise(BeaconSeen, h => h(uuid, mac)); }
+        /// <summary>Feeds a beacon to the iBeacon library's stand-in and to the beacon SDK that TortaDor binds; false when nothing is ranging.</summary>
+        public static bool SeeBeacon(string uuid, string mac) { return Java.Interop.JavaStandIn.FeedBeacon(uuid, mac) | Raise(BeaconSeen, h => h(uuid, mac)); }
 
         /// <summary>Feeds a push message; false when nothing receives pushes.</summary>
         public static bool Push(string text) { return Raise(PushReceived, h => h(text)); }

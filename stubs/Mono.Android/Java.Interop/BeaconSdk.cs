@@ -77,12 +77,13 @@ namespace Java.Interop
         /// <summary>
         /// The beacon is in range from now on (a new reading of the same MAC address replaces the old one).
         /// Each connected manager's ranging listener then gets, for each region it ranges, the beacons in
-        /// range whose proximity UUID is the region's (any, for a region with none).
+        /// range whose proximity UUID is the region's (any, for a region with none). False when no manager
+        /// was ranging.
         /// </summary>
-        public static void Feed(string uuid, string mac)
+        public static bool Feed(string uuid, string mac)
         {
             if (!JavaStandIn.BluetoothEnabled)
-                return;
+                return false;
             lock (inRange)
             {
                 inRange.RemoveAll(b => string.Equals(((Beacon)b.Value).Mac, mac, StringComparison.OrdinalIgnoreCase));
@@ -91,6 +92,7 @@ namespace Java.Interop
             JavaObject[] managers;
             lock (connected)
                 managers = connected.ToArray();
+            bool ranging = false;
             foreach (var o in managers)
             {
                 var m = (Manager)o.Value;
@@ -99,6 +101,7 @@ namespace Java.Interop
                     // A listener may stop ranging while handling an earlier region.
                     if (m.RangingListener == null || !m.Ranged.Contains(region))
                         continue;
+                    ranging = true;
                     var r = (Region)region.Value;
                     var found = new List<JavaObject>();
                     lock (inRange)
@@ -108,6 +111,7 @@ namespace Java.Interop
                     JavaVM.Call(m.RangingListener, "onBeaconsDiscovered.(Lcom/dravovia/sdk/Region;Ljava/util/List;)V", region, new JavaObject(JavaVM.Class("java/util/ArrayList"), found));
                 }
             }
+            return ranging;
         }
     }
 }

@@ -11,11 +11,11 @@ namespace Java.Interop
 
         /// <summary>
         /// A beacon is read (the device's "scan beacon UUID MAC"): one scan cycle of every beacon manager
-        /// that is ranging.
+        /// that is ranging. False when none is.
         /// </summary>
-        public static void FeedBeacon(string proximityUuid, string macAddress)
+        public static bool FeedBeacon(string proximityUuid, string macAddress)
         {
-            BeaconSdk.Feed(proximityUuid, macAddress);
+            return BeaconSdk.Feed(proximityUuid, macAddress);
         }
     }
 }
