@@ -36,6 +36,10 @@ namespace ZALROBEX.AL
                 try
                 {
                     SyncManager.SyncData(new ServiceContext(this), mode);
+                    // A sync with the SyncDeviceLog bit (the first one after log-in) also sends the
+                    // device log: its log-ins, syncs and push registration with the device token.
+                    if ((mode & ServiceMode.SyncDeviceLog) != 0)
+                        LogManager.UpdateDeviceLog(new ServiceContext(this));
                 }
                 finally
                 {
