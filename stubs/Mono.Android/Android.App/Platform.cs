@@ -282,10 +282,30 @@ namespace Android.App
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
                 if (type != null) { throw new ActivityNotFoundException("Unable to find explicit activity class " + type.FullName); }
+                if (intent.Action == Android.Bluetooth.BluetoothAdapter.ActionRequestEnable && caller != null)
+                {
+                    Looper.MainLooper.Post(() => AskToEnableBluetooth(caller, requestCode), 0);
+                    return;
+                }
                 OtherIntents.Add(intent);
                 return;
             }
             Looper.MainLooper.Post(() => DoLaunch(type, intent, caller, requestCode), 0);
+        }
+
+        /// <summary>The system's prompt to turn Bluetooth on: the caller is paused behind it and gets the answer as its result.</summary>
+        static void AskToEnableBluetooth(Activity caller, int requestCode)
+        {
+            caller.PerformPause();
+            EventHandler<DialogClickEventArgs> answer = (s, e) =>
+            {
+                bool allow = e.Which == (int)DialogButtonType.Positive;
+                if (allow) { Java.Interop.JavaStandIn.BluetoothEnabled = true; }
+                caller.pendingResults.Add(Tuple.Create(requestCode, allow ? Result.Ok : Result.Canceled, (Intent)null));
+                Looper.MainLooper.Post(() => { if (!caller.finished) { caller.PerformResume(); } }, 0);
+            };
+            new AlertDialog.Builder(caller).SetMessage("An app wants to turn on Bluetooth.")
+                .SetPositiveButton("Allow", answer).SetNegativeButton("Deny", answer).SetCancelable(false).Show();
         }
 
         static void DoLaunch(Type type, Intent intent, Activity caller, int requestCode)
