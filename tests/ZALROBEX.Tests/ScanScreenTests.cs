@@ -60,5 +60,23 @@ namespace ZALROBEX.Tests
             Assert.DoesNotContain("Gate van", menu);
             Assert.Contains(Visited, host.Send("pick menu 0"));
         }
+
+        [Fact]
+        public void WithBluetoothOffTheBeaconScreenAsksToTurnItOnThenFindsBeacons()
+        {
+            server.Store.Execute("UPDATE CP_CheckPoint SET CheckPointBarCode = 'AABBCCDDEE04' WHERE CheckPointID = 104");
+            StartRoam("ScanMode.Beacon", "2", "BeaconUUID", "B9407F30-F5F8-466E-AFF9-25556B57FE6D");
+            Java.Interop.JavaStandIn.BluetoothEnabled = false;
+            try
+            {
+                Assert.Contains("turn on Bluetooth", host.Send("tap Beacon"));
+                host.Send("tap Allow");
+                Assert.Contains("[0] Yard lights", host.Send("scan beacon B9407F30-F5F8-466E-AFF9-25556B57FE6D AA:BB:CC:DD:EE:04"));
+            }
+            finally
+            {
+                Java.Interop.JavaStandIn.BluetoothEnabled = true;
+            }
+        }
     }
 }
