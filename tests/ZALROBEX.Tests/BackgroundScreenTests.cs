@@ -20,16 +20,25 @@ namespace ZALROBEX.Tests
         {
             Settings("DspNotiEnabled", "true", "DspNotificationCount", "1", "DspTimerInterval", "1", "DspNotification_Icon", "true");
             OpenHome();
-            host.Send("pick nav 2");
-            host.Send("pick list 1");
-            Assert.Contains("[3] On Scene", host.Screen());
-            host.Send("pick menu 3");
-            host.Send("wait 2");
-            Assert.NotEqual(0L, server.Store.Scalar("SELECT count(*) FROM DSP_Status WHERE Activity_ID = 7001 AND Status_ID = 420"));
+            try
+            {
+                host.Send("pick nav 2");
+                host.Send("pick list 1");
+                Assert.Contains("[3] On Scene", host.Screen());
+                host.Send("pick menu 3");
+                host.Send("wait 2");
+                Assert.NotEqual(0L, server.Store.Scalar("SELECT count(*) FROM DSP_Status WHERE Activity_ID = 7001 AND Status_ID = 420"));
 
-            // The dispatcher changes a dispatch: the next poll tells the officer.
-            server.Store.Execute("UPDATE DSP_Activity SET Downloaded = 0 WHERE Activity_ID = 7003");
-            Assert.Contains("notification 1000: New dispatches: They will arrive soon.", host.Send("wait 2"));
+                // The dispatcher changes a dispatch: the next poll tells the officer.
+                server.Store.Execute("UPDATE DSP_Activity SET Downloaded = 0 WHERE Activity_ID = 7003");
+                Assert.Contains("notification 1000: New dispatches: They will arrive soon.", host.Send("wait 2"));
+            }
+            finally
+            {
+                // Closing home closes its event manager, whose timer would outlive the test.
+                host.Current.Finish();
+                host.Settle(TimeSpan.Zero);
+            }
         }
 
         [Fact]
