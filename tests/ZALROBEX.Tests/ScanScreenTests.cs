@@ -15,6 +15,8 @@ namespace ZALROBEX.Tests
         {
             for (int i = 0; i < settings.Length; i += 2)
                 server.Store.Execute("INSERT INTO Settings VALUES (NULL, ?, ?)", settings[i], settings[i + 1]);
+            // A new process: no visit is being edited (core-level tests leave one open).
+            ZALROBEX.Core.BL.GTManager.IsActivityEditting = false;
             OpenHome();
             return host.Send("pick Button 5");
         }
