@@ -40,6 +40,17 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void ExternalScannersResultComesBackWithTheConfiguredAction()
+        {
+            StartRoam("ScanMode.NFC", "2", "ScanCompletedString", "com.example.SCAN", "ScanIntentString", "data");
+            host.Send("tap Nfc");
+            // The app starts the scanner app of the configured action; that app answers with its own broadcast.
+            Assert.Contains(Android.App.Platform.OtherIntents, i => i.Action == "com.example.SCAN");
+            host.Current.SendOrderedBroadcast(new Android.Content.Intent("com.example.SCAN").PutExtra("data", "CP-104"), null);
+            Assert.Contains(Visited, host.Send("screen"));
+        }
+
+        [Fact]
         public void NfcTagOnAStartedRouteLogsTheVisit()
         {
             server.Store.Execute("UPDATE CP_CheckPoint SET CheckPointBarCode = NfcTagCode WHERE CheckPointID = 104");
