@@ -43,6 +43,10 @@ namespace ZALROBEX.AL
                     // The log-out's sync (FLogout) then tells the server that this device logged out.
                     if ((mode & ServiceMode.SyncLogoutInfo) != 0)
                         LogManager.UpdataLogoutInfo(context);
+                    // A sync with the SyncDeviceLog bit (the first one after log-in) also sends the
+                    // device log: its log-ins, syncs and push registration with the device token.
+                    if ((mode & ServiceMode.SyncDeviceLog) != 0)
+                        LogManager.UpdateDeviceLog(context);
                 }
                 finally
                 {
