@@ -105,10 +105,12 @@ namespace ZALROBEX.Core
 		DownloadedPending = SENT,
 		Pending			= Received,
 		// The names the dispatch screens use, after their menu labels (Accept = On Hold, In-Progress
-		// = On Scene, Complete = Clear); the two recall codes appear nowhere else.
+		// = On Scene, Complete = Clear); Open is a dispatch as sent, Notified one the device has
+		// acknowledged (Reset above), from which Accept and On Route move on. The two recall codes
+		// appear nowhere else.
 		New				= UN_ASSIGNED,
 		Open			= SENT,
-		Notified		= SENT,
+		Notified		= Received,
 		Acknowledged	= OnHold,
 		InProgress		= OnScene,
 		InProgressOtherOfficer = OnScene,
