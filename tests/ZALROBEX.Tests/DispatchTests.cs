@@ -68,7 +68,7 @@ namespace ZALROBEX.Tests
 
             Assert.Equal(new object[] { 450, 420 }, server.Store.Select("Status", "SELECT Status_ID FROM DSP_Status WHERE Activity_ID = 7001").Rows.Cast<DataRow>().Select(r => r[0]));
             Assert.True(Sync());
-            Assert.Equal("On_Scene", Status(7001));
+            Assert.Equal("On Scene", Status(7001));
         }
 
         [Fact]
@@ -110,7 +110,7 @@ namespace ZALROBEX.Tests
                 "FROM DSP_Activity a JOIN DSP_Request r ON r.Request_ID = a.Request_ID WHERE r.PP_Guid = ?", guid).Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "420", "11", "1", "20", "1" }, created.ItemArray.Skip(1));
             Assert.Equal(new byte[] { 7, 8, 9 }, server.Store.Scalar("SELECT Image FROM DSP_Image i JOIN DSP_Activity a ON a.Request_ID = i.Request_ID WHERE a.Activity_ID = ?", created["Activity_ID"]));
-            Assert.Equal("On_Scene", Status(Convert.ToInt32(created["Activity_ID"])));
+            Assert.Equal("On Scene", Status(Convert.ToInt32(created["Activity_ID"])));
             Assert.Empty(Global.g_Dispatch.TDispatch.Select("Activity_ID < 0"));
         }
     }

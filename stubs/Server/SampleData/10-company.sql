@@ -68,9 +68,9 @@ INSERT INTO DispatchType VALUES (1, 'Alarm');
 INSERT INTO DispatchType VALUES (2, 'Escort');
 
 CREATE TABLE DispatchStatus (Status_ID INT, Status_Name TEXT);
-INSERT INTO DispatchStatus VALUES (400, 'On-Route');
-INSERT INTO DispatchStatus VALUES (410, 'On-Hold');
-INSERT INTO DispatchStatus VALUES (420, 'On-Scene');
+INSERT INTO DispatchStatus VALUES (400, 'On Route');
+INSERT INTO DispatchStatus VALUES (410, 'On Hold');
+INSERT INTO DispatchStatus VALUES (420, 'On Scene');
 INSERT INTO DispatchStatus VALUES (430, 'Cleared');
 INSERT INTO DispatchStatus VALUES (440, 'Completed');
 INSERT INTO DispatchStatus VALUES (460, 'Sent');

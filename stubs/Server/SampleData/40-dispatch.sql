@@ -1,6 +1,11 @@
 -- Sample data of the back office's stand-in: dispatches sent to the officers of Harbour Gate, and the dispatch forms.
 
--- The statuses the app sets besides those of 10-company.sql (Pending/Received, end all).
+-- The event log and attachments of a dispatch (its narrative HTML) and photos of the officer's own.
+INSERT INTO Settings VALUES (NULL, 'DispatchNarrativeEnabled', '1');
+INSERT INTO Settings VALUES (NULL, 'CameraEnabled', '1');
+
+-- The statuses the app sets besides those of 10-company.sql (new self-dispatch, Pending/Received, end all).
+INSERT INTO DispatchStatus VALUES (401, 'New');
 INSERT INTO DispatchStatus VALUES (450, 'Received');
 INSERT INTO DispatchStatus VALUES (490, 'End All');
 
@@ -10,7 +15,8 @@ CREATE TABLE DSP_Request (Request_ID INTEGER PRIMARY KEY AUTOINCREMENT, Group_ID
     DynamicForm_Type_ID TEXT, Summary TEXT, LOCATION TEXT, REQUEST_NOTE TEXT, REQUEST_DATE_TIME TEXT,
     REQUEST_Narrative TEXT, REQUEST_DetailInfo TEXT, REQUEST_Attachments TEXT, PP_Guid TEXT, Dispatch_Cat TEXT);
 -- One officer sent to a request. Downloaded 0: the dispatcher sent or changed it since the
--- officer's device last downloaded it (Change_ID is the dispatcher's change number).
+-- officer's device last downloaded it (Change_ID is the dispatcher's change number). CreatedBy: the user
+-- who made it, the dispatcher (user 1, a back-office account) or the officer for a self-dispatch.
 CREATE TABLE DSP_Activity (Activity_ID INTEGER PRIMARY KEY AUTOINCREMENT, Activity_GuID TEXT, Request_ID INTEGER, User_ID INTEGER,
     Activity_Actual_Starting_Time TEXT, Activity_Actual_Complete_Time TEXT, Activity_Required_Starting_Time TEXT,
     Activity_Required_Complete_Time TEXT, Time_Call_Received TEXT, Activity_Status_ID TEXT, Change_ID INTEGER,
@@ -30,18 +36,18 @@ CREATE TABLE DSP_Image (Image_ID INTEGER PRIMARY KEY AUTOINCREMENT, Request_ID I
     Image BLOB, Upload_User TEXT, Upload_Time DATETIME);
 
 INSERT INTO DSP_Request VALUES (9001, 1, '20', '1', 'Alarm at the loading dock', 'Loading dock', 'Zone 4 door contact',
-    '2024-05-01 07:55:00', '<p>Door contact open since 07:50.</p>', 'Zone 4', '', NULL, '0');
+    '2024-05-01 07:55:00', '<p>Door contact open since 07:50.</p>', 'Zone 4', '<a href="files/9001/dock-camera.jpg">dock-camera.jpg</a>', NULL, '0');
 INSERT INTO DSP_Request VALUES (9002, 1, '20', '2', 'Escort to car park', 'Reception', '', '2024-05-01 08:10:00',
     '', '', '', NULL, '0');
 INSERT INTO DSP_Request VALUES (9003, 1, '20', '1', 'Alarm at the fence', 'Fence east', '', '2024-05-01 06:30:00',
     '', '', '', NULL, '0');
 INSERT INTO DSP_Activity VALUES (7001, NULL, 9001, 11, NULL, NULL, '2024-05-01 08:00:00', '2024-05-01 08:30:00',
-    '2024-05-01 07:55:00', '460', 1, '1000', '1000', '-1', NULL, NULL, 'Check the door and reset the alarm', 'EV-9001', 0);
+    '2024-05-01 07:55:00', '460', 1, '1000', '1000', '-1', NULL, '1', 'Check the door and reset the alarm', 'EV-9001', 0);
 INSERT INTO DSP_Activity VALUES (7002, NULL, 9002, 12, NULL, NULL, '2024-05-01 08:15:00', '2024-05-01 08:45:00',
-    '2024-05-01 08:10:00', '460', 1, '1000', '1000', '-1', NULL, NULL, 'Visitor waits at reception', 'EV-9002', 0);
+    '2024-05-01 08:10:00', '460', 1, '1000', '1000', '-1', NULL, '1', 'Visitor waits at reception', 'EV-9002', 0);
 -- Put on hold by the officer, to be resumed when the other one is completed.
 INSERT INTO DSP_Activity VALUES (7003, NULL, 9003, 11, '2024-05-01 06:40:00', NULL, '2024-05-01 06:35:00', '2024-05-01 07:00:00',
-    '2024-05-01 06:30:00', '481', 3, '1000', '1000', '-1', NULL, NULL, 'Fence alarm', 'EV-9003', 1);
+    '2024-05-01 06:30:00', '481', 3, '1000', '1000', '-1', NULL, '1', 'Fence alarm', 'EV-9003', 1);
 INSERT INTO DSP_Narrative VALUES ('<p>Caller: night shift lead</p>', '', 7001, '2024-05-01 07:56:00', NULL, NULL, 'Dana',
     'Dispatcher', 'UTC', '2024-05-01 07:56:00');
 INSERT INTO DSP_LocationText VALUES (1, 'Building B', '200', 9001, '20', '2001', '1');
