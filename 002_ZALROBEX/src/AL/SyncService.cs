@@ -35,6 +35,11 @@ namespace ZALROBEX.AL
             {
                 try
                 {
+                    // The first sync after a log-in (NeedInitIR) first takes the site's preferences and
+                    // form database (IR and dispatch types and sections).
+                    if (Global.AppState.NeedInitIR && IRManager.SyncInfo(new ServiceContext(this)))
+                        Global.AppState.NeedInitIR = false;
+
                     SyncManager.SyncData(new ServiceContext(this), mode);
                 }
                 finally
