@@ -56,7 +56,7 @@ namespace ZALROBEX.Screens.DSP
         // Activity_ID + m_DispatchGuID used to Service
         public int Activity_ID { get; set; }
         public long EventID { get; set; }
-        public bool HasActualTime { get; set; }
+        public bool HasActualTime { get { return ActualTimeVisible; } set { ActualTimeVisible = value; } }
         public bool IsNewActivity { get; set; }
         public bool LocationEnabled { get; set; }
         public string Notes { get; set; }
