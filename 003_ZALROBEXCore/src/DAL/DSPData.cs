@@ -1168,7 +1168,7 @@ namespace ZALROBEX.Core.DAL
         {
             foreach (DataRow d in Global.g_Dispatch.TDispatch.Select("Request_ID='" + eventid + "'"))
             {
-                d["OffSite"] = offsite;
+                d["OnOffSite"] = offsite;
             }
         }
 
