@@ -167,6 +167,9 @@ namespace BackOffice
                         pending.Add(change);
                     continue;
                 }
+                // The device sends a change again until its reply shows it (for some seconds): it is kept once.
+                if (store.Scalar("SELECT 1 FROM DSP_Status WHERE Activity_ID = ? AND Status_ID = ? AND ChangeTime = ?", activityId, change["StatusID"], change["ChangeTime"]) != null)
+                    continue;
                 store.Execute("UPDATE DSP_Activity SET Activity_Status_ID = ? WHERE Activity_ID = ?", change["StatusID"], activityId);
                 store.Execute("INSERT INTO DSP_Status VALUES (?, ?, ?, ?)", activityId, change["StatusID"], change["ChangeTime"], userId);
             }
