@@ -44,34 +44,6 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void SyncDownloadsTheUsersDispatchesOnly()
-        {
-            Assert.True(Sync());
-
-            DataView list = Global.g_Dispatch.DataGridTableView;
-            Assert.Equal(new[] { "7003", "7001" }, list.Cast<DataRowView>().Select(r => r["Activity_ID"].ToString()));
-            Assert.Equal("Sent", Status(7001));
-            Assert.Equal("Alarm", list[1]["Dispatch_Type"]);
-            Assert.Equal("EV-9001", list[1]["Event_GUID"]);
-            Assert.Contains("Caller: night shift lead", DspManager.GetNotes(7001, ""));
-            Assert.Empty(context.Errors);
-        }
-
-        [Fact]
-        public void StatusChangeReachesTheServerThroughUpdateASD()
-        {
-            Assert.True(Sync());
-            // As the home screen does after a sync: a dispatch downloaded as Sent is acknowledged as Received.
-            new EventManager().Reset();
-            EventManager.UpdateDispatchStatus(7001, enumOfficerActivityStatus.OnScene);
-            EventManager.UpdateEvent(context, false);
-
-            Assert.Equal(new object[] { 450, 420 }, server.Store.Select("Status", "SELECT Status_ID FROM DSP_Status WHERE Activity_ID = 7001").Rows.Cast<DataRow>().Select(r => r[0]));
-            Assert.True(Sync());
-            Assert.Equal("On Scene", Status(7001));
-        }
-
-        [Fact]
         public void CompletedDispatchIsSentByTheNextSyncAndResumesTheSuspendedOne()
         {
             Assert.True(Sync());

@@ -1,0 +1,127 @@
+using System.Data;
+using System.Linq;
+using Xunit;
+using ZALROBEX.Core;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// Dispatches as officer1 uses them on the phone, from home's Dispatch entry, on what the
+    /// dispatcher sent to Harbour Gate: 7001 (sent), 7003 (suspended) for officer1, 7002 for officer2.
+    /// </summary>
+    public class DispatchScreenTests : DeviceTestBase
+    {
+        public DispatchScreenTests()
+        {
+            // The status changes the phone holds are static: start without an earlier test's.
+            Global.g_Dispatch = null;
+            new ZALROBEX.Core.BL.EventManager().Reset();
+        }
+
+        string OpenDispatches()
+        {
+            OpenHome();
+            return host.Send("pick nav 2");
+        }
+
+        object[] ServerStatuses(object activityId)
+        {
+            return server.Store.Select("Status", "SELECT Status_ID FROM DSP_Status WHERE Activity_ID = ?", activityId).Rows.Cast<DataRow>().Select(r => r[0]).ToArray();
+        }
+
+        [Fact]
+        public void SyncShowsTheOfficersDispatches()
+        {
+            string list = OpenDispatches();
+            Assert.Contains("0 Suspend | 06:40 |  | A7003 | EV-9003 | Alarm", list);
+            // Sent by the dispatcher, received by the phone.
+            Assert.Contains("1 Received | 08:00 | 08:30 | A7001 | EV-9001 | Alarm", list);
+            Assert.DoesNotContain("A7002", list);
+        }
+
+        [Fact]
+        public void StatusActionsReachTheServerWithTheNextSync()
+        {
+            OpenDispatches();
+            Assert.Contains("[0] View\n  [1] On Route\n  [2] On Hold\n  [3] On Scene\n  [4] Clear", host.Send("pick list 1"));
+            Assert.Contains("1 On Route | 08:00", host.Send("pick menu 1"));
+            // The action of the status the dispatch has is not offered.
+            Assert.Contains("[0] View\n  [1] On Hold\n  [2] On Scene\n  [3] Clear", host.Send("pick list 1"));
+            Assert.Contains("1 On Hold | 08:00", host.Send("pick menu 1"));
+            host.Send("pick list 1");
+            Assert.Contains("1 On Scene | ", host.Send("pick menu 2"));
+            Assert.Contains("1 On Scene | ", host.Send("tap menu_refresh"));
+
+            Assert.Equal(new object[] { 450, 400, 410, 420 }, ServerStatuses(7001));
+            Assert.Equal("420", server.Store.Scalar("SELECT Activity_Status_ID FROM DSP_Activity WHERE Activity_ID = 7001"));
+        }
+
+        [Fact]
+        public void ClearAsksThenSyncsAndResumesTheSuspendedDispatch()
+        {
+            OpenDispatches();
+            host.Send("pick list 1");
+            Assert.Contains("Are you sure you really want to clear the dispatch?", host.Send("pick menu 4"));
+            Assert.Contains("1 Received | 08:00", host.Send("tap negative"));
+
+            host.Send("pick list 1");
+            host.Send("pick menu 4");
+            string list = host.Send("tap positive");
+            Assert.Contains("0 Resume | 06:40 |  | A7003", list);
+            Assert.Contains("Cleared | ", list);
+            Assert.Equal("430", server.Store.Scalar("SELECT Activity_Status_ID FROM DSP_Activity WHERE Activity_ID = 7001"));
+            Assert.Equal("482", server.Store.Scalar("SELECT Activity_Status_ID FROM DSP_Activity WHERE Activity_ID = 7003"));
+        }
+
+        [Fact]
+        public void ServersBeforeTheLicenceCheckVersionGetTheOldLabelsAndNoOnRoute()
+        {
+            OpenHome();
+            Global.AppState.ZALROBEXServerVersion = "7.0.9.0";
+            host.Send("pick nav 2");
+            Assert.Contains("[0] View\n  [1] Accept\n  [2] In-Progress\n  [3] Complete\n", host.Send("pick list 1") + "\n");
+            Assert.Contains("1 On Hold | 08:00", host.Send("pick menu 1"));
+        }
+
+        [Fact]
+        public void NewSelfDispatchIsSentByTheNextSync()
+        {
+            OpenDispatches();
+            Assert.Contains("dType  {*0=Alarm, 1=Escort}", host.Send("tap mi_New_Dispatch"));
+            host.Send("pick dType 1");
+            host.Send("type tDesc Visitor locked out at gate 2");
+            host.Send("tap sectionButton");
+            Assert.Contains("sectionButton: <Officer Log>", host.Send("pick menu 5"));
+            host.Send("type addEditText Let the visitor in");
+            Assert.Contains("Olive Officer", host.Send("tap actionButton"));
+            Assert.Contains("2 On Route | ", host.Send("tap menu_save"));
+            Assert.Contains("2 New | ", host.Send("tap menu_refresh"));
+
+            DataRow created = server.Store.Select("Activity", "SELECT a.Activity_ID, a.Activity_Status_ID, a.CreatedBy, a.Request_Description, r.DynamicForm_Type_ID, r.Dispatch_Cat " +
+                "FROM DSP_Activity a JOIN DSP_Request r ON r.Request_ID = a.Request_ID WHERE a.Activity_ID > 7003").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "401", "11", "Visitor locked out at gate 2", "2", "1" }, created.ItemArray.Skip(1));
+            Assert.Equal("Let the visitor in", server.Store.Scalar("SELECT Note FROM DSP_Narrative WHERE Owner_ID = ?", created["Activity_ID"]));
+        }
+
+        [Fact]
+        public void DispatchShowsItsSectionsAndTheOfficersNoteIsSent()
+        {
+            OpenDispatches();
+            host.Send("pick list 1");
+            string general = host.Send("pick menu 0");
+            Assert.Contains("dType  {*0=Alarm, 1=Escort} (disabled)", general);
+            Assert.Contains("tDesc  [\"Check the door and reset the alarm\"] (disabled)", general);
+            Assert.Contains("[\"Building B\"]", host.Send("tap rightButton"));
+            host.Send("tap sectionButton");
+            Assert.Contains("dispatchNarrativeMemo: (web data:text/html) Door contact open since 07:50.", host.Send("pick menu 4"));
+            Assert.Contains("webView: (web data:text/html) dock-camera.jpg", host.Send("tap rightButton"));
+            Assert.Contains("textView1: \"Caller: night shift lead\"", host.Send("tap rightButton"));
+            host.Send("type addEditText Door was open");
+            host.Send("tap actionButton");
+            host.Send("tap menu_save");
+            host.Send("tap menu_refresh");
+
+            Assert.Equal("Door was open", server.Store.Scalar("SELECT Note FROM DSP_Narrative WHERE Owner_ID = 7001 AND Note_GUID IS NOT NULL"));
+        }
+    }
+}
