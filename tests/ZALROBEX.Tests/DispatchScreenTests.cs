@@ -87,9 +87,13 @@ namespace ZALROBEX.Tests
         public void NewSelfDispatchIsSentByTheNextSync()
         {
             OpenDispatches();
+            host.Send("location 51.5 -0.12");
             Assert.Contains("dType  {*0=Alarm, 1=Escort}", host.Send("tap mi_New_Dispatch"));
             host.Send("pick dType 1");
             host.Send("type tDesc Visitor locked out at gate 2");
+            host.Send("tap sectionButton");
+            host.Send("pick menu 2");
+            Assert.Contains("marker 51.5,-0.12", host.Send("tap pinButton"));
             host.Send("tap sectionButton");
             Assert.Contains("sectionButton: <Officer Log>", host.Send("pick menu 5"));
             host.Send("type addEditText Let the visitor in");
@@ -97,9 +101,9 @@ namespace ZALROBEX.Tests
             Assert.Contains("2 On Route | ", host.Send("tap menu_save"));
             Assert.Contains("2 New | ", host.Send("tap menu_refresh"));
 
-            DataRow created = server.Store.Select("Activity", "SELECT a.Activity_ID, a.Activity_Status_ID, a.CreatedBy, a.Request_Description, r.DynamicForm_Type_ID, r.Dispatch_Cat " +
+            DataRow created = server.Store.Select("Activity", "SELECT a.Activity_ID, a.Activity_Status_ID, a.CreatedBy, a.Request_Description, a.Latitude, a.Longitude, r.DynamicForm_Type_ID, r.Dispatch_Cat " +
                 "FROM DSP_Activity a JOIN DSP_Request r ON r.Request_ID = a.Request_ID WHERE a.Activity_ID > 7003").Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "401", "11", "Visitor locked out at gate 2", "2", "1" }, created.ItemArray.Skip(1));
+            Assert.Equal(new object[] { "401", "11", "Visitor locked out at gate 2", "51.5", "-0.12", "2", "1" }, created.ItemArray.Skip(1));
             Assert.Equal("Let the visitor in", server.Store.Scalar("SELECT Note FROM DSP_Narrative WHERE Owner_ID = ?", created["Activity_ID"]));
         }
 
