@@ -12,7 +12,9 @@ namespace ZALROBEX.AL
 {
     /// <summary>
     /// Runs one sync off the UI thread with the "Mode" extra as the sync action (ServiceMode
-    /// bits), then sends the "SyncCompleted" broadcast. Global.g_onSync is set meanwhile.
+    /// bits), then sends the "SyncCompleted" broadcast. Global.g_onSync is set meanwhile. While
+    /// AppState.NeedInitIR is set, a connected sync also downloads the IR configuration, and
+    /// clears the flag once it is in.
     /// </summary>
     [Service(Exported = false)]
     public class SyncService : Service
@@ -35,12 +37,9 @@ namespace ZALROBEX.AL
             {
                 try
                 {
-                    // The first sync after a log-in (NeedInitIR) first takes the site's preferences and
-                    // form database (IR and dispatch types and sections).
-                    if (Global.AppState.NeedInitIR && IRManager.SyncInfo(new ServiceContext(this)))
-                        Global.AppState.NeedInitIR = false;
-
-                    SyncManager.SyncData(new ServiceContext(this), mode);
+                    ServiceContext context = new ServiceContext(this);
+                    if (SyncManager.SyncData(context, mode) && Global.AppState.NeedInitIR)
+                        Global.AppState.NeedInitIR = !IRManager.SyncInfo(context);
                 }
                 finally
                 {
