@@ -1,8 +1,7 @@
 -- Sample data of the back office's stand-in: dispatches sent to the officers of Harbour Gate, and the dispatch forms.
 
--- The event log and attachments of a dispatch (its narrative HTML) and photos of the officer's own.
+-- The event log and attachments of a dispatch (its narrative HTML).
 INSERT INTO Settings VALUES (NULL, 'DispatchNarrativeEnabled', '1');
-INSERT INTO Settings VALUES (NULL, 'CameraEnabled', '1');
 
 -- The statuses the app sets besides those of 10-company.sql (new self-dispatch, Pending/Received, end all).
 INSERT INTO DispatchStatus VALUES (401, 'New');
