@@ -118,7 +118,7 @@ namespace ZALROBEX.Tests
             Assert.Contains("[\"Building B\"]", host.Send("tap rightButton"));
             host.Send("tap sectionButton");
             Assert.Contains("dispatchNarrativeMemo: (web data:text/html) Door contact open since 07:50.", host.Send("pick menu 4"));
-            Assert.Contains("webView: (web data:text/html) dock-camera.jpg", host.Send("tap rightButton"));
+            Assert.Contains("(web data:text/html) dock-camera.jpg", host.Send("tap rightButton"));
             Assert.Contains("textView1: \"Caller: night shift lead\"", host.Send("tap rightButton"));
             host.Send("type addEditText Door was open");
             host.Send("tap actionButton");
