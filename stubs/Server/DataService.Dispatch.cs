@@ -170,7 +170,10 @@ namespace BackOffice
                 // The device sends a change again until its reply shows it (for some seconds): it is kept once.
                 if (store.Scalar("SELECT 1 FROM DSP_Status WHERE Activity_ID = ? AND Status_ID = ? AND ChangeTime = ?", activityId, change["StatusID"], change["ChangeTime"]) != null)
                     continue;
-                store.Execute("UPDATE DSP_Activity SET Activity_Status_ID = ? WHERE Activity_ID = ?", change["StatusID"], activityId);
+                // New (401) is the device's notice of a self-dispatch it made, sent at each save until the
+                // sync: the status its dispatch row brought (UpdateDP) stays.
+                store.Execute("UPDATE DSP_Activity SET Activity_Status_ID = ? WHERE Activity_ID = ? AND (? <> '401' OR Activity_Status_ID IS NULL)",
+                    change["StatusID"], activityId, change["StatusID"].ToString());
                 store.Execute("INSERT INTO DSP_Status VALUES (?, ?, ?, ?)", activityId, change["StatusID"], change["ChangeTime"], userId);
             }
 

@@ -3,8 +3,7 @@
 -- The event log and attachments of a dispatch (its narrative HTML).
 INSERT INTO Settings VALUES (NULL, 'DispatchNarrativeEnabled', '1');
 
--- The statuses the app sets besides those of 10-company.sql (new self-dispatch, Pending/Received, end all).
-INSERT INTO DispatchStatus VALUES (401, 'New');
+-- The statuses the app sets besides those of 10-company.sql (Pending/Received, end all).
 INSERT INTO DispatchStatus VALUES (450, 'Received');
 INSERT INTO DispatchStatus VALUES (490, 'End All');
 
