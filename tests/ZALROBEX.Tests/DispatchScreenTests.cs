@@ -99,12 +99,25 @@ namespace ZALROBEX.Tests
             host.Send("type addEditText Let the visitor in");
             Assert.Contains("Olive Officer", host.Send("tap actionButton"));
             Assert.Contains("2 On Route | ", host.Send("tap menu_save"));
-            Assert.Contains("2 New | ", host.Send("tap menu_refresh"));
+            Assert.Contains("2 On Route | ", host.Send("tap menu_refresh"));
 
             DataRow created = server.Store.Select("Activity", "SELECT a.Activity_ID, a.Activity_Status_ID, a.CreatedBy, a.Request_Description, a.Latitude, a.Longitude, r.DynamicForm_Type_ID, r.Dispatch_Cat " +
                 "FROM DSP_Activity a JOIN DSP_Request r ON r.Request_ID = a.Request_ID WHERE a.Activity_ID > 7003").Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "401", "11", "Visitor locked out at gate 2", "51.5", "-0.12", "2", "1" }, created.ItemArray.Skip(1));
+            Assert.Equal(new object[] { "400", "11", "Visitor locked out at gate 2", "51.5", "-0.12", "2", "1" }, created.ItemArray.Skip(1));
             Assert.Equal("Let the visitor in", server.Store.Scalar("SELECT Note FROM DSP_Narrative WHERE Owner_ID = ?", created["Activity_ID"]));
+            Assert.Equal(new object[] { 401 }, ServerStatuses(created["Activity_ID"]));
+        }
+
+        [Fact]
+        public void SelfDispatchCompletedOnThePhoneStaysCompletedAfterTheSync()
+        {
+            OpenDispatches();
+            host.Send("tap mi_New_Dispatch");
+            host.Send("pick dType 1");
+            host.Send("type dEndDate_A " + System.DateTime.Today.AddHours(23).AddMinutes(59).ToString("yyyy-MM-dd HH:mm"));
+            Assert.Contains("2 Completed | ", host.Send("tap menu_save"));
+            Assert.Contains("2 Completed | ", host.Send("tap menu_refresh"));
+            Assert.Equal("440", server.Store.Scalar("SELECT Activity_Status_ID FROM DSP_Activity WHERE Activity_ID > 7003"));
         }
 
         [Fact]
