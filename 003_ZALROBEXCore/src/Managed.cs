@@ -106,8 +106,8 @@ namespace ZALROBEX.Core
 		Pending			= Received,
 		// The names the dispatch screens use, after their menu labels (Accept = On Hold, In-Progress
 		// = On Scene, Complete = Clear); Open is a dispatch as sent, Notified one the device has
-		// acknowledged (Reset above), from which Accept and On Route move on. The two recall codes
-		// appear nowhere else.
+		// acknowledged (EventManager.Reset), from which Accept and On Route move on; New is the
+		// notice of a self-dispatch the device made. The two recall codes appear nowhere else.
 		New				= UN_ASSIGNED,
 		Open			= SENT,
 		Notified		= Received,
