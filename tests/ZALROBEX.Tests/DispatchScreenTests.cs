@@ -81,6 +81,9 @@ namespace ZALROBEX.Tests
             host.Send("pick nav 2");
             Assert.Contains("[0] View\n  [1] Accept\n  [2] In-Progress\n  [3] Complete\n", host.Send("pick list 1") + "\n");
             Assert.Contains("1 On Hold | 08:00", host.Send("pick menu 1"));
+            host.Send("pick list 1");
+            // The dispatch shows the times the dispatcher required.
+            Assert.Contains("dStartDate_R  [05/01/2024 08:00 AM] (disabled)", host.Send("pick menu 0"));
         }
 
         [Fact]
@@ -128,6 +131,7 @@ namespace ZALROBEX.Tests
             string general = host.Send("pick menu 0");
             Assert.Contains("dType  {*0=Alarm, 1=Escort} (disabled)", general);
             Assert.Contains("tDesc  [\"Check the door and reset the alarm\"] (disabled)", general);
+            Assert.DoesNotContain("dStartDate_R", general);
             Assert.Contains("[\"Building B\"]", host.Send("tap rightButton"));
             host.Send("tap sectionButton");
             Assert.Contains("dispatchNarrativeMemo: (web data:text/html) Door contact open since 07:50.", host.Send("pick menu 4"));
