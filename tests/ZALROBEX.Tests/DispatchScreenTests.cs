@@ -74,11 +74,13 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void ServersBeforeTheLicenceCheckVersionGetTheOldLabelsAndNoOnRoute()
+        public void ServersBeforeTheLicenceCheckVersionGetTheOldLabelsNoOnRouteAndNoSelfDispatch()
         {
             OpenHome();
             Global.AppState.ZALROBEXServerVersion = "7.0.9.0";
             host.Send("pick nav 2");
+            // Nor self-dispatches.
+            Assert.StartsWith("== FHome", host.Send("tap mi_New_Dispatch"));
             Assert.Contains("[0] View\n  [1] Accept\n  [2] In-Progress\n  [3] Complete\n", host.Send("pick list 1") + "\n");
             Assert.Contains("1 On Hold | 08:00", host.Send("pick menu 1"));
             host.Send("pick list 1");
