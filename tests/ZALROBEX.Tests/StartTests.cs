@@ -14,6 +14,9 @@ namespace ZALROBEX.Tests
         [Fact]
         public void FirstStartOnAnEmptyDataFolderShowsSetUp()
         {
+            // A new process: nothing is loaded yet.
+            ZALROBEX.Core.Global.AppState = null;
+            ZALROBEX.Core.Global.g_InitialInfo = null;
             Device.Host host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
             string screen = host.Start();
             Assert.StartsWith("== FSetup ", screen);
