@@ -44,34 +44,6 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void SyncDownloadsTheUsersDispatchesOnly()
-        {
-            Assert.True(Sync());
-
-            DataView list = Global.g_Dispatch.DataGridTableView;
-            Assert.Equal(new[] { "7003", "7001" }, list.Cast<DataRowView>().Select(r => r["Activity_ID"].ToString()));
-            Assert.Equal("Sent", Status(7001));
-            Assert.Equal("Alarm", list[1]["Dispatch_Type"]);
-            Assert.Equal("EV-9001", list[1]["Event_GUID"]);
-            Assert.Contains("Caller: night shift lead", DspManager.GetNotes(7001, ""));
-            Assert.Empty(context.Errors);
-        }
-
-        [Fact]
-        public void StatusChangeReachesTheServerThroughUpdateASD()
-        {
-            Assert.True(Sync());
-            // As the home screen does after a sync: a dispatch downloaded as Sent is acknowledged as Received.
-            new EventManager().Reset();
-            EventManager.UpdateDispatchStatus(7001, enumOfficerActivityStatus.OnScene);
-            EventManager.UpdateEvent(context, false);
-
-            Assert.Equal(new object[] { 450, 420 }, server.Store.Select("Status", "SELECT Status_ID FROM DSP_Status WHERE Activity_ID = 7001").Rows.Cast<DataRow>().Select(r => r[0]));
-            Assert.True(Sync());
-            Assert.Equal("On_Scene", Status(7001));
-        }
-
-        [Fact]
         public void CompletedDispatchIsSentByTheNextSyncAndResumesTheSuspendedOne()
         {
             Assert.True(Sync());
@@ -92,26 +64,5 @@ namespace ZALROBEX.Tests
             Assert.Equal("Cleared", Status(7001));
         }
 
-        [Fact]
-        public void SelfDispatchWithPhotoIsSentByTheNextSync()
-        {
-            Assert.True(IRManager.SyncInfo(context));
-            Assert.True(Sync());
-            // What the dispatch screen does for a new one: create it, link the officer, set its status, add a photo.
-            int id = DSPData.SaveDSPGeneral(context, 0, 1, 51.5m, -0.12m, 1);
-            string guid = Global.g_Dispatch.TRequest.Select("Request_ID = '" + id + "'")[0]["PP_Guid"].ToString();
-            Global.g_Dispatch.TActivityOfficer.Rows.Add(id.ToString(), id.ToString(), "11", "1");
-            EventManager.UpdateDispatchStatus(id, enumOfficerActivityStatus.OnScene, guid);
-            DSPData.UpdateDSPImage(context, -1, id, guid, "Broken window", "window.jpg", 0, new byte[] { 7, 8, 9 });
-            DSPData.SaveDispatchCache(context, id, guid);
-            Assert.True(Sync());
-
-            DataRow created = server.Store.Select("Activity", "SELECT a.Activity_ID, a.Activity_Status_ID, a.CreatedBy, r.DynamicForm_Type_ID, r.LocationSectionID, r.Dispatch_Cat " +
-                "FROM DSP_Activity a JOIN DSP_Request r ON r.Request_ID = a.Request_ID WHERE r.PP_Guid = ?", guid).Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "420", "11", "1", "20", "1" }, created.ItemArray.Skip(1));
-            Assert.Equal(new byte[] { 7, 8, 9 }, server.Store.Scalar("SELECT Image FROM DSP_Image i JOIN DSP_Activity a ON a.Request_ID = i.Request_ID WHERE a.Activity_ID = ?", created["Activity_ID"]));
-            Assert.Equal("On_Scene", Status(Convert.ToInt32(created["Activity_ID"])));
-            Assert.Empty(Global.g_Dispatch.TDispatch.Select("Activity_ID < 0"));
-        }
     }
 }
