@@ -122,7 +122,7 @@ namespace Android.App
                 Dictionary<string, int> table;
                 if (!byName.TryGetValue(kind, out table))
                 {
-                    table = new Dictionary<string, int>();
+                    table = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                     if (resourceType == null && AppAssembly != null) { resourceType = FindResourceType(AppAssembly); }
                     Type nested = resourceType == null ? null : resourceType.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, kind, StringComparison.OrdinalIgnoreCase));
                     if (nested != null)
@@ -142,10 +142,7 @@ namespace Android.App
         public static int GetResourceId(string kind, string name)
         {
             int id;
-            // Names are matched exactly first: the app has ids that differ only by case (SelectButton, selectButton).
             if (Table(kind).TryGetValue(name, out id)) { return id; }
-            var other = Table(kind).FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase));
-            if (other.Key != null) { return other.Value; }
             if (kind == "Id")
             {
                 lock (extraIds)
