@@ -122,7 +122,7 @@ namespace Android.App
                 Dictionary<string, int> table;
                 if (!byName.TryGetValue(kind, out table))
                 {
-                    table = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                    table = new Dictionary<string, int>();
                     if (resourceType == null && AppAssembly != null) { resourceType = FindResourceType(AppAssembly); }
                     Type nested = resourceType == null ? null : resourceType.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, kind, StringComparison.OrdinalIgnoreCase));
                     if (nested != null)
@@ -143,6 +143,9 @@ namespace Android.App
         {
             int id;
             if (Table(kind).TryGetValue(name, out id)) { return id; }
+            // Names are matched exactly first: the app has ids that differ only in case (webView, webview).
+            var other = Table(kind).FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase));
+            if (other.Key != null) { return other.Value; }
             if (kind == "Id")
             {
                 lock (extraIds)
