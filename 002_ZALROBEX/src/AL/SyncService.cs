@@ -12,7 +12,9 @@ namespace ZALROBEX.AL
 {
     /// <summary>
     /// Runs one sync off the UI thread with the "Mode" extra as the sync action (ServiceMode
-    /// bits), then sends the "SyncCompleted" broadcast. Global.g_onSync is set meanwhile.
+    /// bits), then sends the "SyncCompleted" broadcast. Global.g_onSync is set meanwhile. While
+    /// AppState.NeedInitIR is set, a connected sync also downloads the IR configuration, and
+    /// clears the flag once it is in.
     /// </summary>
     [Service(Exported = false)]
     public class SyncService : Service
@@ -35,7 +37,9 @@ namespace ZALROBEX.AL
             {
                 try
                 {
-                    SyncManager.SyncData(new ServiceContext(this), mode);
+                    ServiceContext context = new ServiceContext(this);
+                    if (SyncManager.SyncData(context, mode) && Global.AppState.NeedInitIR)
+                        Global.AppState.NeedInitIR = !IRManager.SyncInfo(context);
                 }
                 finally
                 {
