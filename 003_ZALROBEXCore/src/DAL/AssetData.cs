@@ -4022,6 +4022,8 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                                             );
                         }
                     }
+                    // Marked as changed so that the next sync uploads the decommission.
+                    db.ExecuteNonQuery("update Dt_Asset set Changed = 1 where AssetEntityID = @AssetId", new SqliteParameter("@AssetId", assetEntityId));
 
 					return true;
 				}

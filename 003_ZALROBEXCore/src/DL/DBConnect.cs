@@ -555,7 +555,7 @@ namespace ZALROBEX.Core.DL
 
                         @"CREATE TABLE IF NOT EXISTS Asset_Severity ( ID INTEGER, Name TEXT, ColorID INTEGER)",
 
-                        @"CREATE TABLE IF NOT EXISTS Asset_MaintenaceGroup ( ID INTEGER, Name TEXT )",
+                        @"CREATE TABLE IF NOT EXISTS Asset_MaintenanceGroup ( ID INTEGER, Name TEXT )",
 
                         @"CREATE TABLE IF NOT EXISTS Asset_Timezone ( ID INTEGER, Name TEXT )",
                         @"CREATE TABLE IF NOT EXISTS Asset_SLARules ( RuleID INTEGER, SiteType INTEGER, Severity INTEGER, Hours INTEGER, Active bit, AssetType INTEGER )",

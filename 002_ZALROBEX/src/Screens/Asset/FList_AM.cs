@@ -371,7 +371,7 @@ namespace ZALROBEX.Screens.Asset
         public override void OnNfcDetect(string tagId)
         {
             // NFC tag ids follow the same path as scanned barcodes.
-            EditAsset(tagId);
+            SearchData(tagId, true);
         }
 
         private void EditAsset(string barcode)
@@ -747,7 +747,7 @@ namespace ZALROBEX.Screens.Asset
             // Empty codes are ignored, as are scans that arrive while an editor is open.
             if (!String.IsNullOrEmpty(code) && !Core.BL.GTManager.IsActivityEditting)
             {
-                EditAsset(code);
+                SearchData(code, true);
             }
         }
 
