@@ -85,6 +85,12 @@ namespace Android.Views
                 catch (TargetInvocationException ex) { throw new InflateException("Binary XML file: Error inflating class " + type.FullName, ex.InnerException); }
             }
             Apply(view, e);
+            // A view laid out in a parent gets its size and margins as layout parameters, as Android's parents make them.
+            if (parent != null && view.LayoutParameters == null)
+            {
+                view.LayoutParameters = new ViewGroup.MarginLayoutParams(Attr(e, "layout_width") == "wrap_content" ? ViewGroup.LayoutParams.WrapContent : ViewGroup.LayoutParams.MatchParent,
+                    Attr(e, "layout_height") == "wrap_content" ? ViewGroup.LayoutParams.WrapContent : ViewGroup.LayoutParams.MatchParent);
+            }
             if (view is ViewGroup group) { AddChildren(e, group); }
             return view;
         }
