@@ -2,6 +2,7 @@
 
 INSERT INTO Settings VALUES (NULL, 'MaxIRNumber', '1');
 INSERT INTO Settings VALUES (NULL, 'IR.EnableMapLocation', '1');
+INSERT INTO Settings VALUES (NULL, 'CameraEnabled', '1');
 
 -- KeyName/ValueName as GetDefaulPreferenceSetting returns them; "0" makes the app preset the date.
 CREATE TABLE IRPreference (Group_ID INTEGER, KeyName TEXT, ValueName TEXT);
