@@ -130,6 +130,7 @@ namespace Device
                     Need(words, 3, "location LAT LNG");
                     Phone.SetLocation(Num(words[1]), Num(words[2]));
                     return "";
+                case "photo": Need(words, 2, "photo PATH"); Phone.Media = Rest(1); return "";
                 case "push": Need(words, 2, "push TEXT"); return Phone.Push(Rest(1)) ? "" : "nothing receives push messages";
                 case "scan":
                     Need(words, 3, "scan barcode TEXT | scan nfc TAG | scan beacon UUID MAC");
@@ -141,7 +142,7 @@ namespace Device
                     }
                     break;
             }
-            throw new CommandException("unknown command: " + line + " (screen, tap, hold, type, pick, enter, back, wait, scan, location, push, quit)");
+            throw new CommandException("unknown command: " + line + " (screen, tap, hold, type, pick, enter, back, wait, scan, location, photo, push, quit)");
         }
 
         static double Num(string word)

@@ -1,6 +1,8 @@
-// Stand-in for Xamarin.Mobile's media picker (Xamarin.Media): the gallery and the camera are device parts the host feeds nothing to, so every pick or shot ends canceled, with no file.
+// Stand-in for Xamarin.Mobile's media picker (Xamarin.Media): the gallery and the camera hand over the file the host fed (Phone.Media, "photo PATH"), copied into the app's folder as they write their own; with none fed, the pick or shot ends canceled, with no file.
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
 
 namespace Xamarin.Media
@@ -28,17 +30,32 @@ namespace Xamarin.Media
 
         public Task<MediaFile> PickPhotoAsync()
         {
-            return Canceled();
+            return Take(null);
         }
 
         public Task<MediaFile> PickVideoAsync()
         {
-            return Canceled();
+            return Take(null);
         }
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
-            return Canceled();
+            return Take(options);
+        }
+
+        private static Task<MediaFile> Take(StoreCameraMediaOptions options)
+        {
+            string source = Phone.Media;
+            Phone.Media = null;
+            if (string.IsNullOrEmpty(source) || !File.Exists(source))
+            {
+                return Canceled();
+            }
+            string folder = Path.Combine(Platform.DataDirectory, options == null ? "media" : options.Directory);
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, options == null ? Path.GetFileName(source) : options.Name);
+            File.Copy(source, path, true);
+            return Task.FromResult(new MediaFile { Path = path });
         }
 
         /// <summary>
@@ -58,6 +75,6 @@ namespace Xamarin.Media
 
     public class MediaFile
     {
-        public string Path { get; private set; }
+        public string Path { get; internal set; }
     }
 }

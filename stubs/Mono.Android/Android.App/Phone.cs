@@ -19,6 +19,9 @@ namespace Android.App
         /// <summary>A push message arriving ("push TEXT"); the push stand-in subscribes.</summary>
         public static event Action<string> PushReceived;
 
+        /// <summary>The picture or video file the camera takes or the gallery hands over next ("photo PATH"); with none the user comes back without one.</summary>
+        public static string Media { get; set; }
+
         /// <summary>Feeds a barcode; false when nothing is scanning.</summary>
         public static bool ScanBarcode(string text) { return Raise(BarcodeScanned, h => h(text)); }
 
