@@ -295,7 +295,8 @@ namespace Resco.Controls.DetailView
         {
             if (choice == null || string.IsNullOrEmpty(member))
                 return choice;
-            PropertyDescriptor property = TypeDescriptor.GetProperties(choice)[member];
+            // Member names are matched ignoring case, as data binding does ("EntityID" binds AssetSource.EntityId).
+            PropertyDescriptor property = TypeDescriptor.GetProperties(choice).Find(member, true);
             return property != null ? property.GetValue(choice) : null;
         }
 

@@ -127,6 +127,11 @@ INSERT INTO Task (TSK_ID, For_Type, For_Group, Assign_Date, Status, CreateDate, 
     VALUES (203, 1402, 1, datetime('now', 'localtime', '-50 days'), 403, datetime('now', 'localtime', '-50 days'), datetime('now', 'localtime', '-40 days'),
     'Oil changed.', 't0000000-0000-0000-0000-000000000203', 'Generator service', 'T-203', 12, 2, 1);
 
+-- PMP-001 has a second open task, so a scan of it lists both.
+INSERT INTO Task (TSK_ID, For_Type, For_Group, Assign_Date, Status, CreateDate, Narrative, PP_GUID, Title, Case_Number, MGroupId, SeverityID)
+    VALUES (204, 1402, 1, datetime('now', 'localtime', '-1 days'), 401, datetime('now', 'localtime', '-1 days'), 'Rattles at start.',
+    't0000000-0000-0000-0000-000000000204', 'Pump noise', 'T-204', 1, 1);
+
 CREATE TABLE TaskText (TSK_ID INTEGER, For_Sctn INTEGER, For_Item INTEGER, For_Text TEXT, Add_Num INT);
 INSERT INTO TaskText VALUES (203, 1451, 14511, 'Oil and filter changed', 1);
 
@@ -137,3 +142,4 @@ CREATE TABLE TaskAsset (TSK_ID INTEGER, AssetID INTEGER, Add_Num INT, EntityType
 INSERT INTO TaskAsset VALUES (201, 1, 1, 1201);
 INSERT INTO TaskAsset VALUES (202, 3, 1, 1202);
 INSERT INTO TaskAsset VALUES (203, 3, 1, 1202);
+INSERT INTO TaskAsset VALUES (204, 1, 1, 1201);
