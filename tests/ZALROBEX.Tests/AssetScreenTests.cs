@@ -1,0 +1,170 @@
+using System;
+using System.Data;
+using Xunit;
+using ZALROBEX.Core.DL;
+
+namespace ZALROBEX.Tests
+{
+    /// <summary>
+    /// Assets and maintenance tasks (home's Asset entry, FList_AM and FAM) as officer1 at Harbour
+    /// Gate drives them, on the back office's stand-in: four assets there (PMP-001 with open tasks
+    /// T-201 and T-204, PMP-002, GEN-001 with open task T-202, GEN-002), three per search at most.
+    /// </summary>
+    public class AssetScreenTests : DeviceTestBase
+    {
+        public AssetScreenTests()
+        {
+            OpenHome();
+            // No editor is open in a new process.
+            ZALROBEX.Core.BL.GTManager.IsActivityEditting = false;
+            host.Send("pick nav 3");
+        }
+
+        string Send(params string[] lines)
+        {
+            string screen = "";
+            foreach (string line in lines)
+            {
+                screen = host.Send(line);
+                Assert.DoesNotContain("crash:", screen);
+            }
+            return screen;
+        }
+
+        DataTable Kept(string sql, params object[] values)
+        {
+            return server.Store.Select("Kept", sql, values);
+        }
+
+        void Local(string sql)
+        {
+            DBConnect db = new DBConnect(context);
+            db.ExecuteNonQuery(sql);
+            db.Close();
+            db.Dispose();
+        }
+
+        [Fact]
+        public void SearchOverTheLimitSaysSoANarrowerOneListsAssetsAndTheirTasksOpenFromTheList()
+        {
+            Assert.Contains("Assets are over limit, please narrow your search.", Send("tap searchButton"));
+            Assert.Contains("\"No items.\"", Send("tap positive"));
+
+            string assets = Send("type searchText GEN", "tap searchButton");
+            Assert.Contains("[0] \"GEN-002 - Generator\"", assets);
+            Assert.Contains("[1] \"GEN-001 - Generator\"", assets);
+
+            string tasks = Send("tap SelectButton", "pick menu 1");
+            Assert.Contains("AssetButton: <Tasks>", tasks);
+            Assert.Contains("(1 row)\n  [0] \"T-202 - Maintenance - Repair\"", tasks);
+
+            string task = Send("pick amList 0", "pick menu 0");
+            Assert.Contains("== FAM \"Task (202)\"", task);
+            Assert.Contains("dTitle  [\"Generator start\"]", task);
+        }
+
+        [Fact]
+        public void ScanOfATagWithOneOpenTaskOpensIt()
+        {
+            string task = Send("tap Scan", "scan barcode GEN-001");
+            Assert.Contains("== FAM \"Task (202)\"", task);
+            Assert.Contains("dTitle  [\"Generator start\"]", task);
+            Assert.Contains("dCurrentAsset  {0=Asset Choose, *1=GEN-001, 2=GEN-002}", task);
+        }
+
+        [Fact]
+        public void ScanOfATagWithSeveralTasksListsThem()
+        {
+            Assert.Contains("There are more than one task containing the asset", Send("tap Scan", "scan barcode PMP-001"));
+            Assert.Contains("[0] \"PMP-001 - Pump\"", Send("tap positive"));
+            string tasks = Send("tap SelectButton", "pick menu 1");
+            Assert.Contains("\"T-204 - Maintenance - Repair\"", tasks);
+            Assert.Contains("\"T-201 - Maintenance - Repair\"", tasks);
+        }
+
+        [Fact]
+        public void ScanOfAnUnknownTagOffersANewAssetWithThatTag()
+        {
+            Assert.Contains("Do you want to create a new Asset?", Send("tap Scan", "scan barcode PMP-900"));
+            Assert.Contains("== FAM \"Asset\"", Send("tap positive"));
+            Assert.Contains("[\"PMP-900\"]", Send("tap rightButton", "tap rightButton"));
+        }
+
+        [Fact]
+        public void ScanOfATagWithNoTaskOffersANewInstallationTaskForIt()
+        {
+            Assert.Contains("Do you want to create self-initiated New Installation task?", Send("tap Scan", "scan barcode PMP-002"));
+            string task = Send("tap positive");
+            Assert.Contains("== FAM \"Task\"", task);
+            Assert.Contains("dType  Type {*0=Maintenance - New Installation, 1=Maintenance - Repair}", task);
+            Assert.Contains("*2=PMP-002}", task);
+        }
+
+        [Fact]
+        public void NewAssetTakesOnlyAFreeTagAndIsUploadedAtSync()
+        {
+            Send("tap menu_new_as", "tap rightButton", "tap rightButton", "type \"Asset Tag Number *\" GEN-001", "type Model X100");
+            // GEN-001 is another asset's tag: the save is refused and the editor stays open.
+            Assert.Contains("== FAM \"Asset\"", Send("tap menu_save"));
+
+            Assert.Contains("[0] \"GEN-777 - Generator\"", Send("type \"Asset Tag Number *\" GEN-777", "tap menu_save"));
+            Send("tap menu_refresh_as", "wait 1");
+
+            DataTable kept = Kept("SELECT a.For_Sctn, t.For_Text FROM Asset a JOIN AssetText t ON t.AssetID = a.AssetID WHERE a.AssetID > 5 ORDER BY t.For_Item");
+            Assert.Equal(2, kept.Rows.Count);
+            Assert.Equal(1202L, Convert.ToInt64(kept.Rows[0]["For_Sctn"]));
+            Assert.Equal("GEN-777", kept.Rows[0]["For_Text"]);
+            Assert.Equal("X100", kept.Rows[1]["For_Text"]);
+        }
+
+        [Fact]
+        public void NewTaskWithAnotherAssetFromTheServerAPinAndAPictureIsUploadedAtSync()
+        {
+            string picture = System.IO.Path.Combine(folder, "seal.png");
+            System.IO.File.WriteAllBytes(picture, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII="));
+            Send("type searchText GEN-001", "tap searchButton", "location 51.5 -0.1", "pick amList 0", "pick menu 1");
+            Send("type dTitle Fuel leak", "pick dSeverity 1", "pick dCurrentAsset 2");
+            Assert.Contains("[\"GEN-002\"]", Send("tap rightButton", "tap pinButton", "tap rightButton"));
+            Send("tap rightButton", "tap rightButton", "tap actionButton", "photo " + picture, "tap \"Pick Picture\"", "type addEditText Broken seal");
+            Assert.Contains("\"Broken seal\"", Send("tap saveButton"));
+            Send("tap menu_save", "tap menu_refresh_as", "wait 1");
+
+            DataRow task = Kept("SELECT * FROM Task WHERE Title = 'Fuel leak'").Rows[0];
+            Assert.Equal(1401L, Convert.ToInt64(task["For_Type"]));
+            Assert.Equal(2L, Convert.ToInt64(task["SeverityID"]));
+            Assert.Equal(51.5, Convert.ToDouble(task["Latitude"]));
+            Assert.Equal(4L, Convert.ToInt64(Kept("SELECT AssetID FROM TaskAsset WHERE TSK_ID = ?", task["TSK_ID"]).Rows[0]["AssetID"]));
+            Assert.Equal("Broken seal", Kept("SELECT p_Name FROM AssetImage WHERE DocCat = 14 AND OwnerID = ?", task["TSK_ID"]).Rows[0]["p_Name"]);
+        }
+
+        [Fact]
+        public void DecommissionedAssetIsUploadedAtSync()
+        {
+            Send("type searchText GEN-002", "tap searchButton", "pick amList 0");
+            Assert.Contains("Are you sure to decommission the Asset?", Send("pick menu 2"));
+            Send("tap positive", "tap menu_refresh_as", "wait 1");
+
+            Assert.Equal("officer1", Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12025").Rows[0]["For_Text"]);
+            Assert.Equal("Task is decommissioned", Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12026").Rows[0]["For_Text"]);
+        }
+
+        [Fact]
+        public void NewAssetsStopAtMaxAssetNumber()
+        {
+            // MaxAssetNumber is 5: four new assets wait for upload, a fifth may be made, a sixth not.
+            Local("insert into Dt_Asset (AssetID, AssetEntityID, For_Sctn, Changed) values (-4, -4, 1201, 1)");
+            Assert.Contains("== FAM \"Asset\"", Send("tap menu_new_as"));
+            Local("delete from BF_Dt_Asset; insert into Dt_Asset (AssetID, AssetEntityID, For_Sctn, Changed) values (-5, -5, 1201, 1)");
+            Send("back", "tap positive");
+            Assert.Contains("The maximum number of new assets has been reached.", Send("tap menu_new_as"));
+        }
+
+        [Fact]
+        public void NewTasksStopAtMaxTaskNumber()
+        {
+            Send("type searchText GEN-001", "tap searchButton", "pick amList 0");
+            Local("insert into Dt_Task (TSK_ID, For_Type, Changed) values (-5, 1402, 1)");
+            Assert.Contains("The maximum number of new tasks has been reached.", Send("pick menu 1"));
+        }
+    }
+}
