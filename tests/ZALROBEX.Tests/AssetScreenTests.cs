@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Xunit;
 using ZALROBEX.Core.DL;
 
@@ -64,12 +65,16 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void ScanOfATagWithOneOpenTaskOpensIt()
+        public void ScanOfATagWithOneOpenTaskOpensItAndItsEditIsUploaded()
         {
             string task = Send("tap Scan", "scan barcode GEN-001");
             Assert.Contains("== FAM \"Task (202)\"", task);
             Assert.Contains("dTitle  [\"Generator start\"]", task);
             Assert.Contains("dCurrentAsset  {0=Asset Choose, *1=GEN-001, 2=GEN-002}", task);
+
+            Send("type dTitle Generator will not start", "tap menu_save", "tap menu_refresh_as", "wait 1");
+            Assert.Equal("Generator will not start", Kept("SELECT Title FROM Task WHERE TSK_ID = 202").Rows[0]["Title"]);
+            Assert.Single(Kept("SELECT * FROM TaskAsset WHERE TSK_ID = 202").Rows);
         }
 
         [Fact]
@@ -133,7 +138,7 @@ namespace ZALROBEX.Tests
             Assert.Equal(1401L, Convert.ToInt64(task["For_Type"]));
             Assert.Equal(2L, Convert.ToInt64(task["SeverityID"]));
             Assert.Equal(51.5, Convert.ToDouble(task["Latitude"]));
-            Assert.Equal(4L, Convert.ToInt64(Kept("SELECT AssetID FROM TaskAsset WHERE TSK_ID = ?", task["TSK_ID"]).Rows[0]["AssetID"]));
+            Assert.Equal(4L, Convert.ToInt64(Assert.Single(Kept("SELECT AssetID FROM TaskAsset WHERE TSK_ID = ?", task["TSK_ID"]).Rows.Cast<DataRow>())["AssetID"]));
             Assert.Equal("Broken seal", Kept("SELECT p_Name FROM AssetImage WHERE DocCat = 14 AND OwnerID = ?", task["TSK_ID"]).Rows[0]["p_Name"]);
         }
 

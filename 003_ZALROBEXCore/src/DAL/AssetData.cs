@@ -2613,6 +2613,7 @@ namespace ZALROBEX.Core.DAL
                 delete  from Dt_Option_Task      where For_Task = {0};
                 delete  from Dt_Text_Task        where For_Task = {0};
                 delete  from Dt_Image_Task     where For_Task = {0};
+                delete  from Dt_Task_Entity      where TSK_ID = @TSK_ID and exists (select 1 from BF_Dt_Task_Entity where TSK_ID = @TSK_ID);
 
                 insert  or replace into Dt_Task (TSK_ID, For_Type, For_Group, ASSIGN_DATE, EMPL_ID_ASSIGN_TO, Status, CreateDate, Complete_Date,Close_Date, LocationSectionID, 
 Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, TimeZoneId, ReplaceEntityId, Disposition, Due_Date, Latitude, Longitude, LayerId, Case_Number)
@@ -2654,7 +2655,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
             {
                 if (db.Open())
                 {
-                    db.ExecuteNonQuery(sql);
+                    db.ExecuteNonQuery(sql, new SqliteParameter("@TSK_ID", TSK_ID));
                 }
                 return;
             } 
@@ -3722,22 +3723,22 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                     {
 						if (Convert.ToInt64(parentAssetId) < 0)
 						{
-							sql = "insert  or ignore into BF_Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId)  values (@EntityId, @TSK_ID, @Add_Num, @AssetEntityId) ;";
+							sql = "insert into BF_Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId) select @EntityId, @TSK_ID, @Add_Num, @AssetEntityId where not exists (select 1 from BF_Dt_Task_Entity where TSK_ID = @TSK_ID and EntityId = @EntityId);";
 						}
 						else
 						{
-							sql = "insert  or ignore into BF_Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId)  values (@EntityId, @TSK_ID, @Add_Num, @AssetEntityId) ;";
+							sql = "insert into BF_Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId) select @EntityId, @TSK_ID, @Add_Num, @AssetEntityId where not exists (select 1 from BF_Dt_Task_Entity where TSK_ID = @TSK_ID and EntityId = @EntityId);";
 						}
                     }
                     else
                     {
 						if (Convert.ToInt64(parentAssetId) < 0)
 						{
-							sql = "insert or ignore into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId)  values (@EntityId, @TSK_ID, @Add_Num, @AssetEntityId) ; ";
+							sql = "insert into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId) select @EntityId, @TSK_ID, @Add_Num, @AssetEntityId where not exists (select 1 from Dt_Task_Entity where TSK_ID = @TSK_ID and EntityId = @EntityId); ";
 						}
 						else
 						{
-							sql = "insert or ignore into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId)  values (@EntityId, @TSK_ID, @Add_Num, @AssetEntityId) ; ";
+							sql = "insert into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId) select @EntityId, @TSK_ID, @Add_Num, @AssetEntityId where not exists (select 1 from Dt_Task_Entity where TSK_ID = @TSK_ID and EntityId = @EntityId); ";
 						}
                     }
                     object o = db.ExecuteScale(sql, new SqliteParameter("@EntityId", parentAssetId),
@@ -4508,7 +4509,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 			{
 				if (db.Open())
 				{
-					sql = "insert or ignore into Dt_Task_Entity (Tsk_Id) values(@taskId); update Dt_Task_Entity set EntityId = @assetEntityId, EntityOriginId = @entityOriginId where tsk_Id = @taskId; update Dt_Task set Changed=1 where Tsk_Id=@taskId; ";
+					sql = "insert into Dt_Task_Entity (Tsk_Id) select @taskId where not exists (select 1 from Dt_Task_Entity where tsk_Id = @taskId); update Dt_Task_Entity set EntityId = @assetEntityId, EntityOriginId = @entityOriginId where tsk_Id = @taskId; update Dt_Task set Changed=1 where Tsk_Id=@taskId; ";
 					db.ExecuteNonQuery(sql,
                                         new SqliteParameter("@assetEntityId", assetEntityid),
 										new SqliteParameter("@entityOriginId", entityOriginId),
