@@ -219,18 +219,16 @@ namespace Android.Views
         public void Select(MenuItem item)
         {
             Platform.ContextMenu = null;
-            if (item.SubMenu != null)
+            // As on Android, the screen is told of the item first; then its submenu, if it has items, opens.
+            if (Activity != null && !Activity.OnContextItemSelected(item)) { Activity.FragmentManager.DispatchContextItemSelected(item); }
+            if (item.SubMenu != null && ((MenuBuilder)item.SubMenu).Items.Count > 0)
             {
                 var sub = new ContextMenu(Activity) { Info = Info, HeaderTitle = item.TitleFormatted };
                 foreach (MenuItem i in ((MenuBuilder)item.SubMenu).Items) { sub.NewItem(i.GroupId, i.ItemId, i.Order, i.TitleFormatted); }
                 Platform.ContextMenu = sub;
                 return;
             }
-            if (Activity != null)
-            {
-                if (!Activity.OnContextItemSelected(item)) { Activity.FragmentManager.DispatchContextItemSelected(item); }
-                Activity.OnContextMenuClosed(this);
-            }
+            if (Activity != null) { Activity.OnContextMenuClosed(this); }
         }
     }
 
