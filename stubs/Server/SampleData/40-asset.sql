@@ -43,16 +43,21 @@ INSERT INTO IRDB.TDy_Type VALUES (14, 'Maintenance - Repair', 2, 1402, '', 0);
 
 CREATE TABLE IRDB.TDy_Sctn (Type TEXT, Sctn_ID INTEGER, Name TEXT);
 INSERT INTO IRDB.TDy_Sctn VALUES ('Task', 1451, 'Work');
+-- Repairs also have a Location section (sort order -1), filled by searching the site's task locations.
+INSERT INTO Settings VALUES (NULL, 'AssetTaskLocationEnable', '1');
+INSERT INTO IRDB.TDy_Sctn VALUES ('Task', 1452, 'Location');
 
 CREATE TABLE IRDB.TDy_Type_Sctn (Access INTEGER, Sort_Order INTEGER, For_Sctn INTEGER, For_Type INTEGER);
 INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, 1, 1451, 1401);
 INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, 1, 1451, 1402);
+INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, -1, 1452, 1402);
 
 CREATE TABLE IRDB.TDy_Element (Click BIT, Element_ID INTEGER, Type TEXT);
 INSERT INTO IRDB.TDy_Element VALUES (0, 1, 'Text Box');
 
 CREATE TABLE IRDB.TDy_Item (Attribute NUMERIC, For_Sctn INTEGER, Sort_Order INTEGER, Initial_Load BIT, Item_ID INTEGER, For_Element INTEGER, Name TEXT);
 INSERT INTO IRDB.TDy_Item VALUES (0, 1451, 1, 1, 14511, 1, 'Work Done');
+INSERT INTO IRDB.TDy_Item VALUES (0, 1452, 1, 1, 14521, 1, 'Place');
 
 CREATE TABLE IRDB.TDy_Access (IR_Typ_ID INTEGER, Sctn_ID INTEGER, Item_ID INTEGER, Option_ID INTEGER, Access_Type INTEGER);
 CREATE TABLE IRDB.TDy_Option (For_Element INTEGER, Name TEXT, Option_ID INTEGER, Sort_Order INTEGER);
@@ -134,6 +139,7 @@ INSERT INTO Task (TSK_ID, For_Type, For_Group, Assign_Date, Status, CreateDate, 
 
 CREATE TABLE TaskText (TSK_ID INTEGER, For_Sctn INTEGER, For_Item INTEGER, For_Text TEXT, Add_Num INT);
 INSERT INTO TaskText VALUES (203, 1451, 14511, 'Oil and filter changed', 1);
+INSERT INTO TaskText VALUES (203, 1452, 14521, 'Pier 4 generator room', 1);
 
 CREATE TABLE TaskOption (TSK_ID INTEGER, For_Sctn INTEGER, For_Item INTEGER, For_Option INTEGER, Add_Num INT);
 
