@@ -72,8 +72,13 @@ namespace ZALROBEX.Tests
             Assert.Contains("dTitle  [\"Generator start\"]", task);
             Assert.Contains("dCurrentAsset  {0=Asset Choose, *1=GEN-001, 2=GEN-002}", task);
 
-            Send("type dTitle Generator will not start", "tap menu_save", "tap menu_refresh_as", "wait 1");
+            // The Location section is filled from a place the server finds for the search term.
+            Send("type dTitle Generator will not start", "tap rightButton", "type DynsearchText Pier");
+            Assert.Contains("[0] 203:Pier 4 generator room", Send("tap DynSearchSelectButton"));
+            Assert.Contains("[\"Pier 4 generator room\"]", Send("pick menu 0"));
+            Send("tap menu_save", "tap menu_refresh_as", "wait 1");
             Assert.Equal("Generator will not start", Kept("SELECT Title FROM Task WHERE TSK_ID = 202").Rows[0]["Title"]);
+            Assert.Equal("Pier 4 generator room", Kept("SELECT For_Text FROM TaskText WHERE TSK_ID = 202 AND For_Item = 14521").Rows[0]["For_Text"]);
             Assert.Single(Kept("SELECT * FROM TaskAsset WHERE TSK_ID = 202").Rows);
         }
 
