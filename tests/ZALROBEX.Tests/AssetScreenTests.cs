@@ -83,6 +83,14 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void ScanInATaskConfirmsItsAssetOrNot()
+        {
+            Send("tap Scan", "scan barcode GEN-001");
+            Assert.Contains("The scanned asset is matched with the task. It is confirmed.", Send("tap menu_scan", "scan barcode GEN-001"));
+            Assert.Contains("The scanned asset is not matched with the task.", Send("tap positive", "tap menu_scan", "scan barcode PMP-002"));
+        }
+
+        [Fact]
         public void ScanOfATagWithSeveralTasksListsThem()
         {
             Assert.Contains("There are more than one task containing the asset", Send("tap Scan", "scan barcode PMP-001"));
