@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -108,7 +109,8 @@ namespace Device
 
         string Execute(string line)
         {
-            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            // A name with spaces (a label, a menu title) is written in double quotes: tap "Scan and Complete".
+            string[] words = Regex.Matches(line, "\"[^\"]*\"|\\S+").Cast<Match>().Select(m => m.Value.Trim('"')).ToArray();
             if (words.Length == 0) { return ""; }
             string verb = words[0].ToLowerInvariant();
             string Rest(int from) { return string.Join(" ", words.Skip(from)); }
@@ -162,7 +164,11 @@ namespace Device
             Dialog dialog = Platform.Dialogs.LastOrDefault();
             if (dialog != null) { return dialog.View == null ? Enumerable.Empty<View>() : Visible(dialog.View); }
             Activity a = Platform.Current;
-            return a == null ? Enumerable.Empty<View>() : Visible(a.Window.DecorView);
+            if (a == null) { return Enumerable.Empty<View>(); }
+            // A custom action bar view (an edit screen's save and title buttons) is touched like the screen's own.
+            ActionBar bar = a.ActionBar;
+            View custom = bar.IsShowing && bar.DisplayShowCustom ? bar.CustomView : null;
+            return custom == null ? Visible(a.Window.DecorView) : Visible(custom).Concat(Visible(a.Window.DecorView));
         }
 
         static IEnumerable<View> Visible(View view)
@@ -307,6 +313,7 @@ namespace Device
                     {
                         sb.AppendLine("menu: " + string.Join(" | ", options.Select(i => "[" + i.HostName + "]" + (i.HostName == i.TitleFormatted ? "" : " " + i.TitleFormatted) + (i.IsEnabled ? "" : " (disabled)"))));
                     }
+                    if (bar.DisplayShowCustom && bar.CustomView != null) { Describe(bar.CustomView, sb, 0); }
                 }
                 Describe(activity.Window.DecorView, sb, 0);
             }
