@@ -112,16 +112,27 @@ namespace Resco.Controls.DetailView
             return true;
         }
 
+        /// <summary>
+        /// The item a heading row names: the one just below it when that has no name and no label.
+        /// </summary>
+        private DetailItem Below(DetailItem heading)
+        {
+            var visible = Items.Where(i => i.Visible).ToList();
+            int at = visible.IndexOf(heading) + 1;
+            DetailItem next = at > 0 && at < visible.Count ? visible[at] : null;
+            return next != null && next.IsEnabled && string.IsNullOrEmpty(next.Name) && string.IsNullOrEmpty(next.Label) ? next : null;
+        }
+
         public override bool HostType(string name, string text)
         {
             DetailItem item = Find(name);
-            return item != null && item.IsEnabled && item.Type(text);
+            return item != null && item.IsEnabled && (item.Type(text) || (Below(item)?.Type(text) ?? false));
         }
 
         public override bool HostPick(string name, int index)
         {
             DetailItem item = Find(name);
-            return item != null && item.IsEnabled && item.Pick(index);
+            return item != null && item.IsEnabled && (item.Pick(index) || (Below(item)?.Pick(index) ?? false));
         }
     }
 
