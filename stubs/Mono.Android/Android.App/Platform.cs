@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Reflection;
 using Android.Content;
 using Android.OS;
@@ -42,6 +43,7 @@ namespace Android.App
             OtherIntents.Clear();
             Crashes.Clear();
             ContextMenu = null;
+            pendingLaunches = 0;
             lock (Receivers) { Receivers.Clear(); }
             lock (Services) { Services.Clear(); }
             lock (byName) { byName.Clear(); }
@@ -122,7 +124,7 @@ namespace Android.App
                 Dictionary<string, int> table;
                 if (!byName.TryGetValue(kind, out table))
                 {
-                    table = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                    table = new Dictionary<string, int>();
                     if (resourceType == null && AppAssembly != null) { resourceType = FindResourceType(AppAssembly); }
                     Type nested = resourceType == null ? null : resourceType.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, kind, StringComparison.OrdinalIgnoreCase));
                     if (nested != null)
@@ -142,7 +144,10 @@ namespace Android.App
         public static int GetResourceId(string kind, string name)
         {
             int id;
+            // Resource names are case-sensitive (ListView and listView are two ids); a name in another case is taken when no exact one exists.
             if (Table(kind).TryGetValue(name, out id)) { return id; }
+            var other = Table(kind).FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase));
+            if (other.Key != null) { return other.Value; }
             if (kind == "Id")
             {
                 lock (extraIds)
@@ -285,8 +290,12 @@ namespace Android.App
                 OtherIntents.Add(intent);
                 return;
             }
-            Looper.MainLooper.Post(() => DoLaunch(type, intent, caller, requestCode), 0);
+            Interlocked.Increment(ref pendingLaunches);
+            Looper.MainLooper.Post(() => { Interlocked.Decrement(ref pendingLaunches); DoLaunch(type, intent, caller, requestCode); }, 0);
         }
+
+        // Starts asked for and not yet made: a screen that finishes and starts another leaves the one below stopped.
+        static int pendingLaunches;
 
         static void DoLaunch(Type type, Intent intent, Activity caller, int requestCode)
         {
@@ -364,7 +373,7 @@ namespace Android.App
             if (activity.caller != null) { activity.caller.pendingResults.Add(Tuple.Create(activity.requestCode, activity.resultCode, activity.resultData)); }
             Remove(activity);
             Activity next = Current;
-            if (next != null && !next.resumed && (wasResumed || !Activities.Any(a => a.resumed)))
+            if (next != null && !next.resumed && pendingLaunches == 0 && (wasResumed || !Activities.Any(a => a.resumed)))
             {
                 if (!next.started) { next.PerformStart(); }
                 next.PerformResume();
