@@ -1,4 +1,5 @@
-// Stand-in for the SignaturePad control (SignaturePad): a pad that keeps the strokes it is given; the device host has no pen, so nothing is drawn on it and its image is blank.
+// Stand-in for the SignaturePad control (SignaturePad): a pad that keeps the strokes it is given (the device host's pen is
+// "type NAME X,Y X,Y ..."); nothing is drawn on it, so its image is blank.
 using PointF = System.Drawing.PointF;
 using System.Linq;
 using Android.Content;
@@ -35,6 +36,20 @@ namespace SignaturePad
         public void LoadPoints(PointF[] loadedPoints)
         {
             points = loadedPoints ?? new PointF[0];
+        }
+
+        /// <summary>
+        /// A stroke from the host: points as "X,Y" pairs separated by spaces, added to the signature.
+        /// </summary>
+        public override bool HostType(string name, string text)
+        {
+            var stroke = text.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',')).ToList();
+            float x, y;
+            if (stroke.Count == 0 || stroke.Any(p => p.Length != 2 || !float.TryParse(p[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
+                || !float.TryParse(p[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y)))
+                return false;
+            points = points.Concat(stroke.Select(p => new PointF(float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture)))).ToArray();
+            return true;
         }
 
         public override string DescribeForHost()
