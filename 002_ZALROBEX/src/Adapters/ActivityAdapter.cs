@@ -256,6 +256,9 @@ namespace ZALROBEX.Adapters
                 AddSection(context, (int)ActivitySectionType.Map, Resource.String.WorkMapSection, "MapSection");
             }
             AddSection(context, (int)ActivitySectionType.Notes, Resource.String.ActivitySection_Notes, "Notes");
+            // The equipment taken on the activity's post, when it has any.
+            if (Global.g_Activity.TEquipment.Select("Post_GuID = '" + OwnerGuid + "'").Length > 0)
+                AddSection(context, (int)ActivitySectionType.Equip, Resource.String.ActivitySection_Equip, "Equip");
 
             if (ServerSettings.ImgMemoEnabled)
                 AddSection(context, (int)ActivitySectionType.NewNotes, Resource.String.NewNote, "NewNotes");
