@@ -135,3 +135,6 @@ INSERT INTO Settings VALUES (NULL, 'ChecklistWithoutScan', '1');
 INSERT INTO Settings VALUES (NULL, 'EnableLogVisitWithoutScan', '1');
 INSERT INTO Settings VALUES (NULL, 'EnableInventory', '1');
 INSERT INTO Settings VALUES (NULL, 'EnableEvidence', '1');
+-- Picture notes on activities and visits, and the map section of inspection checkpoints.
+INSERT INTO Settings VALUES (NULL, 'CameraEnabled', '1');
+INSERT INTO Settings VALUES (NULL, 'Inspection.AllowMap', '1');
