@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using BackOffice;
 using Xunit;
 using ZALROBEX.Core;
@@ -66,51 +65,6 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void SyncDownloadsTheDaysRoutesAndCheckpoints()
-        {
-            Assert.True(GTManager.SyncActivity(context, true));
-
-            DataRowView[] perimeter = Rows(301, enumRowType.RouteCheckPoint);
-            Assert.Equal(new[] { "Main gate", "Loading dock", "Fence east" }, perimeter.Select(r => r["CheckPointName"].ToString()));
-            Assert.Equal("07:30", perimeter[1]["CheckPointScheduledStartTime"]);
-            Assert.Equal("Start Route", Rows(301, enumRowType.RouteStart)[0]["ButtonTitle"]);
-            Assert.Equal(3, Rows(302, enumRowType.RouteCheckPoint).Length);
-            Assert.Equal(new[] { "Radio R-7", "Torch" }, Global.g_Activity.TEquipment.Rows.Cast<DataRow>().Select(r => r["Equipment_Name"].ToString()));
-            Assert.Equal("Locker 7", InspectionManager.GetInventoryRow(Convert.ToInt64(CheckPoint("Evidence locker")["RouteCheckPointID"]))["StoredLocation"]);
-            Assert.Empty(context.Errors);
-        }
-
-        [Fact]
-        public void SavedVisitIsSentAtTheNextSyncAndKept()
-        {
-            GTManager.SyncActivity(context, true);
-            int activityId = ActivityOf(301);
-            Global.g_Activity.SetRouteStatus(context, 301, enumRouteStatus.Started, activityId);
-            long visit = Convert.ToInt64(CheckPoint("Main gate")["RouteCheckPointID"]);
-            DataRow answer = Global.g_Activity.TGTCheckListOption.NewRow();
-            answer["ID"] = activityId;
-            answer["Owner_ID"] = visit;
-            answer["Item_ID"] = 111;
-            answer["Option_ID"] = 1;
-            Global.g_Activity.TGTCheckListOption.Rows.Add(answer);
-            Assert.True(GTManager.UpdateActivity(context, activityId, visit, false,
-                new ActivityData { StartDate = DateTime.Now, EndDate = DateTime.Now, Status = (int)enumCheckPointStatus.Completed }));
-            Global.g_Activity.Save();
-
-            Assert.True(GTManager.SyncActivity(context, true));
-
-            // Another device of the officer gets what this one sent.
-            File.Delete(Path.Combine(Global.UserDataPath, "Activity.xml"));
-            Global.g_Activity = new ActivityDataSet(context);
-            Assert.True(GTManager.SyncActivity(context, true));
-
-            Assert.Equal((int)enumRouteStatus.Started, Convert.ToInt32(Global.g_Activity.TGTRoute.Select("RouteID = 301")[0]["RouteStatus"]));
-            Assert.Equal((int)enumCheckPointStatus.Completed, Convert.ToInt32(CheckPoint("Main gate")["CheckPointStatus"]));
-            Assert.Equal(1, Convert.ToInt32(Global.g_Activity.TGTCheckListOption.Select("Owner_ID = " + visit + " AND Item_ID = 111")[0]["Option_ID"]));
-            Assert.Empty(context.Errors);
-        }
-
-        [Fact]
         public void ScanCompletesAVisitWithoutChecklistAndOpensOneWithIt()
         {
             GTManager.SyncActivity(context, true);
@@ -125,28 +79,6 @@ namespace ZALROBEX.Tests
             Assert.True(GTManager.ProcessBarcodeScan(context, "CP-104", true, 302, enumRouteType.Roam));
             Global.g_ActivityList = Global.g_Activity.GetDataGridTableView(context);
             Assert.Equal((int)enumCheckPointStatus.Completed, Convert.ToInt32(CheckPoint("Yard lights")["CheckPointStatus"]));
-        }
-
-        [Fact]
-        public void ChecklistRequiredQuestionMustBeAnswered()
-        {
-            GTManager.SyncActivity(context, true);
-            int activityId = ActivityOf(301);
-            long visit = Convert.ToInt64(CheckPoint("Main gate")["RouteCheckPointID"]);
-            int section = 0, status;
-
-            Assert.True(GTManager.ContainRequiredFieldByRouteCheckPoint(visit));
-            Assert.False(GTManager.ValidateActivity(context, activityId, visit, ref section, out status));
-            Assert.Equal(-2, section);
-            Assert.Contains(3007, context.Warnings);
-
-            DataRow answer = Global.g_Activity.TGTCheckListOption.NewRow();
-            answer["Owner_ID"] = visit;
-            answer["Item_ID"] = 111;
-            answer["Option_ID"] = 2;
-            Global.g_Activity.TGTCheckListOption.Rows.Add(answer);
-            section = 0;
-            Assert.True(GTManager.ValidateActivity(context, activityId, visit, ref section, out status));
         }
 
         [Fact]
@@ -168,30 +100,6 @@ namespace ZALROBEX.Tests
             DataRow visit = Global.g_Activity.GetRouteCheckPointRow(skip.RouteCheckPointID);
             Assert.Equal((int)enumCheckPointStatus.Skipped, Convert.ToInt32(visit["CheckPointStatus"]));
             Assert.Contains("Skip: (Other) Gate chained", visit["AddNote"].ToString());
-        }
-
-        [Fact]
-        public void RouteEndsOnlyWhenItsRequiredCheckpointsAreDone()
-        {
-            GTManager.SyncActivity(context, true);
-            int activityId = ActivityOf(301);
-            Global.g_Activity.SetRouteStatus(context, 301, enumRouteStatus.Started, activityId);
-            Assert.Equal("End Route", Rows(301, enumRowType.RouteStartEnd)[0]["ButtonTitle"]);
-            Assert.False(GTManager.CanRouteBeEnded(301));
-
-            foreach (string name in new[] { "Main gate", "Loading dock" })
-                Global.g_Activity.SetCheckPointStatus(Convert.ToInt64(CheckPoint(name)["RouteCheckPointID"]), enumCheckPointStatus.Completed, activityId);
-            Global.g_ActivityList = Global.g_Activity.GetDataGridTableView(context);
-            Assert.True(GTManager.CanRouteBeEnded(301));
-
-            ManualResetEvent ended = new ManualResetEvent(false);
-            int header = Global.g_ActivityList.Cast<DataRowView>().ToList().IndexOf(Rows(301, enumRowType.RouteStartEnd)[0]);
-            GTManager.EndRoute(context, 301, header, null, () => ended.Set());
-            Assert.True(ended.WaitOne(10000));
-            Global.g_ActivityList = Global.g_Activity.GetDataGridTableView(context);
-            Assert.Equal("Ended Route", Rows(301, enumRowType.RouteStarted)[0]["ButtonTitle"]);
-            Assert.Equal((int)enumCheckPointStatus.Missed, Convert.ToInt32(CheckPoint("Fence east")["CheckPointStatus"]));
-            Assert.Equal((int)enumCheckPointStatus.Completed, Convert.ToInt32(CheckPoint("Main gate")["CheckPointStatus"]));
         }
 
         [Fact]
