@@ -170,6 +170,20 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void FacilityVisitsInventoryIsSentAndKept()
+        {
+            // The gate van kept as a facility (owner type 2): its visit takes an inventory check.
+            server.Store.Execute("UPDATE CP_CheckPoint SET OwnerType = 2 WHERE CheckPointID = 105");
+            Start(5);
+            Assert.Contains("sectionButton: <Inventory>", Send("tap Scan", "scan barcode CP-105", "pick list 7", "tap Edit", "tap rightButton", "tap rightButton"));
+
+            Send("pick Action 2", "pick IssuedBy 1", "type Note Keys counted", "tap menu_save", "tap Refresh");
+
+            Assert.Equal("Keys counted", Kept("SELECT Note FROM InventoryState WHERE CheckPointID = 105"));
+            Assert.Equal(3L, Convert.ToInt64(Kept("SELECT InvStatusId FROM InventoryState WHERE CheckPointID = 105")));
+        }
+
+        [Fact]
         public void SignedCustodyChangeIsSentAtTheNextSyncAndKept()
         {
             Start(5);
@@ -177,9 +191,10 @@ namespace ZALROBEX.Tests
             Assert.Contains("sign: (signature pad: 3 points)", Send("pick entityListView 3", "type sign 10,10 20,30 40,15"));
             Assert.Contains("IssuedBy  <Nina Night>", Send("tap saveButton", "tap rightButton", "tap IssuedBy", "pick list 0", "tap saveButton", "type Note Bag handed over"));
 
-            host.Send("tap menu_save");
-            host.Send("tap Refresh");
+            Assert.Contains("Seal intact", Send("tap rightButton", "tap rightButton", "tap rightButton", "type addEditText Seal intact", "tap actionButton"));
+            Send("tap menu_save", "tap Refresh");
 
+            Assert.Contains("Seal intact", Kept("SELECT AddNote FROM ActivityCheckPoint WHERE CheckPointID = 106").ToString());
             Assert.Equal("Bag handed over", Kept("SELECT Note FROM InventoryState WHERE CheckPointID = 106"));
             Assert.Equal(Convert.ToInt64(Kept("SELECT User_ID FROM Users WHERE First_Name = 'Nina'")), Convert.ToInt64(Kept("SELECT IssuedBy FROM InventoryState WHERE CheckPointID = 106")));
             Assert.Equal(true, Kept("SELECT IsSigned FROM ActivityCheckPoint WHERE CheckPointID = 106"));
