@@ -14,6 +14,8 @@ namespace ZALROBEX.Tests
         [Fact]
         public void FirstStartOnAnEmptyDataFolderShowsSetUp()
         {
+            // A new process: App.Init runs only while the core holds no app state, which earlier tests leave behind.
+            ZALROBEX.Core.Global.AppState = null;
             Device.Host host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
             string screen = host.Start();
             Assert.StartsWith("== FSetup ", screen);
