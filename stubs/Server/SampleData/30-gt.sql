@@ -135,3 +135,5 @@ INSERT INTO Settings VALUES (NULL, 'ChecklistWithoutScan', '1');
 INSERT INTO Settings VALUES (NULL, 'EnableLogVisitWithoutScan', '1');
 INSERT INTO Settings VALUES (NULL, 'EnableInventory', '1');
 INSERT INTO Settings VALUES (NULL, 'EnableEvidence', '1');
+-- The map section of inspection checkpoints (picture notes: CameraEnabled, in 30-ir.sql).
+INSERT INTO Settings VALUES (NULL, 'Inspection.AllowMap', '1');
