@@ -120,6 +120,8 @@ namespace Device
                 case "screen": return "";
                 case "quit": Quit = true; return "";
                 case "back": Platform.Back(); return "";
+                case "home": Platform.Home(); return "";
+                case "resume": Platform.Return(); return "";
                 case "wait": Settle(TimeSpan.FromSeconds(words.Length > 1 ? Num(words[1]) : 5)); return "";
                 case "tap":
                     // A name may hold spaces ("tap Roster On"); a number after it is the index.
@@ -147,7 +149,7 @@ namespace Device
                     }
                     break;
             }
-            throw new CommandException("unknown command: " + line + " (screen, tap, hold, type, pick, enter, back, wait, scan, location, photo, push, quit)");
+            throw new CommandException("unknown command: " + line + " (screen, tap, hold, type, pick, enter, back, home, resume, wait, scan, location, photo, push, quit)");
         }
 
         static double Num(string word)

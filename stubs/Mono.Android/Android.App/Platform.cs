@@ -279,6 +279,20 @@ namespace Android.App
             if (current != null) { current.OnBackPressed(); }
         }
 
+        /// <summary>The Home button: the front activity is paused and stopped, as when the user leaves the app.</summary>
+        public static void Home()
+        {
+            Activity current = Current;
+            if (current != null) { current.PerformPause(); current.PerformStop(); }
+        }
+
+        /// <summary>The app brought back (its icon tapped again): the front activity is restarted and resumed.</summary>
+        public static void Return()
+        {
+            Activity current = Current;
+            if (current != null && !current.resumed) { current.PerformResume(); }
+        }
+
         // ---- activity stack ----
 
         internal static void Launch(Intent intent, Activity caller, int requestCode)
