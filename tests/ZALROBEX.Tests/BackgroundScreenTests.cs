@@ -73,6 +73,27 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void LocationTrackingStopsAtHomeAndStartsAgainOnReturn()
+        {
+            // A new process: no screen started and no location service made by earlier tests.
+            typeof(ZALROBEX.Screens.Shared.BaseActivity).GetField("activityCounter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+            ZALROBEX.AL.Services.LocationServiceManager.Current = null;
+            Settings("XpsEnabled", "1", "XpsBackgroundEnabled", "0", "XpsSampleIntervalByTime", "0");
+            OpenHome();
+            try
+            {
+                host.Send("home");
+                host.Send("location 10.5 20.5");
+                host.Send("resume");
+                host.Send("location 51.6 -0.13");
+                host.Send("tap Refresh");
+                Assert.Equal(51.6, Convert.ToDouble(server.Store.Scalar("SELECT XpsLatitude FROM Xps_Dt_Xps WHERE Upload_User = 'officer1'")));
+                Assert.Equal(0L, server.Store.Scalar("SELECT count(*) FROM Xps_Dt_Xps WHERE XpsLatitude = 10.5"));
+            }
+            finally { ZALROBEX.AL.Services.LocationServiceManager.Current = null; }
+        }
+
+        [Fact]
         public void PushMessageShowsItsNotificationAndTheTokenReachesTheServer()
         {
             OpenHome();
