@@ -85,6 +85,7 @@ namespace ZALROBEX.Tests
                 host.Send("home");
                 host.Send("location 10.5 20.5");
                 host.Send("resume");
+                host.Send("wait 1");
                 host.Send("location 51.6 -0.13");
                 host.Send("tap Refresh");
                 Assert.Equal(51.6, Convert.ToDouble(server.Store.Scalar("SELECT XpsLatitude FROM Xps_Dt_Xps WHERE Upload_User = 'officer1'")));
