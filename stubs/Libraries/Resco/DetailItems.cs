@@ -81,6 +81,9 @@ namespace Resco.Controls.DetailView
 
         protected void OnChanged()
         {
+            // The view is dirty before Changed runs, so a handler that saves on a change (FAM_General's type) sees it.
+            if (Parent != null)
+                Parent.IsDirty = true;
             Changed?.Invoke(this, EventArgs.Empty);
             Parent?.OnItemChanged(this);
         }
