@@ -83,6 +83,21 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void ReplacementTaskTakesAReplacementAssetFromTheServerAndUploadsIt()
+        {
+            Assert.Contains("dReplaceAsset  {0=Asset Choose, 1=GEN-001, 2=GEN-002} (disabled)", Send("tap Scan", "scan barcode GEN-001"));
+            // Only the replacement type lets the replacement asset be picked.
+            string task = Send("pick dType 2");
+            Assert.Contains("*2=Maintenance - Replacement}", task);
+            Assert.Contains("dReplaceAsset  {0=Asset Choose, 1=GEN-001, 2=GEN-002}\n", task);
+            Send("pick dReplaceAsset 2", "tap menu_save", "tap menu_refresh_as", "wait 1");
+
+            DataRow kept = Kept("SELECT For_Type, ReplaceEntityId FROM Task WHERE TSK_ID = 202").Rows[0];
+            Assert.Equal(1403L, Convert.ToInt64(kept["For_Type"]));
+            Assert.Equal(104L, Convert.ToInt64(kept["ReplaceEntityId"]));
+        }
+
+        [Fact]
         public void ScanInATaskConfirmsItsAssetOrNot()
         {
             Send("tap Scan", "scan barcode GEN-001");
@@ -114,7 +129,7 @@ namespace ZALROBEX.Tests
             Assert.Contains("Do you want to create self-initiated New Installation task?", Send("tap Scan", "scan barcode PMP-002"));
             string task = Send("tap positive");
             Assert.Contains("== FAM \"Task\"", task);
-            Assert.Contains("dType  Type {*0=Maintenance - New Installation, 1=Maintenance - Repair}", task);
+            Assert.Contains("dType  Type {*0=Maintenance - New Installation, 1=Maintenance - Repair, 2=Maintenance - Replacement}", task);
             Assert.Contains("*2=PMP-002}", task);
         }
 

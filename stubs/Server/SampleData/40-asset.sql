@@ -40,6 +40,8 @@ CREATE TABLE IRDB.ADy_Selected_Element (For_Item INTEGER, For_Option INTEGER, Sh
 CREATE TABLE IRDB.TDy_Type (Cat INTEGER, Name TEXT, Sort_Order INTEGER, Type_ID INTEGER, [DESC] TEXT, CoordRequired BIT);
 INSERT INTO IRDB.TDy_Type VALUES (14, 'Maintenance - New Installation', 1, 1401, '', 0);
 INSERT INTO IRDB.TDy_Type VALUES (14, 'Maintenance - Repair', 2, 1402, '', 0);
+-- Only a replacement task may name the asset that replaces its current one.
+INSERT INTO IRDB.TDy_Type VALUES (14, 'Maintenance - Replacement', 3, 1403, '', 0);
 
 CREATE TABLE IRDB.TDy_Sctn (Type TEXT, Sctn_ID INTEGER, Name TEXT);
 INSERT INTO IRDB.TDy_Sctn VALUES ('Task', 1451, 'Work');
@@ -50,6 +52,7 @@ INSERT INTO IRDB.TDy_Sctn VALUES ('Task', 1452, 'Location');
 CREATE TABLE IRDB.TDy_Type_Sctn (Access INTEGER, Sort_Order INTEGER, For_Sctn INTEGER, For_Type INTEGER);
 INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, 1, 1451, 1401);
 INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, 1, 1451, 1402);
+INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, 1, 1451, 1403);
 INSERT INTO IRDB.TDy_Type_Sctn VALUES (1, -1, 1452, 1402);
 
 CREATE TABLE IRDB.TDy_Element (Click BIT, Element_ID INTEGER, Type TEXT);
