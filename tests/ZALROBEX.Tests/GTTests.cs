@@ -17,15 +17,12 @@ namespace ZALROBEX.Tests
     /// Guard tours, help and the background uploads through the core's managers against the back
     /// office's stand-in, begun behind the licence check: officer1 signed in at Harbour Gate.
     /// </summary>
-    public class GTTests : IDisposable
+    public class GTTests : ServerTestBase, IDisposable
     {
-        readonly ServerTests host = new ServerTests();
-        readonly ScanContext context = new ScanContext();
+        new readonly ScanContext context = new ScanContext();
 
         public GTTests()
         {
-            Global.UserDatabaseFile = Path.Combine(Global.UserDataPath, Constants.UserDatabaseName);
-            Global.SystemDatabaseFile = Path.Combine(Global.UserDataPath, Constants.SystemDatabaseName);
             Global.HelpPath = Path.Combine(Global.UserDataPath, "help");
             Global.g_Activity = null;
             Global.g_ActivityList = null;
@@ -33,18 +30,14 @@ namespace ZALROBEX.Tests
             InspectionManager.IsInspectionDataUpdated = false;
 
             // The state a licensed log-in leaves: the site's initial info, the user and the login.
-            DataSet shiftTemplates;
-            host.SetUp("admin123");
-            Global.AppState.SiteId = 1;
-            AuthManager.AuthenticateUser(new TestContext(), "officer1", "pass1", out shiftTemplates);
-            Global.AppState.LoginId = Global.g_InitialInfo.TVersion.Rows[0]["LoginID"].ToString();
+            LogIn("officer1", "pass1", 1);
         }
 
-        public void Dispose()
+        public new void Dispose()
         {
             Global.g_Activity = null;
             Global.g_ActivityList = null;
-            host.Dispose();
+            base.Dispose();
         }
 
         static DataRowView[] Rows(long routeId, enumRowType rowType)
@@ -157,7 +150,7 @@ namespace ZALROBEX.Tests
         public void FeedbackIsKept()
         {
             long id = HelpManager.SendFeedback(context, "555-0100", "olive@sample.test", "The map does not load");
-            Assert.Equal("The map does not load", host.server.Store.Scalar("SELECT Description FROM Feedback WHERE FeedbackID = ? AND Upload_User = 'officer1'", id));
+            Assert.Equal("The map does not load", server.Store.Scalar("SELECT Description FROM Feedback WHERE FeedbackID = ? AND Upload_User = 'officer1'", id));
         }
 
         [Fact]
@@ -173,7 +166,7 @@ namespace ZALROBEX.Tests
 
             using (ServiceProvider sp = new ServiceProvider())
                 Assert.True(new PanicService(sp).UpdatePanicLog(context, data));
-            Assert.Equal(51.501, host.server.Store.Scalar("SELECT Lat FROM Panic_PanicLog WHERE Upload_User = 'officer1' AND FactoryDeviceId = 'device-1'"));
+            Assert.Equal(51.501, server.Store.Scalar("SELECT Lat FROM Panic_PanicLog WHERE Upload_User = 'officer1' AND FactoryDeviceId = 'device-1'"));
         }
 
         [Fact]
@@ -188,7 +181,7 @@ namespace ZALROBEX.Tests
 
             Assert.True(SyncManager.SyncData(context, 1));
 
-            Store kept = host.server.Store;
+            Store kept = server.Store;
             Assert.Equal(51.5015, Convert.ToDouble(kept.Scalar("SELECT XpsLatitude FROM Xps_Dt_Xps WHERE Upload_User = 'officer1'")));
             Assert.Equal("Gate", kept.Scalar("SELECT SSID FROM WifiInfo_Table2 WHERE Upload_User = 'officer1'"));
             Assert.Equal("B9407F30", kept.Scalar("SELECT UUID FROM BeaconLog_Table1 WHERE Upload_User = 'officer1'"));
