@@ -44,8 +44,7 @@ namespace BackOffice
         private DataRow UserAtSite(string userName, string password, long siteId)
         {
             DataRow user = User(userName, password);
-            if (store.Scalar("SELECT Group_ID FROM UserSite WHERE User_ID = ? AND Group_ID = ?", user["User_ID"], siteId) == null)
-                throw new UnauthorizedAccessException("The user has no access to this site.");
+            CheckSite(user, siteId);
             return user;
         }
 

@@ -19,12 +19,6 @@ namespace BackOffice
             return User(userName, password);
         }
 
-        private void CheckSite(DataRow user, long siteId)
-        {
-            if (store.Scalar("SELECT Group_ID FROM UserSite WHERE User_ID = ? AND Group_ID = ?", user["User_ID"], siteId) == null)
-                throw new UnauthorizedAccessException("The user has no access to this site.");
-        }
-
         /// <summary>
         /// The IR preferences of the site; a site's own row of a key comes before the company's.
         /// </summary>

@@ -86,6 +86,15 @@ namespace BackOffice
             return user;
         }
 
+        /// <summary>
+        /// Fails the call when the user may not use the site.
+        /// </summary>
+        private void CheckSite(DataRow user, long siteId)
+        {
+            if (store.Scalar("SELECT Group_ID FROM UserSite WHERE User_ID = ? AND Group_ID = ?", user["User_ID"], siteId) == null)
+                throw new UnauthorizedAccessException("The user has no access to this site.");
+        }
+
         public int GetWS()
         {
             return 42241;
@@ -120,8 +129,7 @@ namespace BackOffice
         public DataSet GetInitialInfo(int siteId, string userName, string password)
         {
             DataRow user = User(userName, password);
-            if (store.Scalar("SELECT Group_ID FROM UserSite WHERE User_ID = ? AND Group_ID = ?", user["User_ID"], siteId) == null)
-                throw new UnauthorizedAccessException("The user has no access to this site.");
+            CheckSite(user, siteId);
 
             object loginId = store.Scalar("SELECT MAX(LoginID) FROM Login WHERE User_ID = ? AND LogoutTime IS NULL", user["User_ID"]);
             if (loginId == null)
