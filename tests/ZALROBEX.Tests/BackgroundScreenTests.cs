@@ -9,12 +9,6 @@ namespace ZALROBEX.Tests
     /// </summary>
     public class BackgroundScreenTests : DeviceTestBase
     {
-        void Settings(params string[] settings)
-        {
-            for (int i = 0; i < settings.Length; i += 2)
-                server.Store.Execute("INSERT INTO Settings VALUES (NULL, ?, ?)", settings[i], settings[i + 1]);
-        }
-
         [Fact]
         public void PollingSendsQueuedDispatchStatusesAndNotifiesOfNewDispatches()
         {

@@ -26,5 +26,12 @@ namespace ZALROBEX.Tests
             host = new Host(typeof(ZALROBEX.Screens.Home.FHome).Assembly, folder);
             return host.Start(typeof(ZALROBEX.Screens.Home.FHome));
         }
+
+        /// <summary>The server's settings, as name and value pairs.</summary>
+        internal void Settings(params string[] settings)
+        {
+            for (int i = 0; i < settings.Length; i += 2)
+                server.Store.Execute("INSERT INTO Settings VALUES (NULL, ?, ?)", settings[i], settings[i + 1]);
+        }
     }
 }

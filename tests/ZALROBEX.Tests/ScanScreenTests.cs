@@ -13,8 +13,7 @@ namespace ZALROBEX.Tests
         /// <summary>The server's scan settings, then home with the Yard roam started.</summary>
         string StartRoam(params string[] settings)
         {
-            for (int i = 0; i < settings.Length; i += 2)
-                server.Store.Execute("INSERT INTO Settings VALUES (NULL, ?, ?)", settings[i], settings[i + 1]);
+            Settings(settings);
             // A new process: no visit is being edited (core-level tests leave one open).
             ZALROBEX.Core.BL.GTManager.IsActivityEditting = false;
             OpenHome();
