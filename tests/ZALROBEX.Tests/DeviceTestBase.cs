@@ -23,8 +23,15 @@ namespace ZALROBEX.Tests
             Global.g_ActivityList = null;
             Global.g_Dispatch = new DispatchDataSet();
             AppStateManager.SaveAppState(context);
-            host = new Host(typeof(ZALROBEX.Screens.Home.FHome).Assembly, folder);
+            host = NewHost(folder);
             return host.Start(typeof(ZALROBEX.Screens.Home.FHome));
+        }
+
+        /// <summary>The phone on a data folder. Its UI thread has only the context its looper gives, not the test framework's.</summary>
+        internal static Host NewHost(string dataDirectory, string assetDirectory = null)
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            return new Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, dataDirectory, null, assetDirectory);
         }
 
         /// <summary>The server's settings, as name and value pairs.</summary>

@@ -198,6 +198,14 @@ namespace ZALROBEX.Tests
             Assert.Equal("Bag handed over", Kept("SELECT Note FROM InventoryState WHERE CheckPointID = 106"));
             Assert.Equal(Convert.ToInt64(Kept("SELECT User_ID FROM Users WHERE First_Name = 'Nina'")), Convert.ToInt64(Kept("SELECT IssuedBy FROM InventoryState WHERE CheckPointID = 106")));
             Assert.Equal(true, Kept("SELECT IsSigned FROM ActivityCheckPoint WHERE CheckPointID = 106"));
+            // The signature's picture: the stroke cropped to (10,10)-(40,30), black lines on white.
+            using (var image = new System.Drawing.Bitmap(new System.IO.MemoryStream((byte[])Kept("SELECT ContentData FROM DA_GT_Route_CheckPoint_Sign"))))
+            {
+                Assert.Equal(new System.Drawing.Size(31, 21), image.Size);
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), image.GetPixel(5, 10).ToArgb());
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), image.GetPixel(18, 14).ToArgb());
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), image.GetPixel(25, 20).ToArgb());
+            }
         }
     }
 }

@@ -32,7 +32,7 @@ namespace ZALROBEX.Tests
             File.Copy(Path.Combine(Path.GetDirectoryName(Android.App.Platform.ResourceDirectory), "Assets", "version.txt"), Path.Combine(assets, "version.txt"));
             File.WriteAllText(Path.Combine(assets, "App.config"),
                 "<configuration><appSettings><add key=\"D3WebServiceUrl\" value=\"" + adminServiceUrl + "\" /></appSettings></configuration>");
-            host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder, null, assets);
+            host = NewHost(folder, assets);
             host.Start();
             host.Send("tap nextButton");
             return host.Send("tap nextButton");
@@ -137,7 +137,7 @@ namespace ZALROBEX.Tests
             FirstStart(server.AdminServiceUrl);
             OpenHome();
             Global.AppState = null;
-            host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
+            host = NewHost(folder);
             Assert.StartsWith("== FLogin", host.Start());
         }
 
@@ -148,7 +148,7 @@ namespace ZALROBEX.Tests
             ServiceSettings.AuthenticationURL = "http://127.0.0.1:1/authorize";
             ServiceSettings.AccessTokenURL = "http://127.0.0.1:1/token";
             ServiceSettings.ApplicationURL = "com.d3.android.zalrobex:/oauth2redirect";
-            host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
+            host = NewHost(folder);
             string screen = host.Start(typeof(ZALROBEX.Screens.LogIn.FSSOLogin));
             Assert.Contains("You didn't completed the authentication process", screen);
         }

@@ -17,7 +17,7 @@ namespace ZALROBEX.Tests
             // A new process: nothing is loaded yet.
             ZALROBEX.Core.Global.AppState = null;
             ZALROBEX.Core.Global.g_InitialInfo = null;
-            Device.Host host = new Device.Host(typeof(ZALROBEX.Screens.Home.FSplash).Assembly, folder);
+            Device.Host host = DeviceTestBase.NewHost(folder);
             string screen = host.Start();
             Assert.StartsWith("== FSetup ", screen);
             Assert.Contains("nextButton: <Next>", screen);

@@ -1,6 +1,7 @@
 // Stand-in for the SignaturePad control (SignaturePad): a pad that keeps the strokes it is given (the device host's pen is
-// "type NAME X,Y X,Y ..."); nothing is drawn on it, so its image is blank.
+// "type NAME X,Y X,Y ..."); its image is the background colour with each stroke drawn as lines in the stroke colour.
 using PointF = System.Drawing.PointF;
+using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Graphics;
@@ -11,7 +12,7 @@ namespace SignaturePad
 {
     public class SignaturePadView : View
     {
-        private PointF[] points = new PointF[0];
+        private readonly List<PointF[]> strokes = new List<PointF[]>();
 
         public SignaturePadView(Context context) : base(context)
         {
@@ -30,12 +31,14 @@ namespace SignaturePad
         /// </summary>
         public PointF[] Points
         {
-            get { return points.Length == 0 ? null : points; }
+            get { return strokes.Count == 0 ? null : strokes.SelectMany(s => s).ToArray(); }
         }
 
         public void LoadPoints(PointF[] loadedPoints)
         {
-            points = loadedPoints ?? new PointF[0];
+            strokes.Clear();
+            if (loadedPoints != null && loadedPoints.Length > 0)
+                strokes.Add(loadedPoints);
         }
 
         /// <summary>
@@ -48,28 +51,39 @@ namespace SignaturePad
             if (stroke.Count == 0 || stroke.Any(p => p.Length != 2 || !float.TryParse(p[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
                 || !float.TryParse(p[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y)))
                 return false;
-            points = points.Concat(stroke.Select(p => new PointF(float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture)))).ToArray();
+            strokes.Add(stroke.Select(p => new PointF(float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture))).ToArray());
             return true;
         }
 
         public override string DescribeForHost()
         {
-            return "(signature pad: " + (points.Length == 0 ? "empty" : points.Length + " points") + ")";
+            return "(signature pad: " + (strokes.Count == 0 ? "empty" : strokes.Sum(s => s.Length) + " points") + ")";
         }
 
         /// <summary>
-        /// The pad as a picture in its background colour: cropped to the signature, or the pad's size.
+        /// The pad as a picture in its background colour with the strokes on it: cropped to the signature, or the pad's size.
         /// </summary>
         public Bitmap GetImage(bool shouldCrop, bool keepAspectRatio)
         {
+            PointF[] all = strokes.SelectMany(s => s).ToArray();
             int width = Width, height = Height;
-            if (shouldCrop && points.Length > 0)
+            float left = 0, top = 0;
+            if (shouldCrop && all.Length > 0)
             {
-                width = (int)(points.Max(p => p.X) - points.Min(p => p.X)) + 1;
-                height = (int)(points.Max(p => p.Y) - points.Min(p => p.Y)) + 1;
+                left = all.Min(p => p.X);
+                top = all.Min(p => p.Y);
+                width = (int)(all.Max(p => p.X) - left) + 1;
+                height = (int)(all.Max(p => p.Y) - top) + 1;
             }
             Bitmap image = Bitmap.CreateBitmap(System.Math.Max(width, 1), System.Math.Max(height, 1), Bitmap.Config.Argb8888);
-            new Canvas(image).DrawColor(BackgroundColor);
+            var canvas = new Canvas(image);
+            canvas.DrawColor(BackgroundColor);
+            var paint = new Paint { Color = StrokeColor };
+            foreach (PointF[] stroke in strokes)
+            {
+                for (int i = 1; i < stroke.Length; i++)
+                    canvas.DrawLine(stroke[i - 1].X - left, stroke[i - 1].Y - top, stroke[i].X - left, stroke[i].Y - top, paint);
+            }
             return image;
         }
     }

@@ -1,4 +1,5 @@
-// Stand-in for the Android platform (Mono.Android): colours, bitmaps holding their bytes, and drawing that draws nothing.
+// Stand-in for the Android platform (Mono.Android): colours, decoded bitmaps holding their bytes, bitmaps made in code
+// holding their pixels (System.Drawing), which a canvas fills and draws lines on; other drawing draws nothing.
 using System;
 using System.IO;
 
@@ -58,12 +59,16 @@ namespace Android.Graphics
         public static Color Transparent { get { return new Color(0); } }
     }
 
-    /// <summary>A decoded picture: its encoded bytes and size (read from the PNG, JPEG, GIF or BMP header).</summary>
+    /// <summary>A decoded picture: its encoded bytes and size (read from the PNG, JPEG, GIF or BMP header). One made in
+    /// code holds its pixels instead.</summary>
     public class Bitmap : Java.Lang.Object
     {
         internal Bitmap(byte[] data, int width, int height) { Data = data; Width = width; Height = height; }
 
         public byte[] Data { get; private set; }
+
+        /// <summary>The pixels of a bitmap made in code; null for a decoded one.</summary>
+        internal System.Drawing.Bitmap Pixels { get; private set; }
 
         public int Width { get; private set; }
 
@@ -73,15 +78,21 @@ namespace Android.Graphics
 
         public void Recycle() { IsRecycled = true; }
 
+        /// <summary>A decoded picture is written as it came; pixels are encoded as PNG or JPEG (WebP is not encoded here).</summary>
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
-            stream.Write(Data, 0, Data.Length);
+            if (Pixels == null) { stream.Write(Data, 0, Data.Length); return true; }
+            if (format == CompressFormat.Webp) { return false; }
+            Pixels.Save(stream, format == CompressFormat.Png ? System.Drawing.Imaging.ImageFormat.Png : System.Drawing.Imaging.ImageFormat.Jpeg);
             return true;
         }
 
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) { return new Bitmap(src.Data, dstWidth, dstHeight); }
 
-        public static Bitmap CreateBitmap(int width, int height, Config config) { return new Bitmap(new byte[0], width, height); }
+        public static Bitmap CreateBitmap(int width, int height, Config config)
+        {
+            return new Bitmap(new byte[0], width, height) { Pixels = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb) };
+        }
 
         public enum CompressFormat
         {
@@ -196,19 +207,31 @@ namespace Android.Graphics
         }
     }
 
+    /// <summary>Paints a bitmap made in code: its colour and lines; text, rectangles and bitmaps are not drawn.</summary>
     public class Canvas : Java.Lang.Object
     {
+        readonly Bitmap bitmap;
+
         public Canvas() { }
 
-        public Canvas(Bitmap bitmap) { }
+        public Canvas(Bitmap bitmap) { this.bitmap = bitmap; }
+
+        void Draw(Action<System.Drawing.Graphics> draw)
+        {
+            if (bitmap?.Pixels == null) { return; }
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap.Pixels)) { draw(graphics); }
+        }
 
         public void DrawText(string text, float x, float y, Paint paint) { }
 
         public void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
 
-        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { }
+        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
+        {
+            Draw(g => { using (var pen = new System.Drawing.Pen(System.Drawing.Color.FromArgb(paint.Color.ToArgb()))) { g.DrawLine(pen, startX, startY, stopX, stopY); } });
+        }
 
-        public void DrawColor(Color color) { }
+        public void DrawColor(Color color) { Draw(g => g.Clear(System.Drawing.Color.FromArgb(color.ToArgb()))); }
 
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
     }

@@ -18,8 +18,13 @@ namespace Android.OS
 
         public static Looper MyLooper() { return MainLooper.IsCurrentThread ? MainLooper : null; }
 
-        /// <summary>Makes the calling thread the UI thread (the host calls it once at start).</summary>
-        public static void PrepareMainLooper() { MainLooper.thread = Thread.CurrentThread; }
+        /// <summary>Makes the calling thread the UI thread (the host calls it once at start), with a synchronization
+        /// context that posts to the main looper, as Android's UI thread has.</summary>
+        public static void PrepareMainLooper()
+        {
+            MainLooper.thread = Thread.CurrentThread;
+            SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(MainLooper));
+        }
 
         public Thread Thread { get { return thread; } }
 
@@ -75,6 +80,28 @@ namespace Android.OS
                 next();
             }
         }
+    }
+
+    /// <summary>The UI thread's context: work posted to it runs on its looper; a send from another thread waits for it.</summary>
+    class LooperSynchronizationContext : SynchronizationContext
+    {
+        readonly Looper looper;
+
+        public LooperSynchronizationContext(Looper looper) { this.looper = looper; }
+
+        public override void Post(SendOrPostCallback d, object state) { looper.Post(() => d(state), 0); }
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (looper.IsCurrentThread) { d(state); return; }
+            using (var done = new ManualResetEventSlim())
+            {
+                looper.Post(() => { try { d(state); } finally { done.Set(); } }, 0);
+                done.Wait();
+            }
+        }
+
+        public override SynchronizationContext CreateCopy() { return this; }
     }
 
     public class Handler : Java.Lang.Object
