@@ -10,7 +10,7 @@ namespace BackOffice
     /// <summary>
     /// Answers AdminService.GetWebServiceUrl (GET ?user=NAME&amp;password=PASSWORD): for the
     /// company whose admin account this is, a JSON array with one AdminSettings object (the keys
-    /// AdminManager reads); for no account an empty reply, and a wrong one is refused (403). The
+    /// AdminManager reads, with the company's identity provider); for no account an empty reply, and a wrong one is refused (403). The
     /// password comes in the TripleDES form (CUtils) the set-up screen sends.
     /// </summary>
     public static class AdminEndpoint
@@ -29,7 +29,8 @@ namespace BackOffice
             }
 
             DataTable settings = store.Select("AdminSettings", "SELECT ? AS URL, WebRequestTimeout, ConnectionTimeout, SSOEnabled, AppUserName, " +
-                "AppUserKeyCode, AppUserKeyCodeA, SupportedPublicKey, CertSign, DisableScreenShot FROM Company WHERE AdminUser = ? COLLATE NOCASE AND AdminPassword = ?",
+                "AppUserKeyCode, AppUserKeyCodeA, SupportedPublicKey, CertSign, DisableScreenShot, ClientId, ClientSecret, Scope, ApplicationURL, " +
+                "AuthenticationURL, AccessTokenURL, ProfileURL, ProfileMethod, ProfileContentType, UserField, UserPattern FROM Company WHERE AdminUser = ? COLLATE NOCASE AND AdminPassword = ?",
                 dataServiceUrl, userName, password);
             // No account asks for nothing; a wrong one is refused.
             status = string.IsNullOrEmpty(userName) || settings.Rows.Count > 0 ? 200 : 403;

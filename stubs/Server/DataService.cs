@@ -140,7 +140,8 @@ namespace BackOffice
             store.Execute("UPDATE Login SET Group_ID = ? WHERE LoginID = ?", siteId, loginId);
 
             DataSet ds = new DataSet("InitialInfo");
-            ds.Tables.Add(store.Select("Version", "SELECT LoginID, Function FROM Login, Company WHERE LoginID = ?", loginId));
+            // The data service keeps the first company's sites and users.
+            ds.Tables.Add(store.Select("Version", "SELECT LoginID, Function FROM Login, Company WHERE LoginID = ? AND Company_ID = (SELECT MIN(Company_ID) FROM Company)", loginId));
             // A site's own value of a key replaces the company-wide one.
             ds.Tables.Add(store.Select("Settings", "SELECT keyName, keyValue FROM Settings WHERE Group_ID = ? " +
                 "UNION ALL SELECT keyName, keyValue FROM Settings WHERE Group_ID IS NULL AND keyName NOT IN (SELECT keyName FROM Settings WHERE Group_ID = ?)", siteId, siteId));

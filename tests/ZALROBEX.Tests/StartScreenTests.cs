@@ -144,12 +144,9 @@ namespace ZALROBEX.Tests
         [Fact]
         public void SsoLogInEndsAtTheSignInStandIn()
         {
-            SetUp("admin123");
-            ServiceSettings.AuthenticationURL = "http://127.0.0.1:1/authorize";
-            ServiceSettings.AccessTokenURL = "http://127.0.0.1:1/token";
-            ServiceSettings.ApplicationURL = "com.d3.android.zalrobex:/oauth2redirect";
-            host = NewHost(folder);
-            string screen = host.Start(typeof(ZALROBEX.Screens.LogIn.FSSOLogin));
+            SetUpAs("admin@sso.test", "sso123");
+            string screen = host.Send("tap nextButton");
+            Assert.StartsWith("== FSSOLogin", screen);
             Assert.Contains("You didn't completed the authentication process", screen);
         }
 

@@ -166,5 +166,16 @@ namespace ZALROBEX.Core.BL
         public string SupportedPublicKey { get; set; }
         public string CertSign { get; set; }
         public bool DisableScreenShot { get; set; }
+        public string ClientId { get; set; }
+        public string ClientSecret { get; set; }
+        public string Scope { get; set; }
+        public string ApplicationURL { get; set; }
+        public string AuthenticationURL { get; set; }
+        public string AccessTokenURL { get; set; }
+        public string ProfileURL { get; set; }
+        public string ProfileMethod { get; set; }
+        public string ProfileContentType { get; set; }
+        public string UserField { get; set; }
+        public string UserPattern { get; set; }
     }
 }

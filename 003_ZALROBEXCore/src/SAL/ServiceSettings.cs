@@ -58,7 +58,7 @@ namespace ZALROBEX.Core.SAL
 
         /// <summary>
         /// Applies the admin reply saved in Settings.xml (timeouts, app account, key codes, SSO
-        /// flag, signature, pinned key, screenshot flag). Without that file the set-up defaults
+        /// flag and identity provider, signature, pinned key, screenshot flag). Without that file the set-up defaults
         /// are used and SSO is off.
         /// </summary>
         public static void SetWebRequestSettings()
@@ -75,6 +75,9 @@ namespace ZALROBEX.Core.SAL
                 CertSign = Convert.ToString(row["CertSign"]);
                 ServerSettings.SupportedPublicKey = Convert.ToString(row["SupportedPublicKey"]);
                 ServerSettings.DisableScreenShot = Convert.ToBoolean(row["DisableScreenShot"]);
+                // The identity provider's settings; a reply without SSO leaves them out.
+                foreach (string name in new[] { "ClientId", "ClientSecret", "Scope", "ApplicationURL", "AuthenticationURL", "AccessTokenURL", "ProfileURL", "ProfileMethod", "ProfileContentType", "UserField", "UserPattern" })
+                    Set(name, row.Table.Columns.Contains(name) ? Convert.ToString(row[name]) : null);
             }
             else
             {

@@ -4,9 +4,18 @@
 CREATE TABLE Company (Company_ID INT, Name TEXT, AdminUser TEXT, AdminPassword TEXT,
     AppUserName TEXT, AppUserKeyCode TEXT, AppUserKeyCodeA TEXT, SSOEnabled BOOLEAN,
     WebRequestTimeout INT, ConnectionTimeout INT, CertSign TEXT, SupportedPublicKey TEXT, DisableScreenShot BOOLEAN,
-    Function TEXT);
-INSERT INTO Company VALUES (1, 'Sample Security', 'admin@sample.test', 'admin123',
+    Function TEXT, ClientId TEXT, ClientSecret TEXT, Scope TEXT, ApplicationURL TEXT, AuthenticationURL TEXT, AccessTokenURL TEXT,
+    ProfileURL TEXT, ProfileMethod TEXT, ProfileContentType TEXT, UserField TEXT, UserPattern TEXT);
+INSERT INTO Company (Company_ID, Name, AdminUser, AdminPassword, AppUserName, AppUserKeyCode, AppUserKeyCodeA, SSOEnabled,
+    WebRequestTimeout, ConnectionTimeout, CertSign, SupportedPublicKey, DisableScreenShot, Function)
+    VALUES (1, 'Sample Security', 'admin@sample.test', 'admin123',
     'D3MAppSetup', 'app-key-ios', 'app-key-android', 0, 30000, 30000, '', '', 0, 'vsoc');
+-- A company whose officers sign in through its identity provider (SSO). The data service holds the first company's
+-- sites and users only; this one is for set-up and the sign-in.
+INSERT INTO Company VALUES (2, 'Single Sign-On Security', 'admin@sso.test', 'sso123',
+    'D3MAppSetup', 'app-key-ios', 'app-key-android', 1, 30000, 30000, '', '', 0, 'vsoc',
+    'zalrobex-mobile', 'sso-client-secret', 'openid profile', 'zalrobex:/oauth2redirect', 'https://login.sso.test/oauth2/authorize',
+    'https://login.sso.test/oauth2/token', 'https://login.sso.test/oauth2/userinfo', 'GET', 'application/json', 'preferred_username', '');
 
 CREATE TABLE Site (Group_ID INTEGER, Name TEXT, GroupTimeZoneID INT, GroupTimeZoneName TEXT);
 INSERT INTO Site VALUES (1, 'Harbour Gate', 0, 'UTC');
