@@ -171,14 +171,27 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
-        public void DecommissionedAssetIsUploadedAtSync()
+        public void DecommissionedAssetIsUploadedAtSyncWithItsTimeOnTheTwentyFourHourClock()
         {
-            Send("type searchText GEN-002", "tap searchButton", "pick amList 0");
-            Assert.Contains("Are you sure to decommission the Asset?", Send("pick menu 2"));
-            Send("tap positive", "tap menu_refresh_as", "wait 1");
+            // The phone's clock in a zone where it is 15:00 to 15:59 now.
+            int offset = ((15 - DateTime.UtcNow.Hour) % 24 + 36) % 24 - 12;
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset == 0 ? "" : offset > 0 ? "-" + offset : "+" + -offset));
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Send("type searchText GEN-002", "tap searchButton", "pick amList 0");
+                Assert.Contains("Are you sure to decommission the Asset?", Send("pick menu 2"));
+                Send("tap positive", "tap menu_refresh_as", "wait 1");
 
-            Assert.Equal("officer1", Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12025").Rows[0]["For_Text"]);
-            Assert.Equal("Task is decommissioned", Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12026").Rows[0]["For_Text"]);
+                Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd 15:"), Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12024").Rows[0]["For_Text"].ToString());
+                Assert.Equal("officer1", Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12025").Rows[0]["For_Text"]);
+                Assert.Equal("Task is decommissioned", Kept("SELECT For_Text FROM AssetText WHERE AssetID = 4 AND For_Item = 12026").Rows[0]["For_Text"]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 using Xunit;
 
 namespace ZALROBEX.Tests
@@ -86,6 +88,16 @@ namespace ZALROBEX.Tests
                 Assert.Equal(0L, server.Store.Scalar("SELECT count(*) FROM Xps_Dt_Xps WHERE XpsLatitude = 10.5"));
             }
             finally { ZALROBEX.AL.Services.LocationServiceManager.Current = null; }
+        }
+
+        [Fact]
+        public void FirstSyncAfterLogInSendsTheDeviceInfoRow()
+        {
+            OpenHome();
+            DataRow info = Assert.Single(server.Store.Select("Info", "SELECT * FROM DeviceLog_Table1 WHERE Upload_User = 'officer1'").Rows.Cast<DataRow>());
+            Assert.Equal("Stand-in Device", info["OemInfo"]);
+            Assert.Equal(ZALROBEX.Core.DM.DeviceInfo.IPAddress, info["IPAddress"]);
+            Assert.False(string.IsNullOrEmpty(info["MacAddress"].ToString()));
         }
 
         [Fact]

@@ -185,6 +185,8 @@ namespace ZALROBEX.Tests
             Assert.Contains("\"Device Model\" | \"Stand-in Device\"", screen);
             Assert.Contains("\"User Name\" | \"officer1\"", screen);
             Assert.Contains("\"Version\" | \"" + Global.AppState.ZalroBexVersion + "\"", screen);
+            Assert.Matches("\"MAC Address\" \\| \"([0-9a-f]{2}:){5}[0-9a-f]{2}\"", screen);
+            Assert.Matches("\"IP Address\" \\| \"\\d+\\.\\d+\\.\\d+\\.\\d+\"", screen);
         }
 
         [Fact]

@@ -30,6 +30,12 @@ namespace ZALROBEX.AL
             DeviceInfo.SerialNumber = Android.OS.Build.Serial;
             DeviceInfo.DeviceModel = Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model;
             DeviceInfo.OS = "Android " + Android.OS.Build.VERSION.Release;
+            Android.Net.Wifi.WifiInfo wifi = ((Android.Net.Wifi.WifiManager)activity.GetSystemService(Context.WifiService)).ConnectionInfo;
+            if (wifi != null)
+            {
+                DeviceInfo.MacAddress = wifi.MacAddress;
+                DeviceInfo.IPAddress = Android.Text.Format.Formatter.FormatIpAddress(wifi.IpAddress);
+            }
             if (Global.AppState != null)
                 return;
 

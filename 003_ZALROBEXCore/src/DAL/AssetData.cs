@@ -3991,7 +3991,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         if (r2["Name"].ToString().ToLower() == "date of decommission")
                         {
                             itemId = Convert.ToInt32(r2["Item_ID"]);
-                            itemvalue = dt.ToString("yyyy-MM-dd hh:mm");
+                            itemvalue = dt.ToString("yyyy-MM-dd HH:mm");
                         }
                         else if (r2["Name"].ToString().ToLower() == "decommissioned by")
                         {
@@ -4071,7 +4071,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         if (r2["Name"].ToString() == "Date of Replacement")
                         {
                             itemId = Convert.ToInt32(r2["Item_ID"]);
-                            itemvalue = dt.ToString("yyyy-MM-dd hh:mm");
+                            itemvalue = dt.ToString("yyyy-MM-dd HH:mm");
                         }
                         else if (r2["Name"].ToString() == "Replaced by")
                         {

@@ -1,5 +1,9 @@
-// Stand-in for the Android platform (Mono.Android): URIs, network state (as the host sets it) and Wi-Fi.
+// Stand-in for the Android platform (Mono.Android): URIs, network state (as the host sets it) and Wi-Fi (this machine's own address).
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 
 namespace Android.Net
 {
@@ -83,6 +87,23 @@ namespace Android.Net.Wifi
         public string BSSID { get; set; }
 
         public int Rssi { get; set; }
+
+        /// <summary>The phone's Wi-Fi address: this machine's first network interface that is up with an IPv4 address.</summary>
+        public string MacAddress { get; set; } = string.Join(":", Machine().GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("x2")));
+
+        /// <summary>Its IPv4 address as Android gives it: the first byte lowest.</summary>
+        public int IpAddress { get; set; } = BitConverter.ToInt32(Address(Machine()).GetAddressBytes(), 0);
+
+        static System.Net.IPAddress Address(NetworkInterface nic)
+        {
+            return nic.GetIPProperties().UnicastAddresses.Select(a => a.Address).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
+        }
+
+        static NetworkInterface Machine()
+        {
+            var up = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus != OperationalStatus.Down && Address(n) != null);
+            return up.FirstOrDefault(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback) ?? up.First();
+        }
     }
 
     public class WifiManager : Java.Lang.Object

@@ -95,3 +95,15 @@ namespace Android.Text.Style
         public string URL { get; private set; }
     }
 }
+
+namespace Android.Text.Format
+{
+    public static class Formatter
+    {
+        /// <summary>An IPv4 address kept as an int, first byte lowest, in dotted form.</summary>
+        public static string FormatIpAddress(int ipv4Address)
+        {
+            return string.Join(".", BitConverter.GetBytes(ipv4Address));
+        }
+    }
+}

@@ -124,10 +124,11 @@ namespace ZALROBEX.Screens.Home
                 return;
             }
 
-            // The first start after login logs a "Login" device entry and syncs with mode 5, which
+            // The first start after login begins the device log with the device-info row, logs a "Login" device entry and syncs with mode 5, which
             // has bit 2 clear, so StartSyncService also logs "Sync".
             if (Global.AppState.NeedInitIR)
             {
+                ZALROBEX.Core.BL.LogManager.InitDeviceInfo(this);
                 ZALROBEX.Core.BL.LogManager.AddDeviceLog(this, "Login");
                 this.StartSyncService(5);
             }
