@@ -152,7 +152,7 @@ namespace BackOffice
         /// <summary>
         /// retType 1: the records (docCat's) whose values in section sctnId hold the term, as id
         /// and ItemValue. Otherwise the site's assets of type typeId (any type for -1) holding the
-        /// term, with the selected one, as AssetList, followed by their records.
+        /// term, with the selected one, as AssetList ("TAG - Type" names), followed by their records.
         /// </summary>
         public DataSet GetAssetFormFillData(int siteId, string term, int retType, int typeId, int sctnId, int docCat, long selectedId, string userName, string password)
         {
@@ -169,7 +169,8 @@ namespace BackOffice
                 return values;
             }
             DataTable list = store.Select("AssetList", "SELECT a.AssetEntityID AS EntityId, a.AssetID AS AssetId, a.EntityOriginID AS EntityOriginId, " +
-                "a.For_Sctn AS SectionId, IFNULL((" + TagOf("a") + "), 'Asset_' || a.AssetID) AS Name FROM Asset a WHERE a.Group_ID = ? " +
+                "a.For_Sctn AS SectionId, IFNULL((" + TagOf("a") + "), 'Asset_' || a.AssetID) || ' - ' || IFNULL(s.Name, '') AS Name " +
+                "FROM Asset a LEFT JOIN ADy_Sctn s ON s.Sctn_ID = a.For_Sctn WHERE a.Group_ID = ? " +
                 "AND ((? <= 0 OR a.For_Sctn = ?) AND (? = '' OR EXISTS (SELECT 1 FROM AssetText x WHERE x.AssetID = a.AssetID AND x.For_Text LIKE ?)) " +
                 "OR a.AssetEntityID = ?) ORDER BY Name", AssetTagItem, siteId, typeId, typeId, term ?? "", like, selectedId);
             return AMRecords(list.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r["AssetId"])).ToList(), new List<long>(), AssetCat, false, list);

@@ -29,7 +29,7 @@ namespace BackOffice
 
         /// <summary>
         /// The reports (title, description) about the entity: those on file and those the devices
-        /// sent with it (UploadDIR keeps them as IR_Dt_IR and IR_Dt_Entity), newest first.
+        /// sent with it (UploadDIR keeps them as IR_Dt_IR and IR_Dt_Entity, under the type's positive id), newest first.
         /// </summary>
         public DataSet GetEntitySearchIRs(int userId, int siteId, int entityTypeId, int entityId, string userName, string password)
         {
@@ -38,7 +38,7 @@ namespace BackOffice
             List<object> args = new List<object> { entityId };
             if (store.HasTable("IR_Dt_Entity") && store.HasColumn("IR_Dt_IR", "Title"))
             {
-                sql += " UNION ALL SELECT r.Title, r.Narrative, r.Report_Date FROM IR_Dt_IR r JOIN IR_Dt_Entity x ON x.IR_ID = r.IR_ID WHERE x.EntityId = ? AND x.EntityTypeId = ?";
+                sql += " UNION ALL SELECT r.Title, r.Narrative, r.Report_Date FROM IR_Dt_IR r JOIN IR_Dt_Entity x ON x.IR_ID = r.IR_ID WHERE x.EntityId = ? AND x.EntityTypeId = ABS(?)";
                 args.Add(entityId);
                 args.Add(entityTypeId);
             }
@@ -48,7 +48,7 @@ namespace BackOffice
         /// <summary>
         /// The site's entities of the type (any for 0) holding every text typed and, for each field
         /// with options chosen, one of them; at most the site's EntitySearch.Limit (100 unless
-        /// set). Entities (id, description) come with their photos (id, FileData).
+        /// set). Entities (id, description) come with their photos (id, FileData) and their values.
         /// </summary>
         private DataSet EntitySearch(int siteId, int entityTypeId, DataSet data)
         {
@@ -75,6 +75,13 @@ namespace BackOffice
             DataSet ds = DataSetOf(entities);
             ds.Tables.Add(store.Select("Photos", "SELECT OwnerId AS id, File_Data AS FileData FROM OwnerPhoto WHERE OwnerType = 1 AND OwnerId IN " + Marks(ids.Length) +
                 " GROUP BY OwnerId", ids));
+            // Their values as the answers of an IR section about them: type n is section n, field f its item f;
+            // the options chosen (a field with a list), then the texts.
+            string values = "SELECT v.EntityID AS EntityId, e.EntityTypeId AS Sctn_ID, v.FieldId AS Item_Id, v.FieldValue AS {0} FROM EntityValue v " +
+                "JOIN Entity e ON e.EntityID = v.EntityID JOIN EntityField f ON f.FieldId = v.FieldId AND f.EntityTypeId = -e.EntityTypeId " +
+                "WHERE f.ListID IS {1} NULL AND v.EntityID IN " + Marks(ids.Length);
+            ds.Tables.Add(store.Select("Options", string.Format(values, "Option_Id", "NOT"), ids));
+            ds.Tables.Add(store.Select("Texts", string.Format(values, "Text_Value", ""), ids));
             return ds;
         }
     }

@@ -70,7 +70,7 @@ namespace ZALROBEX.Tests
             string task = Send("tap Scan", "scan barcode GEN-001");
             Assert.Contains("== FAM \"Task (202)\"", task);
             Assert.Contains("dTitle  [\"Generator start\"]", task);
-            Assert.Contains("dCurrentAsset  {0=Asset Choose, *1=GEN-001, 2=GEN-002}", task);
+            Assert.Contains("dCurrentAsset  {0=Asset Choose, *1=GEN-001 - Generator, 2=GEN-002 - Generator}", task);
 
             // The Location section is filled from a place the server finds for the search term.
             Send("type dTitle Generator will not start", "tap rightButton", "type DynsearchText Pier");
@@ -85,16 +85,20 @@ namespace ZALROBEX.Tests
         [Fact]
         public void ReplacementTaskTakesAReplacementAssetFromTheServerAndUploadsIt()
         {
-            Assert.Contains("dReplaceAsset  {0=Asset Choose, 1=GEN-001, 2=GEN-002} (disabled)", Send("tap Scan", "scan barcode GEN-001"));
+            Assert.Contains("dReplaceAsset  {0=Asset Choose, 1=GEN-001 - Generator, 2=GEN-002 - Generator} (disabled)", Send("tap Scan", "scan barcode GEN-001"));
             // Only the replacement type lets the replacement asset be picked.
             string task = Send("pick dType 2");
             Assert.Contains("*2=Maintenance - Replacement}", task);
-            Assert.Contains("dReplaceAsset  {0=Asset Choose, 1=GEN-001, 2=GEN-002}\n", task);
+            Assert.Contains("dReplaceAsset  {0=Asset Choose, 1=GEN-001 - Generator, 2=GEN-002 - Generator}\n", task);
             Send("pick dReplaceAsset 2", "tap menu_save", "tap menu_refresh_as", "wait 1");
 
-            DataRow kept = Kept("SELECT For_Type, ReplaceEntityId FROM Task WHERE TSK_ID = 202").Rows[0];
+            DataRow kept = Kept("SELECT For_Type, ReplaceEntityId, Status FROM Task WHERE TSK_ID = 202").Rows[0];
             Assert.Equal(1403L, Convert.ToInt64(kept["For_Type"]));
             Assert.Equal(104L, Convert.ToInt64(kept["ReplaceEntityId"]));
+            // The replacement completes the task and is written into the replaced asset.
+            Assert.Equal(403L, Convert.ToInt64(kept["Status"]));
+            DataTable replaced = Kept("SELECT For_Text FROM AssetText WHERE AssetID = 3 AND For_Item IN (12028, 12029) ORDER BY For_Item");
+            Assert.Equal(new object[] { "officer1", "GEN-002" }, replaced.Rows.Cast<DataRow>().Select(r => r["For_Text"]).ToArray());
         }
 
         [Fact]
@@ -130,7 +134,7 @@ namespace ZALROBEX.Tests
             string task = Send("tap positive");
             Assert.Contains("== FAM \"Task\"", task);
             Assert.Contains("dType  Type {*0=Maintenance - New Installation, 1=Maintenance - Repair, 2=Maintenance - Replacement}", task);
-            Assert.Contains("*2=PMP-002}", task);
+            Assert.Contains("*2=PMP-002 - Pump}", task);
         }
 
         [Fact]

@@ -63,6 +63,20 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void PatrolPointIsRenamedAndTheSyncSendsIt()
+        {
+            host.Send("type searchText yard");
+            host.Send("pick checkpointList 0");
+            host.Send("type #1 Yard floodlights");
+            Assert.Contains("] \"Yard floodlights\"", host.Send("tap menu_save"));
+
+            host.Send("tap refreshMenuItem");
+            DataRow row = server.Store.Select("CP", "SELECT * FROM CP_CheckPoint WHERE CheckPointID = 104").Rows[0];
+            Assert.Equal("Yard floodlights", row["CheckPointName"]);
+            Assert.Equal(2L, Convert.ToInt64(row["CheckPointDFID"]));
+        }
+
+        [Fact]
         public void EvidenceOwnerIsSearchedOnTheServer()
         {
             host.Send("type searchText evidence");

@@ -26,7 +26,7 @@ namespace ZALROBEX.Tests
             host.Send("tap menu_Back");
             host.Send("type Make Transit");
             screen = host.Send("tap menu_advanceSearch");
-            Assert.Contains("resultlist: (2 rows)\n  [0] \"GV-1001 Transit van\" | [ ] \n  [1] (image no_image) | \"GV-3003 Transit van\"", screen);
+            Assert.Contains("resultlist: (2 rows)\n  [0] (image 32x24) | \"GV-1001 Transit van\" | [ ] \n  [1] (image no_image) | \"GV-3003 Transit van\"", screen);
             Assert.DoesNotContain("toast:", screen);
         }
 
@@ -40,7 +40,7 @@ namespace ZALROBEX.Tests
             Assert.Contains("irlistview: (2 rows)\n  [0] \"Van at the gate after hours\"", screen);
 
             host.Send("back");
-            Assert.StartsWith("== EntityImageViewer", host.Send("tap ivIconEntity 0"));
+            Assert.Equal("== EntityImageViewer\nimgView: (image 32x24)", host.Send("tap ivIconEntity 0"));
         }
 
         [Fact]
@@ -57,7 +57,11 @@ namespace ZALROBEX.Tests
             Assert.StartsWith("== FIR \"New IR\"", host.Send("pick menu 0"));
             string screen = "";
             for (int i = 0; i < 5; i++) { screen = host.Send("tap rightButton"); }
-            Assert.Contains("NotesDetailNotesText: [\"GV-1001 Transit van\"]", screen);
+            // Trespass has a Vehicle section: the van is linked there, not written into the narrative.
+            Assert.Contains("sectionButton: <Vehicle>", screen);
+            Assert.Contains("[\"GV-1001\"]", screen);
+            Assert.Contains("[\"Transit van\"]", screen);
+            Assert.Contains("NotesDetailNotesText: [\"\"]", host.Send("tap rightButton"));
         }
     }
 }

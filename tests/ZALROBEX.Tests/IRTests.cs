@@ -33,7 +33,7 @@ namespace ZALROBEX.Tests
             Assert.True(DBData.ExistsIRType(context));
             Assert.Equal(new[] { "Trespass", "Property damage" }, Names(DBData.GetType(context, 0)));
             DataTable sections = DBData.GetSctn(context, 1);
-            Assert.Equal(new[] { "Location", "Details" }, Names(sections));
+            Assert.Equal(new[] { "Location", "Details", "Vehicle" }, Names(sections));
             Assert.Equal(1, Convert.ToInt32(sections.Rows[1]["IsRequired"]));
             Assert.Equal("10", DBData.GetLocationSectionID(context, 1));
             Assert.Equal(new[] { "Yes", "No" }, Names(IRData.GetOptionBySctn(context, 11)));

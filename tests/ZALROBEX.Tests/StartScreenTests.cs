@@ -173,6 +173,11 @@ namespace ZALROBEX.Tests
             intent.PutExtra("ShiftTemplate", DataHelper.SerializeDataSet(templates));
             Assert.Contains("[1] \"Night patrol\"", host.Start(typeof(ZALROBEX.Screens.Home.FShiftTemplate), intent));
             host.Send("pick templateList 1");
+            // Harbour Gate asks for the template's name as confirmation.
+            host.Send("type shiftTemplateEditText Night");
+            Assert.StartsWith("== FShiftTemplate_Confirm", host.Send("tap saveButton"));
+            host.Send("tap positive");
+            host.Send("type shiftTemplateEditText night patrol");
             Assert.StartsWith("== FHome", host.Send("tap saveButton"));
             Assert.Equal("19:00:00", server.Store.Scalar("SELECT Start_Time FROM Post WHERE User_ID = 11 AND Assignment_ID = 301"));
         }

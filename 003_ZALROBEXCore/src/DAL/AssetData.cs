@@ -2351,7 +2351,7 @@ namespace ZALROBEX.Core.DAL
         /// <summary>
         /// Writes the header fields of an asset or task. A date whose Date part equals
         /// DateTime.MinValue is written as SQL NULL; any other date is inlined as quoted
-        /// "yyyy-MM-dd HH:mm" text.
+        /// "yyyy-MM-dd HH:mm" text. A task status of -1 (the screen sets none) keeps the one it has.
         /// </summary>
         public static void UpdateAssetGeneral(IContext context, long _assetId, long _tskId, int _assetMode, bool isNew, long typeId, int status,
                     int resolution, DateTime startDate, DateTime dueDate, DateTime completeDate, string amTitle, string narrative, 
@@ -2445,7 +2445,7 @@ namespace ZALROBEX.Core.DAL
                 set     For_Type = @For_Type,
                         For_Group = @For_Group,
                         LocationSectionID = @LocationSectionID,
-                        Status = @Status,
+                        Status = case when @Status = -1 then Status else @Status end,
                         Empl_ID_Assign_To = @Empl_ID_Assign_To,
                         Narrative = @Narrative,
                         ASSIGN_Date = @Report_Date,
@@ -4102,6 +4102,9 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         }
 					}
 
+                    // Marked as changed so that the next sync uploads the replacement fields.
+                    db.ExecuteNonQuery("update Dt_Asset set Changed = 1 where AssetEntityID = @AssetId", new SqliteParameter("@AssetId", currentEntityId));
+
                     sql = " select EntityOriginId from Dt_Task_Entity where EntityId = @currentAssetId ;";
                     object o = db.ExecuteScale(sql, new SqliteParameter("@currentAssetId", currentEntityId));
                     long originId = o == null ? 0 : Convert.ToInt32(o);
@@ -4128,6 +4131,8 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         sql = " update Dt_Task set Status = 403 where Tsk_Id = @Tsk_Id; ";
                         db.ExecuteNonQuery(sql, new SqliteParameter("@Tsk_Id", tsk_Id));
                     }
+                    // The task open in the editor keeps its status in the editing copy, which its save writes back.
+                    db.ExecuteNonQuery(" update BF_Dt_Task set Status = 403 where Tsk_Id = @Tsk_Id; ", new SqliteParameter("@Tsk_Id", tsk_Id));
 					return true;
 				}
 				return false;

@@ -55,6 +55,12 @@ INSERT INTO Settings VALUES (2, 'EnableRosterOnOff', '1');
 CREATE TABLE ShiftTemplate (ShiftTemplateID INTEGER, ShiftTemplateName TEXT, Group_ID INTEGER);
 INSERT INTO ShiftTemplate VALUES (1, 'Day patrol', 1);
 INSERT INTO ShiftTemplate VALUES (2, 'Night patrol', 1);
+-- At Harbour Gate an officer chooses a shift template after log-in and confirms it by typing its name.
+INSERT INTO Settings VALUES (1, 'ShiftTemplateMode', '1');
+INSERT INTO Settings VALUES (1, 'ConfirmShiftTemplate', '1');
+-- North Warehouse tracks the officers' location, a fix every 30 seconds at most.
+INSERT INTO Settings VALUES (2, 'XpsEnabled', '1');
+INSERT INTO Settings VALUES (2, 'XpsSampleIntervalByTime', '30');
 
 -- Lookup tables of the initial info (table and column names as the app reads them).
 CREATE TABLE Shift (Shift_ID INTEGER, Shift_Name TEXT, Shift_From TEXT, Shift_To TEXT, Group_ID INTEGER);

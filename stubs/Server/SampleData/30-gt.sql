@@ -18,6 +18,17 @@ INSERT INTO CP_CheckPoint VALUES (105, 'Gate van', 'CP-105', '04A1B2C7', 2, 51.5
 INSERT INTO CP_CheckPoint VALUES (106, 'Evidence locker', 'CP-106', '04A1B2C8', 2, 51.5012, -0.1202, '', 0, 1, 1, NULL, 3, 1, 'Locker bag 7', NULL, NULL, NULL, 0);
 
 INSERT INTO CP_Type VALUES (2, 'Patrol point');
+-- North Warehouse's patrol points are read by NFC tag (the tag's id is the checkpoint's code) or found by beacon (the
+-- beacon's MAC address without colons is the code); officer1 roams them there every day from 07:00.
+INSERT INTO CP_CheckPoint VALUES (202, 'Dock door', '04A1B2D2', '04A1B2D2', 2, 52.1001, -0.5001, '', 0, 2, 1, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0);
+INSERT INTO CP_CheckPoint VALUES (203, 'Yard gate', 'AABBCCDDEE23', NULL, 2, 52.1002, -0.5002, '', 0, 2, 1, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0);
+INSERT INTO GT_Route VALUES (303, 'Warehouse roam', 1, 2);
+INSERT INTO GT_Route_CheckPoint VALUES (3031, 303, 202, 1, '00:00:00', '00:00:00', 0);
+INSERT INTO GT_Route_CheckPoint VALUES (3032, 303, 203, 2, '00:00:00', '00:00:00', 0);
+INSERT INTO Post VALUES (504, 2, 11, 303, '07:00:00', '19:00:00');
+INSERT INTO Settings VALUES (2, 'ScanMode.NFC', '2');
+INSERT INTO Settings VALUES (2, 'ScanMode.Beacon', '3');
+INSERT INTO Settings VALUES (2, 'BeaconUUID', 'B9407F30-F5F8-466E-AFF9-25556B57FE6D');
 
 -- The reason list shows the name; picking one puts its description in the notes.
 ALTER TABLE CP_SkippingReason ADD COLUMN CheckPointSkippingReasonName TEXT;
@@ -34,6 +45,8 @@ CREATE TABLE CL_Option (IR_Typ_ID INTEGER, Option_ID INTEGER, Parent_Element_ID 
 INSERT INTO CL_Option VALUES (1, 1, 1111, 'Yes', 1);
 INSERT INTO CL_Option VALUES (1, 2, 1111, 'No', 2);
 CREATE TABLE CL_Option_Element (IR_Typ_ID INTEGER, Item_ID INTEGER, Option_ID INTEGER, Show_Item_ID INTEGER);
+-- Checkpoint type 2 (the roaming patrol points) has a checklist with nothing to fill: a scan completes the visit.
+INSERT INTO CL_Section VALUES (2, 21, 'Patrol point');
 
 -- The location form of activities and checkpoints (its section is the location page of UpdateDA).
 CREATE TABLE L_Section (Sctn_ID INTEGER, Name TEXT);

@@ -34,6 +34,9 @@ INSERT INTO IRDB.Dy_Type_Sctn VALUES (1, -1, 10, 1);
 INSERT INTO IRDB.Dy_Type_Sctn VALUES (1, 1, 11, 1);
 INSERT INTO IRDB.Dy_Type_Sctn VALUES (1, -1, 10, 2);
 INSERT INTO IRDB.Dy_Type_Sctn VALUES (1, 1, 11, 2);
+-- A trespass may name the vehicles involved: section n takes the entities of type n (Vehicle), item f their field f.
+INSERT INTO IRDB.Dy_Sctn VALUES ('Dynamic', 1, 'Vehicle');
+INSERT INTO IRDB.Dy_Type_Sctn VALUES (1, 2, 1, 1);
 
 INSERT INTO IRDB.Dy_Element VALUES (0, 100, 'Text Box');
 INSERT INTO IRDB.Dy_Element VALUES (0, 101, 'Dropdown Control');
@@ -42,6 +45,8 @@ INSERT INTO IRDB.Dy_Element VALUES (0, 101, 'Dropdown Control');
 INSERT INTO IRDB.Dy_Item VALUES (0, 10, 1, 1, 1001, 100, 'Building');
 INSERT INTO IRDB.Dy_Item VALUES (1, 11, 1, 1, 1101, 100, 'What happened');
 INSERT INTO IRDB.Dy_Item VALUES (0, 11, 2, 1, 1102, 101, 'Police called');
+INSERT INTO IRDB.Dy_Item VALUES (0, 1, 1, 1, 1, 100, 'Plate');
+INSERT INTO IRDB.Dy_Item VALUES (0, 1, 2, 1, 2, 100, 'Make');
 INSERT INTO IRDB.Dy_Option VALUES (101, 'Yes', 1011, 1);
 INSERT INTO IRDB.Dy_Option VALUES (101, 'No', 1012, 2);
 

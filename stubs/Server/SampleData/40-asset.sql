@@ -33,6 +33,13 @@ INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 3, 1, 12023, 2, 'Condition');
 INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 4, 1, 12024, 1, 'Date of Decommission');
 INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 5, 1, 12025, 1, 'Decommissioned By');
 INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 6, 1, 12026, 1, 'Reason of Decommission');
+-- What a replacement task writes into the asset it replaces.
+INSERT INTO IRDB.ADy_Item VALUES (0, 1201, 7, 1, 12017, 1, 'Date of Replacement');
+INSERT INTO IRDB.ADy_Item VALUES (0, 1201, 8, 1, 12018, 1, 'Replaced by');
+INSERT INTO IRDB.ADy_Item VALUES (0, 1201, 9, 1, 12019, 1, 'Replacement Tag Number');
+INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 7, 1, 12027, 1, 'Date of Replacement');
+INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 8, 1, 12028, 1, 'Replaced by');
+INSERT INTO IRDB.ADy_Item VALUES (0, 1202, 9, 1, 12029, 1, 'Replacement Tag Number');
 
 CREATE TABLE IRDB.ADy_Selected_Element (For_Item INTEGER, For_Option INTEGER, Show_Item INTEGER);
 

@@ -2,6 +2,9 @@
 
 -- The event log and attachments of a dispatch (its narrative HTML).
 INSERT INTO Settings VALUES (NULL, 'DispatchNarrativeEnabled', '1');
+-- Harbour Gate's officers are notified (in the status bar) of dispatches sent or changed for them.
+INSERT INTO Settings VALUES (1, 'DspNotiEnabled', 'true');
+INSERT INTO Settings VALUES (1, 'DspNotification_Icon', 'true');
 
 -- The statuses the app sets besides those of 10-company.sql (Pending/Received, end all).
 INSERT INTO DispatchStatus VALUES (450, 'Received');

@@ -12,3 +12,4 @@ INSERT INTO ScopeLocation VALUES (5, 2, 3, 'Yard', 31, 'North yard', -1, -1);
 -- The checkpoint screen lists the checklist types by the name their sections carry.
 ALTER TABLE CL_Section ADD COLUMN TypeName TEXT;
 UPDATE CL_Section SET TypeName = 'Door checklist' WHERE IR_Typ_ID = 1;
+UPDATE CL_Section SET TypeName = 'Patrol checklist' WHERE IR_Typ_ID = 2;
