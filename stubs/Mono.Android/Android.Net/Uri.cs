@@ -89,17 +89,19 @@ namespace Android.Net.Wifi
         public int Rssi { get; set; }
 
         /// <summary>The phone's Wi-Fi address: this machine's first network interface that is up with an IPv4 address.</summary>
-        public string MacAddress { get; set; } = string.Join(":", Machine().GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("x2")));
+        public string MacAddress { get; set; } = string.Join(":", Machine.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("x2")));
 
         /// <summary>Its IPv4 address as Android gives it: the first byte lowest.</summary>
-        public int IpAddress { get; set; } = BitConverter.ToInt32(Address(Machine()).GetAddressBytes(), 0);
+        public int IpAddress { get; set; } = BitConverter.ToInt32(Address(Machine).GetAddressBytes(), 0);
+
+        static readonly NetworkInterface Machine = FirstInterfaceUp();
 
         static System.Net.IPAddress Address(NetworkInterface nic)
         {
             return nic.GetIPProperties().UnicastAddresses.Select(a => a.Address).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
         }
 
-        static NetworkInterface Machine()
+        static NetworkInterface FirstInterfaceUp()
         {
             var up = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus != OperationalStatus.Down && Address(n) != null);
             return up.FirstOrDefault(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback) ?? up.First();
