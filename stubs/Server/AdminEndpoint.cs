@@ -28,10 +28,13 @@ namespace BackOffice
                 // A password that does not decode matches no account.
             }
 
+            // The identity provider's paths are this server's (SsoEndpoint), on whatever port it runs.
+            string provider = new Uri(dataServiceUrl).GetLeftPart(UriPartial.Authority);
             DataTable settings = store.Select("AdminSettings", "SELECT ? AS URL, WebRequestTimeout, ConnectionTimeout, SSOEnabled, AppUserName, " +
                 "AppUserKeyCode, AppUserKeyCodeA, SupportedPublicKey, CertSign, DisableScreenShot, ClientId, ClientSecret, Scope, ApplicationURL, " +
-                "AuthenticationURL, AccessTokenURL, ProfileURL, ProfileMethod, ProfileContentType, UserField, UserPattern FROM Company WHERE AdminUser = ? COLLATE NOCASE AND AdminPassword = ?",
-                dataServiceUrl, userName, password);
+                "? || AuthenticationURL AS AuthenticationURL, ? || AccessTokenURL AS AccessTokenURL, ? || ProfileURL AS ProfileURL, " +
+                "ProfileMethod, ProfileContentType, UserField, UserPattern FROM Company WHERE AdminUser = ? COLLATE NOCASE AND AdminPassword = ?",
+                dataServiceUrl, provider, provider, provider, userName, password);
             // No account asks for nothing; a wrong one is refused.
             status = string.IsNullOrEmpty(userName) || settings.Rows.Count > 0 ? 200 : 403;
             return settings.Rows.Count == 0 ? "" : JsonConvert.SerializeObject(settings);

@@ -71,7 +71,9 @@ namespace BackOffice
             }
             if (string.IsNullOrEmpty(userName) || (plain == null && stored == null))
                 return null;
-            DataTable users = store.Select("User", "SELECT * FROM Users WHERE UserName = ? COLLATE NOCASE AND Password IN (?, ?) AND Active = 1", userName, plain, stored);
+            // After a sign-in at the identity provider the app sends the SSO company's app key as the password.
+            DataTable users = store.Select("User", "SELECT * FROM Users WHERE UserName = ? COLLATE NOCASE AND Active = 1 AND (Password IN (?, ?) " +
+                "OR EXISTS (SELECT 1 FROM Company WHERE SSOEnabled = 1 AND AppUserKeyCode IN (?, ?)))", userName, plain, stored, plain, stored);
             return users.Rows.Count == 0 ? null : users.Rows[0];
         }
 

@@ -9,7 +9,8 @@ namespace BackOffice
 {
     /// <summary>
     /// Listens on 127.0.0.1 only. AdminPath answers the admin service's request for the data
-    /// service settings; DataPath is the SOAP data service. Requests are served one at a time.
+    /// service settings; DataPath is the SOAP data service; SsoEndpoint's paths are the SSO
+    /// company's identity provider. Requests are served one at a time.
     /// </summary>
     public class Server
     {
@@ -92,6 +93,16 @@ namespace BackOffice
                 else if (string.Equals(path, AdminPath, StringComparison.OrdinalIgnoreCase))
                 {
                     body = Encoding.UTF8.GetBytes(AdminEndpoint.Handle(context.Request, store, DataServiceUrl, out status));
+                    response.ContentType = "application/json; charset=utf-8";
+                }
+                else if (string.Equals(path, SsoEndpoint.TokenPath, StringComparison.OrdinalIgnoreCase) && context.Request.HttpMethod == "POST")
+                {
+                    body = Encoding.UTF8.GetBytes(SsoEndpoint.Token(context.Request, store, out status));
+                    response.ContentType = "application/json; charset=utf-8";
+                }
+                else if (string.Equals(path, SsoEndpoint.ProfilePath, StringComparison.OrdinalIgnoreCase))
+                {
+                    body = Encoding.UTF8.GetBytes(SsoEndpoint.Profile(context.Request, store, out status));
                     response.ContentType = "application/json; charset=utf-8";
                 }
                 else

@@ -141,13 +141,30 @@ namespace ZALROBEX.Tests
             Assert.StartsWith("== FLogin", host.Start());
         }
 
-        [Fact]
-        public void SsoLogInEndsAtTheSignInStandIn()
+        string SignInThroughSso(string password)
         {
             SetUpAs("admin@sso.test", "sso123");
-            string screen = host.Send("tap nextButton");
-            Assert.StartsWith("== FSSOLogin", screen);
+            Assert.StartsWith("== SignInActivity", host.Send("tap nextButton"));
+            host.Send("type userName officer1");
+            host.Send("type password " + password);
+            return host.Send("tap signIn");
+        }
+
+        [Fact]
+        public void SsoSignInWithAnOfficersAccountOpensTheirSites()
+        {
+            string screen = SignInThroughSso("pass1");
+            Assert.StartsWith("== FSetup_Site", screen);
+            Assert.Contains("siteList: {*0=\"Harbour Gate\", 1=\"North Warehouse\"}", screen);
+            Assert.Equal("officer1", Global.AppState.UserName);
+        }
+
+        [Fact]
+        public void SsoSignInWithAWrongPasswordShowsTheAppsMessage()
+        {
+            string screen = SignInThroughSso("wrong");
             Assert.Contains("You didn't completed the authentication process", screen);
+            Assert.DoesNotContain("FSetup_Site", screen);
         }
 
         [Fact]

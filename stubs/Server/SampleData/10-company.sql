@@ -10,12 +10,15 @@ INSERT INTO Company (Company_ID, Name, AdminUser, AdminPassword, AppUserName, Ap
     WebRequestTimeout, ConnectionTimeout, CertSign, SupportedPublicKey, DisableScreenShot, Function)
     VALUES (1, 'Sample Security', 'admin@sample.test', 'admin123',
     'D3MAppSetup', 'app-key-ios', 'app-key-android', 0, 30000, 30000, '', '', 0, 'vsoc');
--- A company whose officers sign in through its identity provider (SSO). The data service holds the first company's
--- sites and users only; this one is for set-up and the sign-in.
+-- A company whose officers sign in through its identity provider (SSO), which this server stands in for: the admin
+-- reply puts this server's address before the provider's paths. The data service holds the first company's sites and
+-- users, and takes this company's app key as the password of an officer who signed in here.
 INSERT INTO Company VALUES (2, 'Single Sign-On Security', 'admin@sso.test', 'sso123',
-    'D3MAppSetup', 'app-key-ios', 'app-key-android', 1, 30000, 30000, '', '', 0, 'vsoc',
-    'zalrobex-mobile', 'sso-client-secret', 'openid profile', 'zalrobex:/oauth2redirect', 'https://login.sso.test/oauth2/authorize',
-    'https://login.sso.test/oauth2/token', 'https://login.sso.test/oauth2/userinfo', 'GET', 'application/json', 'preferred_username', '');
+    'D3MAppSetup', 'sso-app-key-ios', 'sso-app-key-android', 1, 30000, 30000, '', '', 0, 'vsoc',
+    'zalrobex-mobile', 'sso-client-secret', 'openid profile', 'zalrobex:/oauth2redirect', '/sso/authorize',
+    '/sso/token', '/sso/userinfo', 'GET', 'application/json', 'preferred_username', '');
+-- The tokens the provider handed out.
+CREATE TABLE SsoToken (Token TEXT, User_ID INTEGER, Company_ID INT);
 
 CREATE TABLE Site (Group_ID INTEGER, Name TEXT, GroupTimeZoneID INT, GroupTimeZoneName TEXT);
 INSERT INTO Site VALUES (1, 'Harbour Gate', 0, 'UTC');

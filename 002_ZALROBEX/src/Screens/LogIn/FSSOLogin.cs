@@ -66,11 +66,11 @@ namespace ZALROBEX.Screens.LogIn
                 Auth = new D3Authenticator(ClientId, ClientSecret, Scope, AuthorizeUrl, RedirectUrl, AccessTokenUrl, this);
 
                 var authenticator = Auth.GetAuthenticator();
-                // Cookies are cleared so that each launch asks for credentials afresh rather than
-                // reusing a prior browser session.
-                authenticator.ClearCookiesBeforeLogin = true;
                 if (authenticator != null)
                 {
+                    // Cookies are cleared so that each launch asks for credentials afresh rather than
+                    // reusing a prior browser session.
+                    authenticator.ClearCookiesBeforeLogin = true;
                     var intent = authenticator.GetUI(this);
                     StartActivity(intent);
                 }
