@@ -1921,7 +1921,7 @@ namespace ZALROBEX.Core.DAL
         public static void FlushIRCache(DM.IContext context, long IR_ID)
         {
             // Commits the working copy for IR_ID to the saved tables and then empties every BF_
-            // table, all in one transaction. Saved option, text, image and voice rows of the
+            // table, all in one transaction. Saved option, text, image, voice and entity rows of the
             // report are deleted and re-inserted from the working copy, and the header is inserted
             // or replaced. NULL coordinates are saved as 1000, the value IsCoordValid treats as no
             // position. IsModified is not in the column list, so it is not saved. The final
@@ -1933,6 +1933,7 @@ namespace ZALROBEX.Core.DAL
                 delete  from Dt_Text        where For_IR = {0};
                 delete  from Dt_ImgMemo     where For_IR = {0};
                 delete  from Dt_VoiceMemo   where For_IR = {0};
+                delete  from Dt_IR_Entity   where IR_ID = {0};
 
                 insert  or replace into Dt_IR (IR_ID, For_Type, For_Group, Report_Date, Report_Empl_ID, Status, Start_Date, End_Date, LocationSectionID, Add_Notes, Changed, Narrative, PP_Guid, CheckPointID, Direction, Distance, Latitude, Longitude, LayerId, Title)
                 select  IR_ID, For_Type, For_Group, Report_Date, Report_Empl_ID, Status, Start_Date, End_Date, LocationSectionID, Add_Notes, Changed, Narrative, PP_Guid, CheckPointID, Direction, Distance, ifnull(Latitude, 1000), ifnull(Longitude, 1000), LayerId, Title
