@@ -21,7 +21,7 @@ namespace ZALROBEX.Tests
             host.Send("pick nav 3");
         }
 
-        string Send(params string[] lines)
+        new string Send(params string[] lines)
         {
             string screen = "";
             foreach (string line in lines)

@@ -27,6 +27,15 @@ namespace ZALROBEX.Tests
             return host.Start(typeof(ZALROBEX.Screens.Home.FHome));
         }
 
+        /// <summary>Sends the commands in turn and returns the last screen.</summary>
+        internal string Send(params string[] commands)
+        {
+            string screen = null;
+            foreach (string command in commands)
+                screen = host.Send(command);
+            return screen;
+        }
+
         /// <summary>The phone on a data folder. Its UI thread has only the context its looper gives, not the test framework's.</summary>
         internal static Host NewHost(string dataDirectory, string assetDirectory = null)
         {

@@ -70,10 +70,9 @@ namespace ZALROBEX.Tests
             Assert.True(IRManager.SyncInfo(context));
             Global.AppState.NeedInitIR = false;
 
-            foreach (string command in new[] { "location 51.5 -0.12", "type Plate GV-1001", "tap menu_advanceSearch", "tap cbEntity 0",
+            Send("location 51.5 -0.12", "type Plate GV-1001", "tap menu_advanceSearch", "tap cbEntity 0",
                 "tap menu_NewIR", "pick menu 0", "tap rightButton", "tap rightButton", "tap pinButton", "tap rightButton", "tap rightButton",
-                "type \"What happened *\" Van parked at the gate", "tap menu_save", "pick nav 1", "pick list 0", "tap menu_save" })
-                host.Send(command);
+                "type \"What happened *\" Van parked at the gate", "tap menu_save", "pick nav 1", "pick list 0", "tap menu_save");
             Assert.DoesNotContain("Trespass", host.Send("tap listRefreshMenuItem"));
             Assert.Equal(1L, server.Store.Scalar("SELECT COUNT(*) FROM IR_Dt_Entity WHERE EntityId = 1"));
         }

@@ -26,14 +26,6 @@ namespace ZALROBEX.Tests
             return host.Send("pick Button " + routeRow);
         }
 
-        string Send(params string[] commands)
-        {
-            string screen = null;
-            foreach (string c in commands)
-                screen = host.Send(c);
-            return screen;
-        }
-
         object Kept(string sql, params object[] values)
         {
             return server.Store.Scalar(sql, values);

@@ -13,14 +13,6 @@ namespace ZALROBEX.Tests
     /// </summary>
     public class IRScreenTests : DeviceTestBase
     {
-        string Send(params string[] commands)
-        {
-            string screen = null;
-            foreach (string command in commands)
-                screen = host.Send(command);
-            return screen;
-        }
-
         /// <summary>
         /// A new Property damage report with its required field filled, still open in FIR.
         /// </summary>
