@@ -538,11 +538,11 @@ namespace ZALROBEX.AL
 			{
 				long selectOptionID = 0;
 
-				if (ItemIndex > m_PrePageItemIndex && ItemIndex < m_PageItemIndex)
+				if (ItemIndex - m_StartIndex > m_PrePageItemIndex && ItemIndex < m_PageItemIndex)
 				{
-					// Unlike the DetailItem overload, this one does not subtract m_StartIndex.
-					// With m_PrePageItemIndex = -1, item index 3 reads component row 3.
-					DataRow dr = m_Components.Rows[ItemIndex - m_PrePageItemIndex - 1];
+					// Like the DetailItem overload, this one subtracts m_StartIndex.
+					// With m_PrePageItemIndex = -1 and start 0, item index 3 reads component row 3.
+					DataRow dr = m_Components.Rows[ItemIndex - m_StartIndex - m_PrePageItemIndex - 1];
 					string type = dr["Type"].ToString();
 
 					if (type == "RadioBox")
@@ -2195,13 +2195,13 @@ namespace ZALROBEX.AL
 							case "Calendar Time User Control":
 								DateTime dt2 = ((DetailItemDateTime)item).DateTime;
 								if (dt2 != DateTime.MinValue)
-									sintext = dt2.ToString("MM/dd/yyyy hh:mm:ss tt");
+									sintext = dt2.ToString("MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture);
 								isOption = false;
 								break;
 							case "Time User Control":
 								DateTime dt3 = ((DetailItemDateTime)item).DateTime;
 								if (dt3 != DateTime.MinValue)
-									sintext = dt3.ToString("hh:mm tt");
+									sintext = dt3.ToString("hh:mm tt", CultureInfo.InvariantCulture);
 								isOption = false;
                                 break;
                             case "Button Control":
