@@ -304,8 +304,8 @@ namespace ZALROBEX.AL
         }
 
         /// <summary>
-        /// Like the other AddTextBox overloads, but the title only decides whether the label is
-        /// hidden. The title text is never assigned to Label, and newTextboxStyle is not read.
+        /// Like the other AddTextBox overloads, but a non-empty title is shown as the label and an
+        /// empty one hides the label. newTextboxStyle is not read.
         /// </summary>
         public static DetailItemTextBox AddTextBox(Android.Content.Context context, DetailView detailView,
             string name, string title, string text, bool isEnabled, bool newTextboxStyle = false)
@@ -324,6 +324,10 @@ namespace ZALROBEX.AL
             {
                 item.LabelHeight = 0;
                 item.LabelPosition = DetailItem.ItemLabelPosition.None;
+            }
+            else
+            {
+                item.Label = title;
             }
             item.Text = text;
             DetailViewItemStyle style = GetTextBoxStyle(context);
