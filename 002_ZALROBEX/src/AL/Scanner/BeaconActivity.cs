@@ -67,9 +67,8 @@ namespace ZALROBEX.AL.Scanner
             showAllBeacons = Intent.GetBooleanExtra("ShowAllBeacons", false);
             findAllBeacons.BeaconsFound += (sender, args) =>
             {
-                // Ranging stops at the first result, so the menu is built from one snapshot and is
-                // not rebuilt while it is open.
-                findAllBeacons.Stop();
+                // Ranging stops at the first result that lists a beacon, so the menu is built from
+                // one snapshot and is not rebuilt while it is open.
                 checkpointCodes.Clear();
                 foreach (var beacon in args.Beacons)
                 {
@@ -100,6 +99,10 @@ namespace ZALROBEX.AL.Scanner
                     if (!String.IsNullOrEmpty(name))
                         checkpointCodes.Add(new CheckpointCode() { Name = name, Code = code });	
                 }
+
+                if (checkpointCodes.Count == 0)
+                    return;
+                findAllBeacons.Stop();
 
                 actionList.Clear();
                 // Each menu item id is the index into checkpointCodes. OnContextItemSelected
