@@ -45,7 +45,7 @@ namespace ZALROBEX.AL.Services
             var intent = new Android.Content.Intent(this, typeof(ZALROBEX.Screens.Home.FHome));
 
             // Build the notification:
-            var builder = new NotificationCompat.Builder(this)
+            var builder = new NotificationCompat.Builder(this, CHANNEL_ID)
                 .SetSmallIcon(Resource.Drawable.icon)
                 .SetAutoCancel(true)
                 .SetOnlyAlertOnce(true)
@@ -113,7 +113,7 @@ namespace ZALROBEX.AL.Services
 
         void SendNotification(string messageBody, IDictionary<string, string> data)
         {
-            var intent = new Android.Content.Intent();
+            var intent = new Android.Content.Intent(this, typeof(ZALROBEX.Screens.Home.FHome));
             intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
             if (data != null)
             {
@@ -127,7 +127,7 @@ namespace ZALROBEX.AL.Services
             // Uses NOTIFICATION_ID as the request code. Each data entry becomes an intent extra.
             var pendingIntent = PendingIntent.GetActivity(this, NOTIFICATION_ID, intent, PendingIntentFlags.Immutable);
 
-            var notificationBuilder = new NotificationCompat.Builder(this)
+            var notificationBuilder = new NotificationCompat.Builder(this, CHANNEL_ID)
                 .SetSmallIcon(Resource.Drawable.icon)
                 .SetContentTitle("D3 ZALROBEX Message")
                 .SetContentText(messageBody)
