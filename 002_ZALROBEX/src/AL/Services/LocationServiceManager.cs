@@ -63,7 +63,18 @@ namespace ZALROBEX.AL.Services
                 // The service is stopped before it is unbound.
                 Android.App.Application.Context.StopService(new Intent(Android.App.Application.Context, typeof(LocationService)));
 
-                Android.App.Application.Context.UnbindService(locationServiceConnection);
+                if (locationServiceConnection != null)
+                {
+                    try
+                    {
+                        Android.App.Application.Context.UnbindService(locationServiceConnection);
+                    }
+                    catch (Exception exp)
+                    {
+                        D3Log.Debug(exp.ToString());
+                    }
+                    locationServiceConnection = null;
+                }
                 serviceStarted = false;
             }
         }
