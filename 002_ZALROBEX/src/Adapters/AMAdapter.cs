@@ -93,7 +93,7 @@ namespace ZALROBEX.Adapters
                     }
                     else if (AssetMode == (int)AssetSections.Task && section.SubAssetMode == (int)AssetSections.Ticket && !string.IsNullOrEmpty(ParentAssetId) && ParentAssetId != "0")
                     {
-                        return new FAM_DynamicSection(Convert.ToInt64(AssetId), AssetEntityId, TaskId, section.SubAssetMode, typeId, section.Id, section.AddNum, section.Bookmark == "Location", section.Name, Convert.ToInt64(ParentAssetId), -1, false);
+                        return new FAM_DynamicSection(Convert.ToInt64(AssetId), AssetEntityId, TaskId, section.SubAssetMode, typeId_ticket, section.Id, section.AddNum, section.Bookmark == "Location", section.Name, Convert.ToInt64(ParentAssetId), -1, false);
                     }
                     else if (section.SubAssetMode == (int)AssetSections.Asset)
                     {
