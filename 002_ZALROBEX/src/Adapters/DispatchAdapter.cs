@@ -102,7 +102,7 @@ namespace ZALROBEX.Adapters
                     if (Global.g_Dispatch.TDispatch.Columns.Contains("CreatedBy") && Global.g_Dispatch.TDispatch.Select("Activity_ID='" + activityId.ToString() + "'").Length > 0)
                     {
                         DataRow dr = Global.g_Dispatch.TDispatch.Select("Activity_ID='" + activityId.ToString() + "'")[0];
-                        if (Global.AppState.UserId == Convert.ToInt32(dr["CreatedBy"].ToString()))
+                        if (dr["CreatedBy"] != DBNull.Value && Global.AppState.UserId == Convert.ToInt32(dr["CreatedBy"].ToString()))
                             IsDSPSelfCreated = true;
                         else
                             IsDSPSelfCreated = false;
