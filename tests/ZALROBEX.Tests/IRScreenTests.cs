@@ -41,6 +41,16 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void CheckpointLocationSectionNeedsTheUsersRight()
+        {
+            OpenHome("officer2", "pass2");
+            string screen = Send("pick nav 1", "tap listNewMenuItem", "pick dType 1", "tap rightButton", "tap rightButton", "tap rightButton");
+            // Without UI_130 the Checkpoint Location section is left out, so Details follows Map.
+            Assert.Contains("sectionButton: <* Details>", screen);
+            Assert.Contains("(page 4 of 6)", screen);
+        }
+
+        [Fact]
         public void ReportEditedInEverySectionIsSavedListedAndOpensAgain()
         {
             OpenHome();

@@ -124,8 +124,8 @@ namespace ZALROBEX.Adapters
                 sort += 1;
             }
 
-            // IndexOf != 0 is also true when the token is not found at all (-1).
-            if (ServerSettings.IREnableMapLocation && Global.RoleToken.IndexOf(",UI_130,") != 0)
+            // IndexOf returns -1 when the token is not found at all.
+            if (ServerSettings.IREnableMapLocation && Global.RoleToken.IndexOf(",UI_130,") >= 0)
             {
                 AddSection(context, -5, Resource.String.Section_CPLocation, "CPLocation");
                 sort += 1;

@@ -27,7 +27,7 @@ INSERT INTO Site VALUES (2, 'North Warehouse', 0, 'UTC');
 CREATE TABLE Users (User_ID INTEGER, UserName TEXT, Password TEXT, First_Name TEXT, Last_Name TEXT, Empl_ID TEXT,
     RoleToken TEXT, Active BOOLEAN);
 INSERT INTO Users VALUES (11, 'officer1', 'pass1', 'Olive', 'Officer', 'E-011',
-    'UI_073,UI_160,UI_1200,UI_1201,UI_1202,UI_1203,UI_1204,UI_1401,UI_1402,UI_1403,UI_1404', 1);
+    'UI_073,UI_130,UI_160,UI_1200,UI_1201,UI_1202,UI_1203,UI_1204,UI_1401,UI_1402,UI_1403,UI_1404', 1);
 INSERT INTO Users VALUES (12, 'officer2', 'pass2', 'Oscar', 'Guard', 'E-012', 'UI_073,UI_160', 1);
 INSERT INTO Users VALUES (13, 'former', 'pass3', 'Fay', 'Former', 'E-013', 'UI_073', 0);
 
