@@ -82,6 +82,7 @@ namespace ZALROBEX.Adapters
             DataRowView row = this.dataView [position];
             var view = (convertView ?? context.LayoutInflater.Inflate (Resource.Layout.PictureNoteItem, parent, false)) as RelativeLayout;
             var imageView = view.FindViewById<ImageView>(Resource.Id.imageView_image);
+            imageView.Tag = null;
             var tvDateModified = view.FindViewById<TextView>(Resource.Id.textView1);
             var tvDescription = view.FindViewById<TextView>(Resource.Id.textView2);
 
@@ -140,11 +141,16 @@ namespace ZALROBEX.Adapters
         /// </summary>
         private void ShowImage(ImageView imageView, byte[] bytes)
         {
+            var token = new Java.Lang.Object();
+            imageView.Tag = token;
             ImageHelper.DecodeBitmapAsync(bytes).ContinueWith((t) =>
             {
                 if (t.Result != null)
                 {
-                    imageView.SetImageBitmap(t.Result);
+                    if (token.Equals(imageView.Tag))
+                    {
+                        imageView.SetImageBitmap(t.Result);
+                    }
                     // The bitmap is disposed right after it is set on the view.
                     t.Result.Dispose();
                 }
