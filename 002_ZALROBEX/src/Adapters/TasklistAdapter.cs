@@ -74,8 +74,9 @@ namespace ZALROBEX.Adapters
             }
             else
             {
-               // Only header rows set a white background, so task rows keep the background of the
-               // layout or of a reused view.
+               // Task rows clear the background so a reused header view does not keep its white
+               // background.
+               displayNameView.SetBackgroundColor(Color.Transparent);
                displayNameView.SetTextColor(Color.LightGray);
                displayNameView.Enabled = true;
                ((ViewGroup.MarginLayoutParams) displayNameView.LayoutParameters).SetMargins(20, 0, 0, 0);
