@@ -109,7 +109,7 @@ namespace ZALROBEX.Screens.Asset
 				if(dv[position]["IsDefault"] != DBNull.Value && dv[position]["IsDefault"] != System.DBNull.Value)
 					IsDefault = Convert.ToBoolean (dv [position] ["IsDefault"]);
 				imageFileName = dv [position] ["ImageFileName"].ToString ();
-				if (dv [position] ["ImageData"] != null)
+				if (dv [position] ["ImageData"] != null && dv [position] ["ImageData"] != DBNull.Value)
 				{
 					if (IsVideoFile (imageFileName)) 
 					{
