@@ -221,7 +221,7 @@ namespace ZALROBEX.Screens.Asset
                     // A non-empty "Dt_Asset" table is the only signal that the scanned code
                     // matched an asset. With no match the user is sent to wildcard search and
                     // nothing is changed.
-                    if (ds != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
+                    if (ds != null && ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
                     {
 
                         isVisible = true;
@@ -270,7 +270,7 @@ namespace ZALROBEX.Screens.Asset
                         // The tag matches the recorded one. If the lookup also finds an asset,
                         // only a confirmation is shown. Otherwise the same tag is written again
                         // for this entity.
-                        if (ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
+                        if (ds != null && ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
                         {
 
                             ShowMessage("The scanned asset is matched with the Asset. It is confirmed.");
@@ -288,7 +288,7 @@ namespace ZALROBEX.Screens.Asset
                     {
                         // For a different tag, an existing owner of that code blocks the scan. A
                         // code that no asset uses replaces this asset's recorded tag.
-                        if (ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
+                        if (ds != null && ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
                         {
                             ShowMessage("The scanned asset is not matched with the Asset. This scan will be cancelled.");
                         }
@@ -307,7 +307,7 @@ namespace ZALROBEX.Screens.Asset
                 {
                     // The asset has no tag yet, but the scanned code is already used by another
                     // asset, so it is not saved here, which keeps a tag on at most one asset.
-                    if (ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
+                    if (ds != null && ds.Tables["Dt_Asset"] != null && ds.Tables["Dt_Asset"].Rows.Count > 0)
                     {
                         ShowMessage("The scanned Tag Number is existed in our system. Please confirm the asset Tag Number. ");
                     }
