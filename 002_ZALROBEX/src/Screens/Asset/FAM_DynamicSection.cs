@@ -677,7 +677,7 @@ namespace ZALROBEX.Screens.Asset
                 // Auto fill normally searches by this section. For an asset in a task it searches
                 // by the type picked on the type button instead.
                 int secId = this.SectionId;
-                if (IsAssetSectionInTask)
+                if (IsAssetSectionInTask && !isLocation)
                 {
                     var kvpType = assetTypeItems.FirstOrDefault(m => m.Key == DynTypeButton.Text);
                     secId = kvpType.Value;
