@@ -34,6 +34,10 @@ namespace ZALROBEX.Screens.Asset
 
         public virtual bool IsEnabled { get { return true; } }
 
+        public FAM_TaskList() : base()
+        {
+        }
+
         public FAM_TaskList(long _assetId, long _taskId, int _assetMode, long _assetEntityId) : base()
         {
             Bundle args = new Bundle();
@@ -136,14 +140,20 @@ namespace ZALROBEX.Screens.Asset
           
         /// <summary>
         /// Opens the task after a delay in milliseconds. The timer fires on a pool thread, so the
-        /// call is sent back to the UI thread. If the fragment has been detached by then, Activity
-        /// may be null.
+        /// call is sent back to the UI thread. If the fragment has been detached or paused by then,
+        /// nothing is opened.
         /// </summary>
         public void OnEditTask(int position, int delay)
         {
             Timer timer = new Timer(delay);
             timer.AutoReset = false;
-            timer.Elapsed += (sender, e) => Activity.RunOnUiThread(() => OnEditTask(position));
+            timer.Elapsed += (sender, e) =>
+            {
+                timer.Dispose();
+                var activity = Activity;
+                if (activity != null)
+                    activity.RunOnUiThread(() => { if (adapter != null) OnEditTask(position); });
+            };
             timer.Start();
         }
 
