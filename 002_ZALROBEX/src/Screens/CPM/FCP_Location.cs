@@ -250,6 +250,7 @@ namespace ZALROBEX.Screens.CPM
             // An unmatched or missing stored choice falls back to the empty entry, and the method
             // returns false so no deeper level is loaded.
             SetItem(index, realItemId, -1);
+            ClearItem(index + 1);
             itemList[index].SelectedIndex = 0;
             return false;
         }
