@@ -62,6 +62,7 @@ namespace Android.Gms.Maps
     {
         public const int MapTypeNormal = 1;
         public const int MapTypeSatellite = 2;
+        public const int MapTypeTerrain = 3;
         public const int MapTypeHybrid = 4;
 
         internal readonly List<Marker> Markers = new List<Marker>();
@@ -95,7 +96,7 @@ namespace Android.Gms.Maps
         /// </summary>
         internal string Describe()
         {
-            string type = MapType == MapTypeSatellite ? "satellite" : MapType == MapTypeHybrid ? "hybrid" : "normal";
+            string type = MapType == MapTypeSatellite ? "satellite" : MapType == MapTypeHybrid ? "hybrid" : MapType == MapTypeTerrain ? "terrain" : "normal";
             var text = new StringBuilder();
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "map ({0}) centre {1} zoom {2}{3}",
                 type, CameraPosition.Target, CameraPosition.Zoom, MyLocationEnabled ? ", my location shown" : ""));

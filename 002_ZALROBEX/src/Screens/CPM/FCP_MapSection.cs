@@ -120,10 +120,10 @@ namespace ZALROBEX.Screens.CPM
 				// Group 10 is read back in OnContextItemSelected, and the item id is passed to
 				// SetMapType as the map type index.
 				menu.Add(10, 0, 0, Resource.String.map_default);
-				menu.Add(10, 1, 1, Resource.String.map_terrain);
-				menu.Add(10, 2, 2, Resource.String.map_satellite);
+				menu.Add(10, 2, 1, Resource.String.map_terrain);
+				menu.Add(10, 1, 2, Resource.String.map_satellite);
 			}
-			else if (v.Id == Resource.Id.layerButton)
+			else if (v.Id == Resource.Id.layerButton && layers != null)
 			{
 				menu.SetHeaderTitle(Resource.String.layers);
 
@@ -348,7 +348,7 @@ namespace ZALROBEX.Screens.CPM
 					this.map.MapType = GoogleMap.MapTypeSatellite;
 					break;
 				case 2:
-					this.map.MapType = GoogleMap.MapTypeHybrid;
+					this.map.MapType = GoogleMap.MapTypeTerrain;
 					break;
 			}
 
