@@ -73,7 +73,7 @@ namespace ZALROBEX.Screens.DSP
                 // This updates only the local copy; ImageFileName keeps the value passed in.
                 imageFileName = attaDataView[position]["ImageFileName"].ToString();
 
-                if (attaDataView[position]["ImageData"] != null)
+                if (attaDataView[position]["ImageData"] != null && attaDataView[position]["ImageData"] != DBNull.Value)
                 {
                     if (IsVideoFile(imageFileName))
                     {
