@@ -109,8 +109,8 @@ namespace ZALROBEX.Screens.DSP
         
         public void BindData()
         {
-            // A null encoding lets the WebView take its default for this HTML text.
-            webView.LoadData(m_AttachedFiles, "text/html", null);
+            // The HTML text is loaded with the server URL as its base, so relative links resolve there.
+            webView.LoadDataWithBaseURL(ServiceSettings.DataServiceUrl.ToLower().Replace("/mws/ws.asmx", ""), m_AttachedFiles, "text/html", "UTF-8", null);
         }
         
         public bool SaveData()
