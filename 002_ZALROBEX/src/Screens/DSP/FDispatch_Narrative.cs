@@ -72,7 +72,7 @@ namespace ZALROBEX.Screens.DSP
         {
             var view = inflater.Inflate(Resource.Layout.DispatchNarrative, container, false);
             webView = view.FindViewById<WebView>(Resource.Id.dispatchNarrativeMemo);
-            webView.Settings.JavaScriptEnabled = true;
+            webView.Settings.JavaScriptEnabled = false;
             webView.Settings.DomStorageEnabled = true;
             webView.Settings.BuiltInZoomControls = true;
             webView.Settings.DisplayZoomControls = false;
@@ -94,7 +94,8 @@ namespace ZALROBEX.Screens.DSP
 
         public void BindData()
         {
-            webView.LoadData(m_Narrative, "text/html", null);
+            string baseUrl = ServiceSettings.DataServiceUrl.ToLower().Replace("/mws/ws.asmx", "");
+            webView.LoadDataWithBaseURL(baseUrl, m_Narrative, "text/html", "UTF-8", null);
         }
 
         public bool SaveData()
