@@ -95,7 +95,9 @@ namespace ZALROBEX.Screens.Entity
             LoadDynamicForm();
             // UpdatePanel(false) never reads listAdapter, so it is safe to call here before any
             // search has run.
+            bool restoreResult = showResult;
             UpdatePanel(false);
+            showResult = restoreResult;
 
             SetHasOptionsMenu(true);
             RegisterForContextMenu(view);
@@ -433,6 +435,7 @@ namespace ZALROBEX.Screens.Entity
             }
 
             // Persisted so OnResume and a recreated fragment know which panel to restore.
+            this.showResult = showResult;
             Arguments.PutBoolean("ShowResult", showResult);
         }
 
