@@ -280,7 +280,7 @@ namespace ZALROBEX.Screens.GT
                     {
                         Intent intent = new Intent(Activity, typeof(FRouteMap));
                         intent.PutExtra("RouteID", routeID);
-                        intent.PutExtra("RouteType", rowType);
+                        intent.PutExtra("RouteType", Convert.ToInt32(row["RouteType"]));
                         intent.PutExtra("RouteCheckPointID", checkpointId);
                         StartActivity(intent);
                     }
