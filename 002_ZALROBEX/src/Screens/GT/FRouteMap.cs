@@ -138,7 +138,7 @@ namespace ZALROBEX.Screens.GT
             base.OnGlobalLayout();
             // Runs once, after the first layout. NewLatLngBounds with padding needs the map view
             // to have a size.
-            if (!loadCP)
+            if (!loadCP && map != null)
             {
                 // The route overview is shown first. ShowDefaultCP then moves the camera to the
                 // default checkpoint when one is set, so this order lets the default win.
@@ -358,7 +358,7 @@ namespace ZALROBEX.Screens.GT
         }
         private void ShowDefaultCP()
         {
-            if (cpsForOneRoute != null && cpsForOneRoute.DefaultCP != null)
+            if (map != null && cpsForOneRoute != null && cpsForOneRoute.DefaultCP != null)
             {
                 int index = cpsForOneRoute.CPList.IndexOf(cpsForOneRoute.DefaultCP);
                 ShowCP(index);
@@ -447,6 +447,13 @@ namespace ZALROBEX.Screens.GT
                 InitializeUiSettingsOnMap();
                 SetMapType();
                 AddMarkersToMap();
+                // The first layout may have happened before the map was ready.
+                if (!loadCP && mapFragment.View != null && mapFragment.View.Width > 0 && mapFragment.View.Height > 0)
+                {
+                    ShowCP(-1, true);
+                    ShowDefaultCP();
+                    loadCP = true;
+                }
             }
         }
         void InitializeUiSettingsOnMap()
