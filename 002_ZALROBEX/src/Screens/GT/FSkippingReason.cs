@@ -142,6 +142,7 @@ namespace ZALROBEX.Screens.GT
 
 			if (skipReason.SkipReasonID != -1)
 			{
+				item_Reason.Value = Convert.ChangeType(skipReason.SkipReasonID, Global.g_InitialInfo.TCPSkippingReason.Columns["CheckPointSkippingReasonID"].DataType);
 				item_Notes.Text = GTManager.GetSkipReasonDesciption(skipReason.SkipReasonID);
 			}
 		}
