@@ -212,6 +212,7 @@ namespace ZALROBEX.Screens.GT
 					listView.Enabled = true;
 					loadingPanel.Visibility = ViewStates.Gone;
 					this.position = -1;
+					EnableSaveButton(false);
 				});
 			});
 		}
