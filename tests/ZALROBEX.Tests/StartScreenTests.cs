@@ -189,6 +189,8 @@ namespace ZALROBEX.Tests
             Android.Content.Intent intent = new Android.Content.Intent();
             intent.PutExtra("ShiftTemplate", DataHelper.SerializeDataSet(templates));
             Assert.Contains("[1] \"Night patrol\"", host.Start(typeof(ZALROBEX.Screens.Home.FShiftTemplate), intent));
+            Assert.Contains("templateList: (0 rows)", host.Send("type searchText Night*"));
+            host.Send("type searchText \"\"");
             host.Send("pick templateList 1");
             // Harbour Gate asks for the template's name as confirmation.
             host.Send("type shiftTemplateEditText Night");
