@@ -58,7 +58,7 @@ namespace ZALROBEX.Screens.IR
 					Description = dv[position]["Description"].ToString();
 
 				imageFileName = dv[position]["ImageFileName"].ToString();
-				if (dv[position]["ImageData"] != null)
+				if (dv[position]["ImageData"] != null && dv[position]["ImageData"] != DBNull.Value)
 				{
                     // The stored bytes are written back to a file so the base screen can show
                     // them; isVideo records that this note already counts toward the limit.
