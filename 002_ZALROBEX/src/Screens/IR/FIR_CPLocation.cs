@@ -96,8 +96,8 @@ namespace ZALROBEX.Screens.IR
             RescoHelper.AddLabel(Activity, detailView, distanceLabel);
             distanceBox = RescoHelper.AddTextBox(Activity, detailView, "", "");
 
-            // The three label and field pairs must match these group sizes.
-            detailView.SetupGroups(2, 2, 2);
+            // Each group size must match the number of items added for its section.
+            detailView.SetupGroups(3, 2, 2);
 
             controlPanel.AddView(detailView);
 
