@@ -381,6 +381,9 @@ namespace ZALROBEX.Screens.IR
 
 				// Descriptions are treated as available only when the type table has a column
 				// named "desc", compared without regard to case.
+				if (IRTypeView == null) {
+					return res;
+				}
 				foreach (DataColumn tmpCol in IRTypeView.Table.Columns)
 
 				{
