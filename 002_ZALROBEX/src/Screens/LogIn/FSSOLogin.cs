@@ -194,15 +194,15 @@ namespace ZALROBEX.Screens.LogIn
         {
             Task.Run(() => RunOnUiThread(() =>
             {
-                AlertDialog dialog = new AlertDialog.Builder(this).SetTitle("Authentication canceled").SetMessage("You didn't completed the authentication process").Show();
+                AlertDialog dialog = new AlertDialog.Builder(this).SetTitle("Authentication canceled").SetMessage("You didn't completed the authentication process").Create();
 
                 // Close kills the whole process rather than finishing the activity.
-                dialog.SetButton("Close", (c, ev) =>
+                dialog.SetButton((int)DialogButtonType.Negative, "Close", (c, ev) =>
                 {
                     Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
                 });
 
-                dialog.SetButton("Log in", (c, ev) =>
+                dialog.SetButton((int)DialogButtonType.Positive, "Log in", (c, ev) =>
                 {
                     Task.Run(() =>
                     {
@@ -229,6 +229,8 @@ namespace ZALROBEX.Screens.LogIn
                     });
 
                 });
+
+                dialog.Show();
             }));
         }
     }
