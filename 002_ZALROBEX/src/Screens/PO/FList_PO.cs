@@ -136,6 +136,7 @@ namespace ZALROBEX.Screens.PO
                 {
                     webView.LoadUrl(homeUrl);
                 }
+                stateRestored = false;
             }
         }
 
