@@ -27,7 +27,9 @@ namespace ZALROBEX.Tests
             Assert.Contains("Roster Off  <Roster Off>", screen);
             Assert.Equal(1, OpenRosters(11));
 
-            Assert.Contains("dShift  Shift *", host.Send("tap Roster Off"));
+            screen = host.Send("tap Roster Off");
+            Assert.Contains("dShift  Shift *", screen);
+            Assert.EndsWith("  Roster On  <Roster On>", screen);
             Assert.Equal(0, OpenRosters(11));
         }
 

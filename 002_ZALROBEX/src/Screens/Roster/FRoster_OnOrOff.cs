@@ -225,6 +225,7 @@ namespace ZALROBEX.Screens.Roster
                 item_RosterOnTime.Visible = false;
                 item_RosterOff.Visible = false;
                 item_RosterOn.Visible = true;
+                item_RosterOn.IsEnabled = true;
                 // -1 means not chosen. Defaults are applied in order: scheduled shift first, then
                 // the callsign default, then the closest shift, and each later step fills only the
                 // values still at -1.
@@ -324,7 +325,7 @@ namespace ZALROBEX.Screens.Roster
             {
                 // Picks the row whose ID matches. If none matches, for example with -1, the
                 // current selection is left as it is.
-                for (int i = 0; i < ShiftTable.Count; i++)
+                for (int i = 0; ShiftTable != null && i < ShiftTable.Count; i++)
                 {
                     if (Convert.ToInt32(ShiftTable[i]["ShiftID"]) == value)
                     {
@@ -347,7 +348,7 @@ namespace ZALROBEX.Screens.Roster
             }
             set
             {
-                for (int i = 0; i < DistrictTable.Count; i++)
+                for (int i = 0; DistrictTable != null && i < DistrictTable.Count; i++)
                 {
                     if (Convert.ToInt32(DistrictTable[i]["DistrictID"]) == value)
                     {
