@@ -259,12 +259,23 @@ namespace ZALROBEX.Screens.Shared
             System.Threading.Tasks.Task.Run(delegate
                {
                    runInTask = true;
-                   action();
-                   this.RunOnUiThread(delegate
+                   try
                    {
-                       runInTask = false;
-                       if (done != null) { done(); }
-                   });
+                       action();
+                   }
+                   catch (Exception ex)
+                   {
+                       LogException(ex, "RunTask");
+                       ShowError(ex.Message, null);
+                   }
+                   finally
+                   {
+                       this.RunOnUiThread(delegate
+                       {
+                           runInTask = false;
+                           if (done != null) { done(); }
+                       });
+                   }
                });
         }
 
