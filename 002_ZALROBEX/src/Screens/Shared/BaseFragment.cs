@@ -157,7 +157,14 @@ namespace ZALROBEX.Screens.Shared
             System.Threading.Tasks.Task.Run(delegate 
                {
                    runInTask = true;
-                   action();
+                   try
+                   {
+                       action();
+                   }
+                   catch (Exception ex)
+                   {
+                       LogException(ex, "RunTask");
+                   }
                    Activity.RunOnUiThread(delegate
                    {
                        runInTask = false;
@@ -172,7 +179,7 @@ namespace ZALROBEX.Screens.Shared
             Android.OS.IBinder binder = editText.WindowToken;
             if (visible)
             {
-                imm.ShowSoftInputFromInputMethod(binder, ShowFlags.Implicit);
+                imm.ShowSoftInput(editText, ShowFlags.Implicit);
             }
             else
             {
