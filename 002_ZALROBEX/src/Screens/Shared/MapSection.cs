@@ -96,7 +96,7 @@ namespace ZALROBEX.Screens.Shared
 				menu.Add(10, 1, 1, Resource.String.CmdSatelliteView);
 				menu.Add(10, 2, 2, Resource.String.CmdTerrainView);
 			}
-			else if (v.Id == Resource.Id.layerButton)
+			else if (v.Id == Resource.Id.layerButton && layers != null)
 			{
 				menu.SetHeaderTitle(Resource.String.lbMapLayers);
 
@@ -264,9 +264,8 @@ namespace ZALROBEX.Screens.Shared
 				case 1: //Satellite
 					map.MapType = GoogleMap.MapTypeSatellite;
 					break;
-				// Index 2 appears in the menu as terrain, but it selects the hybrid map type.
-				case 2: //Hybrid
-					map.MapType = GoogleMap.MapTypeHybrid;
+				case 2: //Terrain
+					map.MapType = GoogleMap.MapTypeTerrain;
 					break;
 			}
 			// Kept globally so the next map opened uses the same type.
