@@ -63,11 +63,12 @@ namespace ZALROBEX.Core.BL
             ServiceSettings.SSOEnabled = null;
             if (!string.IsNullOrEmpty(res))
             {
+                JArray MAdminObjects = null;
                 try
                 {
                     // The reply is expected to be a JSON array, and only its first element is
                     // read; extra elements only reach Settings.xml.
-                    JArray MAdminObjects = JArray.Parse(res);
+                    MAdminObjects = JArray.Parse(res);
                     var objAdminSettings = JsonConvert.DeserializeObject<List<AdminSettings>>(res);
                     DataSet settingXML = XFile.ConvertToDataSet(objAdminSettings);
                     // The file is written only when at least one settings row was produced.
@@ -88,7 +89,13 @@ namespace ZALROBEX.Core.BL
                 }
                 catch (Exception)
                 {
-                    ServiceSettings.DataServiceUrl = res;
+                    ServiceSettings.DataServiceUrl = MAdminObjects == null ? res : "";
+                    if (MAdminObjects != null)
+                    {
+                        ServiceSettings.SSOEnabled = null;
+                        ServiceSettings.Timeout = 30000;
+                        ServerSettings.DisableScreenShot = false;
+                    }
                     ServiceSettings.ConnectionTimeout = 30000;
                     ServiceSettings.AppUserName = "D3MAppSetup";
                     ServiceSettings.IOSPass = "IOS_APP_KEY_PLACEHOLDER";
