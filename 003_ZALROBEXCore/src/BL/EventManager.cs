@@ -19,6 +19,7 @@ namespace ZALROBEX.Core.BL
 		/// Static so the static status methods and every instance share one set of status rows.
 		/// </summary>
 		private static DataSet eventData = null;
+		private static readonly object eventDataLock = new object();
 		private DateTime? lastUpdated = null;
 		private Timer timer = null;
 		private bool lockTimer = false;
@@ -238,7 +239,8 @@ namespace ZALROBEX.Core.BL
 		/// </summary>
 		public static void MergeEventData(DataSet ds)
 		{
-			if (ds.Tables.Count > 0)
+			lock (eventDataLock)
+			if (ds.Tables.Count > 0 && !object.ReferenceEquals(ds, eventData))
 			{
 				DateTime dt = DateTime.Now;
 				// Cutoff is 10 seconds back: at 14:00:30, rows changed after 14:00:20 are kept.
@@ -304,6 +306,8 @@ namespace ZALROBEX.Core.BL
 		/// </summary>
 		public static void UpdateDispatchStatus(int activityID, enumOfficerActivityStatus status, string ppguid, bool checkexists)
 		{
+			lock (eventDataLock)
+			{
 			if (eventData == null) 
 			{
 				eventData = new DataSet();
@@ -341,11 +345,12 @@ namespace ZALROBEX.Core.BL
 				row["PP_GUID"] = ppguid;
 				eventData.Tables[0].Rows.Add(row);
 			}
+			}
 		}
 
 		/// <summary>
 		/// Sends the held status rows to the server and merges the reply. Offline, DspManager
-		/// returns the same set, which is merged into itself.
+		/// returns the same set, which is kept as it is.
 		/// </summary>
 		public static void UpdateEvent(IContext context, bool fromSync)
 		{	
@@ -370,8 +375,11 @@ namespace ZALROBEX.Core.BL
 			DataSet data = DspManager.UpdateDispatchStatus(context, fromSync, eventData);
 			if (data != null)
 			{
-				EventManager.MergeEventData(data);
-				eventData.AcceptChanges();
+				lock (eventDataLock)
+				{
+					EventManager.MergeEventData(data);
+					eventData.AcceptChanges();
+				}
 			}
 		}
 	
