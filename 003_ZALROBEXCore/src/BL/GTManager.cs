@@ -845,7 +845,7 @@ namespace ZALROBEX.Core.BL
                     to += 24*3600*1000;
                 DateTime CurrentDateTime = DateTime.Now;
                 int Now = ((CurrentDateTime.Hour * 3600 + CurrentDateTime.Minute * 60 + CurrentDateTime.Second) * 1000 + CurrentDateTime.Millisecond);
-                if (from <= Now && Now <= to)
+                if ((from <= Now && Now <= to) || (from <= Now + 24 * 3600 * 1000 && Now + 24 * 3600 * 1000 <= to))
                 {
                     if (ShiftName != "")
                         ShiftName += ", ";
@@ -873,7 +873,7 @@ namespace ZALROBEX.Core.BL
                     to += 24 * 3600 * 1000;
                 DateTime CurrentDateTime = DateTime.Now;
                 int Now = ((CurrentDateTime.Hour * 3600 + CurrentDateTime.Minute * 60 + CurrentDateTime.Second) * 1000 + CurrentDateTime.Millisecond);
-                if (from <= Now && Now <= to)
+                if ((from <= Now && Now <= to) || (from <= Now + 24 * 3600 * 1000 && Now + 24 * 3600 * 1000 <= to))
                 {
                     ShiftID = Convert.ToInt64(ShiftRows[i]["Shift_ID"]);
                     break;
