@@ -7,6 +7,9 @@ namespace ZALROBEX.Core.BL
 {
     public class SyncManager
     {
+        [ThreadStatic]
+        private static int s_dbRetryDepth;
+
         /// <summary>
         /// Action 1 forces the vsoc path. Returns false only when there is no connection.
         /// Exceptions are logged and still return true.
@@ -90,11 +93,24 @@ namespace ZALROBEX.Core.BL
                     BeaconManager.UpdateBeaconLog(context, sp);
 
 
-                    // An invalid database repeats the whole sync, including the connection check
-                    // and the alert deletion.
+                    // An invalid database repeats the whole sync once, including the connection
+                    // check and the alert deletion.
                     if (!AppManager.IsDbValid())
                     {
-                        return SyncData(context, action);
+                        if (s_dbRetryDepth >= 1)
+                        {
+                            context.LogDebug("SyncManager.SyncData: database still invalid after retries");
+                            return true;
+                        }
+                        s_dbRetryDepth++;
+                        try
+                        {
+                            return SyncData(context, action);
+                        }
+                        finally
+                        {
+                            s_dbRetryDepth--;
+                        }
                     }
                     else
                     {
