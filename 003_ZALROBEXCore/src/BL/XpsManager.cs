@@ -13,6 +13,8 @@ namespace ZALROBEX.Core.BL
 	/// </summary>
 	public class XpsManager
 	{
+		private static readonly object s_XpsDataLock = new object();
+
 		/// <summary>
 		/// Returns -1 only when the barcode matches no checkpoint. A known checkpoint's ID is
 		/// returned even if no sample is saved.
@@ -141,6 +143,8 @@ namespace ZALROBEX.Core.BL
 
 		public static void UpdateXps(IContext context)
 		{
+			lock (s_XpsDataLock)
+			{
 			DataSet ds = XpsData.GetXpsData(context);
 			if (ds != null)
 			{
@@ -153,8 +157,9 @@ namespace ZALROBEX.Core.BL
 					// Local rows are deleted only when the server reports success. Otherwise they
 					// stay for the next attempt.
 					if (xpsService.UpdateXps(context, ds))
-						XpsData.DeleteXpsData(context);
+						DBData.RemoveXpsData(context, ds);
 				}
+			}
 			}
 		}
 		/// <summary>
@@ -162,6 +167,8 @@ namespace ZALROBEX.Core.BL
 		/// </summary>
 		public static void UpdateXps(IContext context, ServiceProvider sp)
 		{
+			lock (s_XpsDataLock)
+			{
 			DataSet ds = XpsData.GetXpsData(context);
 			if (ds != null)
 			{
@@ -169,7 +176,8 @@ namespace ZALROBEX.Core.BL
                 XpsService xpsService = new XpsService(sp);
 
 				if (xpsService.UpdateXps(context, ds))
-					XpsData.DeleteXpsData(context);
+					DBData.RemoveXpsData(context, ds);
+			}
 			}
 		}
 	}
