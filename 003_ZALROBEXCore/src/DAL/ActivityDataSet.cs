@@ -306,11 +306,12 @@ namespace ZALROBEX.Core.DAL
 		}
 
 		/// <summary>
-		/// The next ID is the row count plus one. Example: 3 rows give 4.
+		/// The next ID is the highest Activity_ID plus one, or 1 when there is none.
 		/// </summary>
 		public int NewActivityID()
 		{
-			return m_Activity.Tables[DA_TActivity].Rows.Count + 1;
+			object maxID = m_Activity.Tables[DA_TActivity].Compute ("Max(Activity_ID)", "");
+			return (maxID == null || maxID == DBNull.Value ? 0 : Convert.ToInt32 (maxID)) + 1;
 		}			
 
 		public DataTable TActivity
