@@ -636,7 +636,7 @@ namespace ZALROBEX.Core.DAL
 
             for (int i = addNum + 1; ; i++)
             {
-                if (numOptionView.Find(new object[] { sectionId, i }) != -1)
+                if (numOptionView.Find(new object[] { sectionId, i }) != -1 || numTextView.Find(new object[] { sectionId, i }) != -1)
                 {
                     addNum = i;
                     continue;
