@@ -390,7 +390,7 @@ namespace ZALROBEX.Core.DAL
                         Where   c.For_Type = @typeID
                         Order   by a.For_Sctn, a.Sort_Order;
 
-                        Select  a.Option_ID, a.Name, a.Sort_Order, a.For_Element as Parent_Element_ID, 1 as Access
+                        Select  distinct a.Option_ID, a.Name, a.Sort_Order, a.For_Element as Parent_Element_ID, 1 as Access
                         From    DDy_Option a
                         join    DDy_Item b on a.For_Element = b.For_Element
                         join    DDy_Type_Sctn c on b.For_Sctn = c.For_Sctn
@@ -737,7 +737,7 @@ namespace ZALROBEX.Core.DAL
                 // the batch returns imgID itself. ImageFileName, PP_GUID and DateCreated keep
                 // their old values.
                 strCreateSql = "update {0} set DateModified = @DateModified, Description = @Description, ImageType = @ImageType, ImageLen = @ImageLen, ImageData = @ImageData where ID = {5};" +
-                    "update {6} set DateModified = @DateModified, Description = @Description, ImageType = @ImageType, ImageLen = @ImageLen, ImageData = @ImageData where ID = {5}; select {5};";
+                    "update {6} set DateModified = @DateModified, Description = @Description, ImageType = @ImageType, ImageLen = @ImageLen, ImageData = @ImageData where ID = {5} and Event_ID = {3}; select {5};";
             }
 
             // Placeholders {0} and {6} name the tables and {1} and {2} name the key columns. {3}
