@@ -277,6 +277,7 @@ namespace ZALROBEX.Core.DAL
                     {
                         nEmplID = Convert.ToInt32(EasyAccess["Officer_ID"]);
                         nSiteID = Convert.ToInt32(EasyAccess["Site_ID"]);
+                        DispatchDataSet = m_Dispatch.Clone();
                         // Updated='0' marks rows changed locally and not yet sent. Values are
                         // copied by ItemArray into the cloned schema, so the outgoing set holds
                         // its own rows.
@@ -958,6 +959,11 @@ namespace ZALROBEX.Core.DAL
         public void DeleteInstance(IContext context, long ownerId, int sectionId, int addNum)
         {
             if(!SupportInstMerge || ownerId <= 0)return;
+            if (sctnInstView == null && m_Dispatch != null)
+            {
+                DataTable nTable = m_Dispatch.Tables[DP_TSctnInst];
+                sctnInstView = new DataView(nTable, "", "OwnerID, SCTN_ID, ADD_ITEM_NUM", DataViewRowState.Added | DataViewRowState.ModifiedCurrent | DataViewRowState.Unchanged);
+            }
             bool first = true;
             while (true)
             {
