@@ -34,7 +34,7 @@ namespace ZALROBEX.Core.DAL
                     dbConnect.StartTransaction();
                     // The old rows are cleared first so that the new definitions replace them
                     // rather than add to them.
-                    dbConnect.ExecuteNonQuery("delete from EntityFields; delete from EntityTypes; delete from EntityOptions;");
+                    dbConnect.ExecuteNonQuery("delete from EntityFields; delete from EntityTypes; delete from EntityOptions; delete from EntityOptionToShow;");
 
                     foreach (DataRow dr in ds.Tables[0].Rows)
                         dbConnect.ExecuteNonQuery(
@@ -81,6 +81,7 @@ namespace ZALROBEX.Core.DAL
             }
             catch (Exception exp)
             {
+                dbConnect.RollbackTransation();
                 dbConnect.LogException(exp, "EntityData.UpdateData");
             }
             finally
@@ -443,6 +444,7 @@ namespace ZALROBEX.Core.DAL
             {
                 if (dbConnect.Open())
                 {
+                    dbConnect.StartTransaction();
                     // Deleting first makes the call a full replacement, so answers missing from
                     // the tables are removed.
                     dbConnect.ExecuteNonQuery("delete from EntityTextData where EntityTypeId = @EntityTypeId", new SqliteParameter("@EntityTypeId", entityTypeId));
@@ -463,10 +465,12 @@ namespace ZALROBEX.Core.DAL
                             values (@EntityTypeId, @FieldId, @FieldValue)
                             ", new SqliteParameter("@EntityTypeId", entityTypeId), new SqliteParameter("@FieldId", dr["Item_ID"]), new SqliteParameter("@FieldValue", dr["Text"]));
                     }
+                    dbConnect.CommitTransaction();
                 }
             }
             catch (Exception exp)
             {
+                dbConnect.RollbackTransation();
                 dbConnect.LogException(exp, "EntityData.UpdateSearchSettings");
             }
             finally
