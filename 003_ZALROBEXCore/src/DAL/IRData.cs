@@ -791,12 +791,13 @@ namespace ZALROBEX.Core.DAL
                         // Moves all option, text and entity rows of the working copy into the
                         // saved tables under IR_ID, whatever For_IR and section they carry in BF_,
                         // then empties those three BF_ tables. Sctn_ID, optionTable and textTable
-                        // play no part on this path. The report's saved option and text rows are
-                        // deleted first; its saved entity rows are not.
+                        // play no part on this path. The report's saved option, text and entity
+                        // rows are deleted first.
                         string s = @"begin transaction;
 
 						delete  from Dt_Option      where For_IR = @For_IR;
 						delete  from Dt_Text        where For_IR = @For_IR;
+						delete  from Dt_IR_Entity   where IR_ID = @For_IR;
 
 		                insert  into Dt_Option (For_IR, For_Sctn, For_Item, For_Option, Add_Num)
 		                select  @For_IR, For_Sctn, For_Item, For_Option, Add_Num
@@ -1078,7 +1079,7 @@ namespace ZALROBEX.Core.DAL
                         Where   c.For_Type = @typeID
                         Order   by a.For_Sctn, a.Sort_Order;
 
-                        Select  a.Option_ID, a.Name, a.Sort_Order, a.For_Element as Parent_Element_ID, 1 as Access
+                        Select  distinct a.Option_ID, a.Name, a.Sort_Order, a.For_Element as Parent_Element_ID, 1 as Access
                         From    Dy_Option a
                         join    Dy_Item b on a.For_Element = b.For_Element
                         join    Dy_Type_Sctn c on b.For_Sctn = c.For_Sctn
