@@ -96,11 +96,20 @@ namespace ZALROBEX.Core.DL
                 if (this.Conn.State != ConnectionState.Closed)
                 {
                     // Close commits whatever transaction is pending before closing, so closing
-                    // always makes that work permanent. To discard changes, call
+                    // makes that work permanent when the commit succeeds. To discard changes, call
                     // RollbackTransation before Close. Because the field is static, this also
                     // commits a transaction that another instance started.
-                    this.CommitTransaction();
-                    this.Conn.Close();
+                    try
+                    {
+                        this.CommitTransaction();
+                    }
+                    finally
+                    {
+                        // A transaction whose commit failed is dropped, and the connection is
+                        // closed either way.
+                        Transaction = null;
+                        this.Conn.Close();
+                    }
                 }
             }
 
