@@ -370,8 +370,10 @@ namespace ZALROBEX.Core.Helper
             {
                 foreach (string s in Directory.GetDirectories(FolderName))
                 {
-                    DeleteDPathR(s);
-                    Directory.Delete(s);
+                    if (DeleteDPathR(s))
+                        Directory.Delete(s);
+                    else
+                        bDel = false;
                 }
                 foreach (string fil in Directory.GetFiles(FolderName))
                 {
@@ -525,10 +527,20 @@ namespace ZALROBEX.Core.Helper
                 if (!headerRead)
                 {
                     //skip header: <GetPostOrderResult></GetPostOrderResult>
-                    int pos = System.Text.Encoding.ASCII.GetString(buf, 0, c).IndexOf("<GetPostOrderResult>");
+                    string text = System.Text.Encoding.ASCII.GetString(buf, 0, c);
+                    int pos = text.IndexOf("<GetPostOrderResult>");
+                    int end = text.IndexOf("<", pos + 20);
                     // 20 is the length of "<GetPostOrderResult>". Example: tag at byte 100 of a
                     // 1024-byte chunk, so bytes 120 to 1023 are written, 904 in all.
-                    dest.Write(buf, pos + 20, c - pos - 20);
+                    if (end == -1)
+                    {
+                        dest.Write(buf, pos + 20, c - pos - 20);
+                    }
+                    else
+                    {
+                        dest.Write(buf, pos + 20, end - pos - 20);
+                        endRead = true;
+                    }
                     headerRead = true;
                 }
                 else
