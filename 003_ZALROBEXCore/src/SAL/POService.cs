@@ -20,6 +20,7 @@ namespace ZALROBEX.Core.SAL
         /// </summary>
         public byte[] GetPostOrder(IContext context, POInfo info)
         {
+            DateTime? prevDate = null;
             try
             {
                 DateTime dt;
@@ -37,8 +38,9 @@ namespace ZALROBEX.Core.SAL
                 {
                     return null;
                 }
-                // info is changed before the level and zip calls. If a later call throws, info
-                // still holds the new date and whatever level was set.
+                // info is changed before the level and zip calls. If a later call throws, the
+                // previous date is put back, while info keeps whatever level was set.
+                prevDate = info.DateUpdated;
                 info.DateUpdated = dt;
 
                 if (Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, Global.ZALROBEXUseSOAPHeaderVersion) == false)
@@ -64,11 +66,13 @@ namespace ZALROBEX.Core.SAL
             }
             catch (WebException e)
             {
+                if (prevDate.HasValue) info.DateUpdated = prevDate.Value;
                 context.LogDebug(e.Status.ToString());
                 return null;
             }
             catch (Exception e)
             {
+                if (prevDate.HasValue) info.DateUpdated = prevDate.Value;
                 context.LogDebug(e.ToString());
                 context.LogException(e, "POService.GetPostOrder");
                 return null;
