@@ -82,15 +82,15 @@ namespace ZALROBEX.Core.SAL
 
         /// <summary>
         /// A reply with at least one table means sign-off was refused. Its rows list what is still
-        /// open for the officer, and false is returned. Only a null DataSet or one with no tables
-        /// counts as success.
+        /// open for the officer, and false is returned. Only a null DataSet, one with no tables or
+        /// one whose first table has no rows counts as success.
         /// </summary>
         public bool RosterOff(IContext context)
         {
             try
             {
                 DataSet result = sp.Service.RosterOff(Global.AppState.UserId, Global.AppState.SiteId, Global.AppState.UserName, ServerSettings.UserPassword);
-                if (result != null && result.Tables.Count > 0)
+                if (result != null && result.Tables.Count > 0 && result.Tables[0].Rows.Count > 0)
                 {
                     DataView dv = result.Tables[0].DefaultView;
 
