@@ -38,7 +38,7 @@ namespace ZALROBEX.Core.SAL
                     {
                         tmpUserName = Global.AppState.UserName;
                     }
-                    if (string.IsNullOrEmpty(ServerSettings.UserPassword) == false && Global.AppState.UserName != ServiceSettings.AppUserName)
+                    if (string.IsNullOrEmpty(ServerSettings.UserPassword) == false && tmpUserName != ServiceSettings.AppUserName)
                     {
                         tmpPassword = ServerSettings.UserPassword;
                     }
