@@ -423,7 +423,7 @@ namespace ZALROBEX.Screens.Shared
         {
             RunOnUiThread(delegate
             {
-                NotificationCompat.Builder notificationBuilder = new NotificationCompat.Builder(this);
+                NotificationCompat.Builder notificationBuilder = new NotificationCompat.Builder(this, ZALROBEX.Screens.Home.FHome.CHANNEL_ID);
                 notificationBuilder.SetAutoCancel(true);
                 notificationBuilder.SetLights(Android.Graphics.Color.Blue.ToArgb(), 500, 500);
                 // allow multi-line notification
