@@ -189,7 +189,7 @@ namespace ZALROBEX.Screens.DSP
 					{
 						DataRow currentActivityData = Global.g_Dispatch.TDispatch.Select("Activity_ID='" + this.activityId.ToString() + "'")[0];
 						// Convert.ToInt32 throws if CreatedBy holds text that is not a number.
-						if (Global.AppState.UserId == Convert.ToInt32(currentActivityData["CreatedBy"].ToString()))
+						if (currentActivityData["CreatedBy"] != DBNull.Value && Global.AppState.UserId == Convert.ToInt32(currentActivityData["CreatedBy"].ToString()))
 						{
 							this.df.IsDSPSelfCreated = ServerSettings.EnableCreatorAlwaysEditable;
 						}

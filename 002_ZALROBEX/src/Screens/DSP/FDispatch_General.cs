@@ -590,7 +590,7 @@ namespace ZALROBEX.Screens.DSP
                         if (Global.g_Dispatch.TDispatch.Select("Activity_ID='" + Activity_ID.ToString() + "'").Length > 0)
                         {
                             DataRow dr = Global.g_Dispatch.TDispatch.Select("Activity_ID='" + Activity_ID.ToString() + "'")[0];
-                            if (Global.AppState.UserId == Convert.ToInt32(dr["CreatedBy"].ToString()))
+                            if (dr["CreatedBy"] != DBNull.Value && Global.AppState.UserId == Convert.ToInt32(dr["CreatedBy"].ToString()))
                             {
                                 contentEnableFlag = ServerSettings.EnableCreatorAlwaysEditable;
                             }
