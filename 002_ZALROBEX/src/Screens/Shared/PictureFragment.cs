@@ -120,7 +120,7 @@ namespace ZALROBEX.Screens.Shared
 			};
 			timer.Elapsed += (object sender, TimerDomain.ElapsedEventArgs e) =>
 			{
-				Activity.RunOnUiThread(() =>
+				Activity?.RunOnUiThread(() =>
 				{
 					OnEditNote(position);
 				});
