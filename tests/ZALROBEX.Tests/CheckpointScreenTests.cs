@@ -21,6 +21,7 @@ namespace ZALROBEX.Tests
         {
             string screen = host.Send("type searchText ga");
             Assert.Contains("checkpointList: (2 rows)\n  [0] \"Gate van\"\n  [1] \"Main gate\"", screen);
+            Assert.Contains("checkpointList: (0 rows)", host.Send("type searchText ga*"));
 
             host.Send("tap Scan");
             screen = host.Send("scan barcode CP-102");
