@@ -141,7 +141,7 @@ namespace ZALROBEX.Core.DAL
 					if (scheduleRow.Length != 0) {
 						// The checkpoints are chosen by the route matched on Schedule_ID, while
 						// the header and footer rows use the route matched by Assignment_ID =
-						// RouteID at 127. Both lookups are assumed to name the same route.
+						// RouteID (routeRow, below). Both lookups are assumed to name the same route.
 						long RouteId =  Convert.ToInt64(scheduleRow [0] ["RouteID"].ToString ());
 						DateTime routeStartTime = Convert.ToDateTime (drvActivity ["Post_Start_Time"]);
 
@@ -530,7 +530,7 @@ namespace ZALROBEX.Core.DAL
 							//GT_Route_CheckPoint
 							foreach (DataRow dr in m_Activity.Tables[DA_TGT_Route_CheckPoint].Select ("Updated=0 And RouteID=" + adr ["Assignment_ID"].ToString ())) {
 
-								// #24 adding for erroneous null dates receiving from site.
+								// The site can send a Checked checkpoint with a null end time.
 								if (Convert.ToInt32 (dr ["CheckPointStatus"]) == (int)enumCheckPointStatus.Checked
 									&& dr ["CheckPointActualEndTime"].ToString () == DateTime.MinValue.ToString ()) {
 
@@ -672,7 +672,7 @@ namespace ZALROBEX.Core.DAL
 								}
 								else {
 	                                // These rows stay Updated = 0 and are retried. The error is
-	                                // reported only after a successful download, at 747.
+	                                // reported only after a successful download (bUpdateHasError, below).
 	                                bUpdateHasError = true;
 	                                if (adr ["Post_GuID"] == DBNull.Value) {
 										context.LogDebug ("ERROR > Post_GuID is null");
@@ -723,13 +723,13 @@ namespace ZALROBEX.Core.DAL
 					TGTRouteCheckPoint_LocText.Rows.Clear ();
 					TGTRouteCheckPoint_Inv.Rows.Clear ();
 
-					// This must stay after the service call at 554. The committed notes and
-					// signatures are read for upload at 550 from the same SQLite tables this
-					// deletes. The BF_ edit buffers are not touched.
+					// This must stay after the UpdateDA call above. The committed notes and
+					// signatures are read for upload by GetActivityNotes above, from the same
+					// SQLite tables this deletes. The BF_ edit buffers are not touched.
 					DeleteActivityNotes(context);
 					foreach (DataRow dr in dsDownload.Tables[DA_TActivity].Rows) {
 						// After the Rows.Clear above, NewActivityID restarts at 1. It only
-						// advances when a row is actually added at 721, so accepted activities get
+						// advances when a row is actually added below, so accepted activities get
 						// IDs 1, 2, 3… in response order.
 						int iActivity_ID = NewActivityID ();
 
@@ -795,7 +795,7 @@ namespace ZALROBEX.Core.DAL
 										foreach (DataRow dr3 in dsDownload.Tables[DA_TGT_CheckListOption].Select ("Owner_ID='" + dr2 ["RouteCheckPointID"].ToString () + "'")) {
 											// Each downloaded checklist option goes into both the
 											// working table and the _Bak snapshot, so _Bak keeps
-											// exactly what the server sent. The upload at 487
+											// exactly what the server sent. The upload's _Bak check
 											// relies on this: an option with no _Bak twin was
 											// added on the device. ID is rewritten to the new
 											// local Activity_ID.

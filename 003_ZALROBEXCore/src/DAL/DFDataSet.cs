@@ -67,7 +67,7 @@ namespace ZALROBEX.Core.DAL
         }
 
 		/// <summary>
-		/// Case for Patrol Checkpoint (CHK-009)
+		/// Case for Patrol Checkpoint
 		/// </summary>
 		public static DFDataSet FromCheckpointDataSet(IContext context, long checkpointId)
         {
@@ -76,7 +76,7 @@ namespace ZALROBEX.Core.DAL
         }
 
 		/// <summary>
-        /// Case for Check List (CHK-007/CHK-008)
+        /// Case for Check List
         /// </summary>
         public static DFDataSet FromChecklistDataSet(IContext context, int id, long ownerId)
         {
@@ -100,7 +100,7 @@ namespace ZALROBEX.Core.DAL
         }
 
 		/// <summary>
-        /// Case for Incident Report Form (IR-001)
+        /// Case for Incident Report Form
         /// </summary>
 		public static DFDataSet FromIRDataSet(IContext context, long IR_ID, int typeId)
         {
@@ -123,7 +123,7 @@ namespace ZALROBEX.Core.DAL
         }
 
 		/// <summary>
-		/// Case for Dispatch Report Form (CHK-010)
+		/// Case for Dispatch Report Form
 		/// </summary>
 		public static DFDataSet FromDispatchDataSet(IContext context, long eventId, int typeId)
       {

@@ -238,8 +238,8 @@ namespace ZALROBEX.Screens.GT
             {
                 CP cp = cpsForOneRoute.CPList[i];
                 // A latitude or longitude of exactly 0.0 or 1000.0 means the checkpoint has no
-                // usable position. The checks at 308 and 360 use the same rule and must stay in
-                // step with this one.
+                // usable position. The checks in ShowCP(int) and GetLatLngByIndex use the same
+                // rule and must stay in step with this one.
                 if (cp.CPLat != 0.0 && cp.CPLng != 0.0 && cp.CPLat != 1000.0 && cp.CPLng != 1000.0)
                 {
                     count++;

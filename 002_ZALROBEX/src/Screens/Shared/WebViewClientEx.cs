@@ -18,7 +18,6 @@ namespace ZALROBEX.Screens.Shared
         /// </summary>
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
-            // Task #10502 Allow SPA attachment view
             if (!url.Contains("UploadfileViewer.aspx"))
                 view.LoadUrl(url);
 
