@@ -27,7 +27,7 @@ using Java.Net;
 using Xamarin.Auth;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ZALROBEX.Core.QuadeTix2;
+using ZALROBEX.Core.OAuth2;
 using Xamarin.Essentials;
 using Newtonsoft.Json;
 
@@ -38,7 +38,7 @@ namespace ZALROBEX.Screens.LogIn
     /// opens.
     /// </summary>
     [Activity(Theme = "@style/Splash", ScreenOrientation = ScreenOrientation.Portrait, NoHistory =true)]
-    public class FSSOLogin : BaseActivity, ITalsaLixDelegate
+    public class FSSOLogin : BaseActivity, IAuthenticationDelegate
     {
         public static D3Authenticator Auth;
         List<KeyValuePair<int, string>> actionList;
@@ -164,7 +164,7 @@ namespace ZALROBEX.Screens.LogIn
         /// async void: an exception thrown after the await is not returned to the caller. An empty
         /// user name leaves the user on this screen without a message.
         /// </summary>
-        public async void OnAuthenticationCompleted(QuadeTixToken token)
+        public async void OnAuthenticationCompleted(OAuthToken token)
         {
             var userName = await new D3Service().GetDataAsync(token.TokenType, token.AccessToken);
 

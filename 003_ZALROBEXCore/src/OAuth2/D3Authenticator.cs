@@ -8,20 +8,20 @@ using System.Text.RegularExpressions;
 using System.Net.Security;
 using ZALROBEX.Core.Helper;
 
-namespace ZALROBEX.Core.QuadeTix2
+namespace ZALROBEX.Core.OAuth2
 {
     /// <summary>
     /// Runs the Xamarin.Auth OAuth2 sign-in and reports the outcome through
-    /// ITalsaLixDelegate.
+    /// IAuthenticationDelegate.
     /// </summary>
     public class D3Authenticator
     {
         OAuth2Authenticator _auth;
-        ITalsaLixDelegate _authenticationDelegate;
+        IAuthenticationDelegate _authenticationDelegate;
         const bool IsUsingNativeUI = false;
 
         public D3Authenticator(string clientId, string clientSecret, string scope, string authorizeUrl, string redirectUrl, string accessTokenUrl,
-            ITalsaLixDelegate authenticationDelegate)
+            IAuthenticationDelegate authenticationDelegate)
         {
             _authenticationDelegate = authenticationDelegate;
 
@@ -46,7 +46,7 @@ namespace ZALROBEX.Core.QuadeTix2
             }
             else
             {
-                QuadeTixToken token = new QuadeTixToken { TokenType = ServerSettings.Token_Type, AccessToken = ServerSettings.Access_Token };
+                OAuthToken token = new OAuthToken { TokenType = ServerSettings.Token_Type, AccessToken = ServerSettings.Access_Token };
                 _authenticationDelegate.OnAuthenticationCompleted(token);
             }  
         }
@@ -73,7 +73,7 @@ namespace ZALROBEX.Core.QuadeTix2
         {
             if (e.IsAuthenticated)
             {
-                QuadeTixToken token = new QuadeTixToken
+                OAuthToken token = new OAuthToken
                 {
                     TokenType = e.Account.Properties["token_type"],
                     AccessToken = e.Account.Properties["access_token"]
@@ -103,7 +103,7 @@ namespace ZALROBEX.Core.QuadeTix2
         }
     }
 
-    public class QuadeTixToken
+    public class OAuthToken
     {
         public string TokenType { get; set; }
         public string AccessToken { get; set; }
