@@ -140,11 +140,11 @@ namespace ZALROBEX.Adapters
             if (!Global.NewDispatchFeatureInZALROBEX)
             {
                 ClearSections();
-                AddSection(-1, "General", "General");
-                AddSection(-2, "Location", "Location");
-                AddSection(-3, "Event Log", "Event Log");
-                AddSection(-4, "Office Log", "Office Log");
-                AddSection(-5, "Event", "Event");
+                AddSection((int)Constants.DispatchSections.General, "General", "General");
+                AddSection((int)Constants.DispatchSections.Location, "Location", "Location");
+                AddSection((int)Constants.DispatchSections.Narrative, "Event Log", "Event Log");
+                AddSection((int)Constants.DispatchSections.Notes, "Office Log", "Office Log");
+                AddSection((int)Constants.DispatchSections.Event, "Event", "Event");
             }
             else
             {
@@ -152,7 +152,7 @@ namespace ZALROBEX.Adapters
                 ClearSections();
                 // Dynamic sections are inserted by position relative to General, so General must
                 // be added first at position 0.
-                AddSection(context, -1, Resource.String.Section_General, "General");
+                AddSection(context, (int)Constants.DispatchSections.General, Resource.String.Section_General, "General");
                 // dynamic section
                 var addNum = 1;
                 var sort = 1;
@@ -204,22 +204,22 @@ namespace ZALROBEX.Adapters
                 // Fixed sections added from here on are appended after all dynamic ones.
                 if (ServerSettings.IREnableMapSection)
                 {
-                    AddSection(context, -6, Resource.String.Section_Map, "MapSection", coordRequired);
+                    AddSection(context, (int)Constants.DispatchSections.MapSection, Resource.String.Section_Map, "MapSection", coordRequired);
                     sort += 1;
                 }
                 // Narrative
                 if (ServerSettings.DispatchNarrativeEnabled)
                 {
-                    AddSection(context, -3, Resource.String.Section_EventLog, "Event Log");
+                    AddSection(context, (int)Constants.DispatchSections.Narrative, Resource.String.Section_EventLog, "Event Log");
                 }
                 // Event
-                AddSection(context, -7, Resource.String.Section_EventAttachment, "Event Attachment");
+                AddSection(context, (int)Constants.DispatchSections.Attachment, Resource.String.Section_EventAttachment, "Event Attachment");
                 // Office Log
-                AddSection(context, -4, Resource.String.Section_OfficerLog, "Officer Log");
+                AddSection(context, (int)Constants.DispatchSections.Notes, Resource.String.Section_OfficerLog, "Officer Log");
                 // Image Section
                 if (ServerSettings.ImgMemoEnabled)
                 {
-                    AddSection(context, -8, Resource.String.document_image_section, "ImageSection");
+                    AddSection(context, (int)Constants.DispatchSections.ImageSection, Resource.String.document_image_section, "ImageSection");
                 }
             }
             NotifyDataSetChanged();
@@ -234,11 +234,11 @@ namespace ZALROBEX.Adapters
             Fragment fragment = null;
             switch (section.Id)
             {
-                case -1:
+                case (int)Constants.DispatchSections.General:
                     fragment = new FDispatch_General() { Activity_ID = Activity_ID, HasActualTime = this.HasActualTime, m_DispatchGuID = this.m_DispatchGuID, pp_Guid = pp_Guid };
                     activityGeneral = (FDispatch_General)fragment;
                     break;
-                case -2:
+                case (int)Constants.DispatchSections.Location:
                     fragment = new FDispatch_Location(Activity_ID, m_DispatchGuID);
                     activityLocation = (FDispatch_Location)fragment;
                     // A failure while checking required location fields only leaves the tab title
@@ -260,27 +260,27 @@ namespace ZALROBEX.Adapters
                     }
                     catch { }
                     break;
-                case -3:
+                case (int)Constants.DispatchSections.Narrative:
                     fragment = new FDispatch_Narrative(Activity_ID, m_DispatchGuID);
                     activityNarrative = (FDispatch_Narrative)fragment;
                     break;
-                case -4:
+                case (int)Constants.DispatchSections.Notes:
                     fragment = new FDispatch_Notes(Activity_ID, m_DispatchGuID);
                     activityNotes = (FDispatch_Notes)fragment;
                     break;
-                case -5:
+                case (int)Constants.DispatchSections.Event:
                     fragment = new FDispatch_Event(Activity_ID, m_DispatchGuID);
                     activityEvent = (FDispatch_Event)fragment;
                     break;
-                case -7:
+                case (int)Constants.DispatchSections.Attachment:
                     fragment = new FDispatch_Attachment(Activity_ID, m_DispatchGuID);
                     activityAttachment = (FDispatch_Attachment)fragment;
                     break;
-                case -8:
+                case (int)Constants.DispatchSections.ImageSection:
                     fragment = new FDispatch_ImageSection((int)EventID, Activity_ID, m_DispatchGuID, pp_Guid);
                     activityImageSection = (FDispatch_ImageSection)fragment;
                     break;
-                case -6: // Map
+                case (int)Constants.DispatchSections.MapSection: // Map
                     // The map is editable exactly when the dynamic sections are not read-only.
                     fragment = new FDispatch_MapSection(Activity_ID, m_DispatchGuID, !this.GetSectionReadOnly());
                     activityMapSection = (FDispatch_MapSection)fragment;
