@@ -32,15 +32,15 @@ namespace ZALROBEX.Adapters
         {
             switch (section.Id)
             {
-                case -1:           // general
+                case (int)IRSectionType.General:           // general
                     return new FIR_General(IR_ID, isNew);
-                case -2:           // map
+                case (int)IRSectionType.MapSection:           // map
                     return new FIR_MapSection(IR_ID);
-                case -3:           // narrative
+                case (int)IRSectionType.Narrative:           // narrative
                     return new FIR_Narrative(IR_ID);
-                case -4:           // image section
+                case (int)IRSectionType.ImageSection:           // image section
                     return new FIR_ImageSection(IR_ID);
-                case -5:
+                case (int)IRSectionType.CPLocation:
                     return new FIR_CPLocation(IR_ID);
                 default:           // dynamic form
                     return new FIR_DynamicSection(IR_ID, typeId, section.Id, section.AddNum, section.Bookmark == "Location");
@@ -66,7 +66,7 @@ namespace ZALROBEX.Adapters
             if (coordRequired && !IRData.IsCoordValid(context, IR_ID))
             {
                 context.ShowWarning(3020);
-                position = GetPosition(-2);
+                position = GetPosition((int)IRSectionType.MapSection);
                 return false;
             }
 
@@ -113,21 +113,21 @@ namespace ZALROBEX.Adapters
             // build sections
             ClearSections();
             // general section
-            AddSection(context, -1, Resource.String.Section_General, "General");
+            AddSection(context, (int)IRSectionType.General, Resource.String.Section_General, "General");
             // dynamic section
             var addNum = 1;
             var sort = 1;
             // Map section
             if (ServerSettings.IREnableMapSection)
             {
-                AddSection(context, -2, Resource.String.Section_Map, "MapSection", coordRequired);
+                AddSection(context, (int)IRSectionType.MapSection, Resource.String.Section_Map, "MapSection", coordRequired);
                 sort += 1;
             }
 
             // IndexOf returns -1 when the token is not found at all.
             if (ServerSettings.IREnableMapLocation && Global.RoleToken.IndexOf(",UI_130,") >= 0)
             {
-                AddSection(context, -5, Resource.String.Section_CPLocation, "CPLocation");
+                AddSection(context, (int)IRSectionType.CPLocation, Resource.String.Section_CPLocation, "CPLocation");
                 sort += 1;
             }
 
@@ -233,12 +233,12 @@ namespace ZALROBEX.Adapters
             // Narrative and image sections always come after every dynamic section.
             if (!ServerSettings.IRNarrativeInvisible)
             {
-                AddSection(context, -3, Resource.String.Section_Narrative, "Narrative");
+                AddSection(context, (int)IRSectionType.Narrative, Resource.String.Section_Narrative, "Narrative");
             }
 
             if (ServerSettings.ImgMemoEnabled)
             {
-                AddSection(context, -4, Resource.String.document_image_section, "ImageSection");
+                AddSection(context, (int)IRSectionType.ImageSection, Resource.String.document_image_section, "ImageSection");
             }
 
             NotifyDataSetChanged();
