@@ -65,7 +65,7 @@ namespace ZALROBEX.Adapters
             // validate required for map
             if (coordRequired && !IRData.IsCoordValid(context, IR_ID))
             {
-                context.ShowWarning(3020);
+                context.ShowWarning(CoreRes.String.InvalidCoord);
                 position = GetPosition((int)IRSectionType.MapSection);
                 return false;
             }

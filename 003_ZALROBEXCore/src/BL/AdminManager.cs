@@ -119,7 +119,7 @@ namespace ZALROBEX.Core.BL
                 if (!ServiceProvider.IsConnected(context))
                 {
                     ServiceSettings.DataServiceUrl = "";
-                    context.ShowWarning(2002);
+                    context.ShowWarning(CoreRes.String.FailConnectWebService);
                     return false;
                 }
             }

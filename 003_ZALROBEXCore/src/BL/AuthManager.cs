@@ -25,7 +25,7 @@ namespace ZALROBEX.Core.BL
         {
             if (userName.Trim() == "" || (!fromSSO && passWord.Trim() == ""))
             {
-                context.ShowWarning(3011);
+                context.ShowWarning(CoreRes.String.InvalidUserOrPwd);
                 return false;
             }
 
@@ -48,13 +48,13 @@ namespace ZALROBEX.Core.BL
 
             if (string.IsNullOrEmpty(ServiceSettings.DataServiceUrl))
             {
-                context.ShowWarning(3009);
+                context.ShowWarning(CoreRes.String.InvalidServiceUrl);
                 return false;
             }
 
             if (!ServiceProvider.IsConnected(context, 1))
             {
-                context.ShowWarning(4003);
+                context.ShowWarning(CoreRes.String.NoNetwork);
                 return false;
             }
 
@@ -173,7 +173,7 @@ namespace ZALROBEX.Core.BL
 
                 if (Global.g_InitialInfo.TVersion.Rows.Count == 0)
                 {
-                    context.ShowWarning(2004);
+                    context.ShowWarning(CoreRes.String.FailToGetLoginID);
                     return false;
                 }
 
@@ -195,7 +195,7 @@ namespace ZALROBEX.Core.BL
         {
             if (string.IsNullOrEmpty(Global.AppState.ZalroBexVersion) || string.IsNullOrEmpty(Global.AppState.ZALROBEXServerVersion))
             {
-                context.ShowWarning(3012);
+                context.ShowWarning(CoreRes.String.InvalidVersion);
                 return false;
             }
             // Cleared first, so a failed check leaves it empty.
@@ -211,13 +211,13 @@ namespace ZALROBEX.Core.BL
             string minVersion = ServerSettings.MinimumSupportVersion;
             if (!Util.VersionCompare(Global.AppState.ZalroBexVersion, minVersion))
             {
-                context.ShowWarning(4007, Global.AppState.ZalroBexVersion);
+                context.ShowWarning(CoreRes.String.VersionNotSupported1, Global.AppState.ZalroBexVersion);
                 return false;
             }
 
             if (!Util.VersionCompare(Global.AppState.ZALROBEXServerVersion, minVersion))
             {
-                context.ShowWarning(4008, Global.AppState.ZALROBEXServerVersion);
+                context.ShowWarning(CoreRes.String.VersionNotSupported2, Global.AppState.ZALROBEXServerVersion);
                 return false;
             }
 

@@ -401,13 +401,13 @@ namespace ZALROBEX.Core.BL
                         (rowView["Post_Actual_Start_Time"] != DBNull.Value && rowView["Post_Actual_End_Time"] != DBNull.Value &&
                             Convert.ToDateTime(rowView["Post_Actual_Start_Time"]) > Convert.ToDateTime(rowView["Post_Actual_End_Time"])))
                     {
-                        context.ShowWarning(4002);
+                        context.ShowWarning(CoreRes.String.NoAvailShift);
                         return false;
                     }
 
                     if (rowView["Assignment_ID"].ToString() == "-1")
                     {
-                        context.ShowWarning(4001);
+                        context.ShowWarning(CoreRes.String.NoAssignType);
                         return false;
                     }
                 }
@@ -782,12 +782,12 @@ namespace ZALROBEX.Core.BL
         {
             if (sr.SkipReasonID == 0)
             {
-                context.ShowWarning(4005);
+                context.ShowWarning(CoreRes.String.NoReason);
                 return false;
             }
             else if (sr.SkipReasonText.ToLower() == "other" && string.IsNullOrEmpty(sr.Description))
             {
-                context.ShowWarning(3006);
+                context.ShowWarning(CoreRes.String.InvalidReason);
                 return false;
             }
 
@@ -1032,7 +1032,7 @@ namespace ZALROBEX.Core.BL
                 {
                     if (checkpointStatus == ((int)enumCheckPointStatus.Scheduled).ToString())
                     {
-                        context.ShowWarning(3019);
+                        context.ShowWarning(CoreRes.String.CheckpointNoScanned);
                         return false;
                     }
                 }
@@ -1043,7 +1043,7 @@ namespace ZALROBEX.Core.BL
                 {
                     if (!Global.g_InitialInfo.ContainsBarCode(BarCode))
                     {
-                        context.ShowWarning(3002); //There is no check point associated with this barcode. 
+                        context.ShowWarning(CoreRes.String.InvalidBarcode); //There is no check point associated with this barcode. 
                         return false;
                     }
 
@@ -1052,7 +1052,7 @@ namespace ZALROBEX.Core.BL
                     if (ActiveRouteType == enumRouteType.Scheduled && Convert.ToInt32(Global.g_ActivityList[RouteStartIndex]["RouteStatus"]) != (int)enumRouteStatus.Scheduled
                         && !IsAllCheckpointsBeScanned(ActiveRouteID))
                     {
-                        context.ShowWarning(3003); 
+                        context.ShowWarning(CoreRes.String.InvalidCheckpoint); 
                         return false;
                     }
                     else if (ServerSettings.AllowSelfInitiatedScans)
@@ -1066,11 +1066,11 @@ namespace ZALROBEX.Core.BL
                     }
                     else if (ActiveRouteType == enumRouteType.Scheduled)
                     {
-                        context.ShowWarning(3003);
+                        context.ShowWarning(CoreRes.String.InvalidCheckpoint);
                     }
                     else
                     {
-                        context.ShowWarning(3004);
+                        context.ShowWarning(CoreRes.String.InvalidCheckpoint2);
                     }
 
                     return false;
@@ -1256,7 +1256,7 @@ namespace ZALROBEX.Core.BL
             }
             else
             {
-                context.ShowWarning(context.GetResourceString(2008));
+                context.ShowWarning(context.GetResourceString(CoreRes.String.FailEndRoute));
             }
         }
 

@@ -40,7 +40,7 @@ namespace ZALROBEX.Core.BL
 
                 if (content == null)
                 {
-                    context.ShowWarning(2007);
+                    context.ShowWarning(CoreRes.String.FailUpdateIRDB);
                     return false;
                 }
 
@@ -56,7 +56,7 @@ namespace ZALROBEX.Core.BL
                 if (!XFile.WriteFile(content, Global.SystemDatabaseFile))
                 {
                     context.LogDebug("Fail to update {0}", Global.SystemDatabaseFile);
-                    context.ShowWarning(2007);
+                    context.ShowWarning(CoreRes.String.FailUpdateIRDB);
                     return false;
                 }
                 return true;
@@ -103,7 +103,7 @@ namespace ZALROBEX.Core.BL
                     if (!Convert.ToBoolean(dr["Success"]))
                     {
                         string error = DBData.GetEIR(context, oir_id);
-                        context.ShowWarning(3005, error);
+                        context.ShowWarning(CoreRes.String.InvalidConfiguration, error);
                         return false;
                     }
 
@@ -188,7 +188,7 @@ namespace ZALROBEX.Core.BL
             {
                 context.LogDebug(e.ToString());
                 context.LogException(e, "IRManager.UpdateIR");
-                context.ShowWarning(4003);
+                context.ShowWarning(CoreRes.String.NoNetwork);
                 return false;
             }
         }

@@ -18,7 +18,7 @@ namespace ZALROBEX.Core.BL
         {
             if (!ServiceProvider.IsConnected(context, ServiceSettings.RetryTimes))
             {
-                context.ShowWarning(4003);
+                context.ShowWarning(CoreRes.String.NoNetwork);
                 return false;
             }
 

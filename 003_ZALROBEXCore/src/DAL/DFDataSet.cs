@@ -220,7 +220,7 @@ namespace ZALROBEX.Core.DAL
                     fieldNames += requiredField.ItemName;
                 }
 
-                context.ShowWarning(3007, fieldNames, sectionName);
+                context.ShowWarning(CoreRes.String.InvalidRequireField, fieldNames, sectionName);
                 return false;
             }
         }
@@ -295,7 +295,7 @@ namespace ZALROBEX.Core.DAL
                     fieldNames += requiredField.ItemName;
                 }
 
-                context.ShowWarning(3008, fieldNames);
+                context.ShowWarning(CoreRes.String.InvalidRequireField2, fieldNames);
                 return false;
             }
         }

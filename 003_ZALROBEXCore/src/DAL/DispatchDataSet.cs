@@ -444,9 +444,9 @@ namespace ZALROBEX.Core.DAL
                             else
                             {
                                 if (Action == 3)
-                                    context.ShowWarning(2006);
+                                    context.ShowWarning(CoreRes.String.FailSync);
                                 else
-                                    context.ShowWarning(4003);
+                                    context.ShowWarning(CoreRes.String.NoNetwork);
                                 return false;
                             }
                         }
@@ -685,7 +685,7 @@ namespace ZALROBEX.Core.DAL
             {
                 context.LogDebug(ex.ToString());
                 context.LogException(ex, "DispatchDataSet.Update");
-                context.ShowWarning(4003);
+                context.ShowWarning(CoreRes.String.NoNetwork);
                 return false;
             }
         }

@@ -155,7 +155,7 @@ namespace ZALROBEX.Screens.Roster
                         {
                             if (success)
                             {
-                                ShowWarning(9310);
+                                ShowWarning(ZALROBEX.Core.DM.CoreRes.String.RSTOffFail);
                             }
                             item_RosterOff.IsEnabled = true;
                         }
