@@ -1236,7 +1236,7 @@ namespace ZALROBEX.AL
 
                 if (hasAttribute)
                 {
-					if (Cat == 2)
+					if (Cat == Constants.Cat_DSP)
 						InsertLabel(this.parent.Resources.GetString(Resource.String.labHighlightedField2), allAttributeHidden);
 					else
 						InsertLabel(this.parent.Resources.GetString(Resource.String.labHighlightedField), allAttributeHidden);
@@ -1993,7 +1993,7 @@ namespace ZALROBEX.AL
         {
             if (!SaveDate(ID, Owner_ID, ByOwnerID, alertRequired))
             {
-                if (Cat == 2)
+                if (Cat == Constants.Cat_DSP)
                     return true;
                 else
                     return false;
@@ -2268,12 +2268,12 @@ namespace ZALROBEX.AL
             // because both are plain bools.
             if (AlertStr != string.Empty & alertRequired)
             {
-                String alertContact = (Cat == 2 ? "Required on Close Field " : "Required Field ") + AlertStr + " cannot be empty!";
-                if (Cat != 2) { 
+                String alertContact = (Cat == Constants.Cat_DSP ? "Required on Close Field " : "Required Field ") + AlertStr + " cannot be empty!";
+                if (Cat != Constants.Cat_DSP) { 
                     this.parent.ShowWarning(alertContact);
                 }
                 
-                if (Cat == 2)
+                if (Cat == Constants.Cat_DSP)
                     return true;
                 else
                     return false;

@@ -156,7 +156,7 @@ namespace ZALROBEX.Adapters
                 // dynamic section
                 var addNum = 1;
                 var sort = 1;
-                var table = DBData.GetSctn(context, typeId, 2);
+                var table = DBData.GetSctn(context, typeId, Constants.Cat_DSP);
                 if (table != null)
                 {
                     int count = sort;

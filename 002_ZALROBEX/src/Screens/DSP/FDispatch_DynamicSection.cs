@@ -174,7 +174,7 @@ namespace ZALROBEX.Screens.DSP
 			{
 				this.df.OnOffSite = false;
 			}
-			this.df.Cat = 2;
+			this.df.Cat = Constants.Cat_DSP;
 			if (Global.NewDispatchFeatureInZALROBEX)
 			{
 				// With no activity id, edit rights depend only on the server setting; otherwise
