@@ -262,21 +262,21 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Type = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select * From DDy_Type  ";
 						sql += " Order by Sort_Order";
 						dt_Type = dBConnect.ExecuteDataTable(sql);
 						dt_Type.TableName = "DDy_Type";
 					}
-					else if (m_Cat == 12)
+					else if (m_Cat == Constants.Cat_Asset)
 					{
 						sql = "Select Type, Sctn_ID as Type_ID, Name From ADy_Sctn  ";
 						sql += " Order by Name";
 						dt_Type = dBConnect.ExecuteDataTable(sql);
 						dt_Type.TableName = "ADy_Type";
 					}
-					else if (m_Cat == 14)
+					else if (m_Cat == Constants.Cat_Task)
 					{
 						sql = "Select * From TDy_Type  ";
 						sql += " Order by Sort_Order";
@@ -332,7 +332,7 @@ namespace ZALROBEX.Core.DAL
                         Where a.For_Type = @typeID
                         group by a.For_Sctn
                     ";
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = @"
                         Select a.For_Sctn, case when min(c.Element_ID) is null then 0 else 1 end as HasButtonControl
@@ -381,7 +381,7 @@ namespace ZALROBEX.Core.DAL
 				if (dBConnect.Open())
 				{
 					string sql = "Select Name From Dy_Type where Type_ID = @Type_ID";
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select Name From DDy_Type where Type_ID = @Type_ID";
 					}
@@ -421,7 +421,7 @@ namespace ZALROBEX.Core.DAL
 			{
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select 1 From DDy_Type limit 1";
 					}
@@ -467,7 +467,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Item = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select * From DDy_Item  Where For_Sctn=@SctnID";
 						sql += " Order by Sort_Order";
@@ -515,7 +515,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Sctn = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select b.sctn_id, b.Name, case when c.RequiredField > 0 then 1 else 0 end as IsRequired, Sort_Order, Access ";
 						sql += "From DDy_Type_Sctn a join DDy_Sctn b on b.Sctn_ID = a.For_Sctn ";
@@ -567,7 +567,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_element = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select Item_ID,Name,For_Element,Type,Sort_Order,Initial_Load,Click,Attribute ";
 						sql += "From DDy_Item join DDy_Element on Element_ID = For_Element ";
@@ -614,7 +614,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Element = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select * From DDy_Element Where Element_ID ";
 						sql += "in (Select For_Element From DDy_Item Where Item_ID =@itemID)";
@@ -657,7 +657,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Option = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select Option_ID,Name,Sort_Order ";
 						sql += "From DDy_Option ";
@@ -704,7 +704,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Option = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select Option_ID,Name,Sort_Order ";
 						sql += "From DDy_Option ";
@@ -759,7 +759,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Option = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select Option_ID,Name,Sort_Order,For_Element ";
 						sql += "From DDy_Option ";
@@ -811,7 +811,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_selElement = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select * From DDy_Selected_Element ";
 						sql += "Where For_Item =@itemID  and For_Option =@optionID ";
@@ -854,7 +854,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_selElement = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select DDy_Selected_Element.* ";
 						sql += "From DDy_Selected_Element , DDy_Item ";
@@ -1097,7 +1097,7 @@ namespace ZALROBEX.Core.DAL
 			string sql = "";
 			string tableName = "Dt_Image_Asset";
 			string colName = "For_Asset";
-			if (docCat == 14)
+			if (docCat == Constants.Cat_Task)
 			{
 				tableName = "Dt_Image_Task";
 				colName = "For_Task";
@@ -1109,7 +1109,7 @@ namespace ZALROBEX.Core.DAL
 				{
 					sql = "Select ImgMemo_ID, P_Name as Description, Name as FileName, case When Updated = 1 then 0 ";
 					sql = sql + "Else 1 End as 'OldFile',IsDeleted as 'DeleteFile', ImageData, IsDefault From " + tableName + " Where " + colName + " =@irID and IsDeleted != 1";
-					if (docCat == 12)
+					if (docCat == Constants.Cat_Asset)
 					{
 						dt_Img = dBConnect.ExecuteDataTable(sql, new SqliteParameter("@irID", docID));
 					}
@@ -1189,7 +1189,7 @@ namespace ZALROBEX.Core.DAL
 				DataTable dt_Access = null;
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 2)
+					if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select * From DDy_Access Where IR_Typ_ID =@irTypeID ";
 						dt_Access = dBConnect.ExecuteDataTable(sql, new SqliteParameter("@irTypeID", IR_Typ_ID));
@@ -1368,11 +1368,11 @@ namespace ZALROBEX.Core.DAL
 			{
 				if (dBConnect.Open())
 				{
-					if (m_Cat == 14)
+					if (m_Cat == Constants.Cat_Task)
 					{
 						sql = "Select For_Sctn From TDy_Type_Sctn Where Sort_Order = -1 and For_Type=@For_Type";
 					}
-					else if (m_Cat == 2)
+					else if (m_Cat == Constants.Cat_DSP)
 					{
 						sql = "Select For_Sctn From DDy_Type_Sctn Where Sort_Order = -1 and For_Type=@For_Type";
 					}
@@ -1652,7 +1652,7 @@ namespace ZALROBEX.Core.DAL
 			string sql = "";
 			string tableName = "Dt_Image_Asset";
 			string colName = "For_Asset";
-			if (docCat == 14)
+			if (docCat == Constants.Cat_Task)
 			{
 				tableName = "Dt_Image_Task";
 				colName = "For_Task";
@@ -1671,7 +1671,7 @@ namespace ZALROBEX.Core.DAL
 						int isDefault = (Convert.ToBoolean(imgData["IsDefault"]) ? 1 : 0);
 						// A missing ImgMemo_ID is stored as 0.
 						int img_Id = ((imgData["ImgMemo_ID"] != DBNull.Value) ? Convert.ToInt32(imgData["ImgMemo_ID"]) : 0);
-						if (docCat == 12)
+						if (docCat == Constants.Cat_Asset)
 						{
 							sql = " Insert Into " + tableName + " (ImgMemo_ID, Updated," + colName + ",Name,P_Name, IsDefault, ImageData, IsDeleted)  Values (@ImgMemo_ID, @Updated,@For_IR,@Name,@P_Name, @IsDefault, @ImageData, @IsDeleted)";
 						}
