@@ -63,7 +63,7 @@ namespace ZALROBEX.Core.BL
 						}
                         var sectorId = 0;
                         var guidId = "";
-                        var sectorType = 12;
+                        var sectorType = (int)AssetSections.Asset;
                         var editState = 0;
                         // First pass: local ids are replaced with the ids the server assigned.
                         // This runs before the image pass, which looks images up by the server's
@@ -219,7 +219,7 @@ namespace ZALROBEX.Core.BL
                             }
                             // Task images are fetched with entity -1 and sector type 14, while
                             // asset images use the entity id and 12.
-                            DataView amImages = AssetData.GetAssetImageMemo(context, -1, newTaskId, 14, false);
+                            DataView amImages = AssetData.GetAssetImageMemo(context, -1, newTaskId, (int)AssetSections.Task, false);
                             int gCounter = 1;
                             foreach (DataRow amImg in amImages.Table.Rows)
                             {
@@ -265,7 +265,7 @@ namespace ZALROBEX.Core.BL
                                 }
                                 fileName = ms + "---" + fileName;
                                 assetService.UploadAMImg(context, fileName, memo, imageData,
-                                    newTaskId, sectorId, guidId, 14, imageId, editState, false);
+                                    newTaskId, sectorId, guidId, (int)AssetSections.Task, imageId, editState, false);
                                 if (System.IO.File.Exists(image))
                                 {
                                     System.IO.File.Delete(image);
@@ -292,7 +292,7 @@ namespace ZALROBEX.Core.BL
             // does not affect the returned isSynced.
             if (download)
             {
-                GetAMDetail(context, 12);               
+                GetAMDetail(context, (int)AssetSections.Asset);               
             }
             return isSynced;
         }

@@ -41,7 +41,7 @@ namespace ZALROBEX.Screens.Asset
 			get 
 			{
 				// Only asset mode 12 has a default photo.
-				return AssetMode == 12 && AssetData.ExistedDefaultPhoto (
+				return AssetMode == (int)AssetSections.Asset && AssetData.ExistedDefaultPhoto (
 					this, AssetEntityId, AssetMode, true);
 			}
 		}
@@ -50,7 +50,7 @@ namespace ZALROBEX.Screens.Asset
 		{
 			get
 			{
-				if (AssetMode == 12)
+				if (AssetMode == (int)AssetSections.Asset)
 				{
 					return true;
 				};
@@ -65,7 +65,7 @@ namespace ZALROBEX.Screens.Asset
 			AssetID = Intent.GetLongExtra ("AssetID", -1);
 			AssetEntityId = Intent.GetLongExtra ("AssetEntityID", -1);
 			TSK_ID = Intent.GetLongExtra ("TaskID", -1);
-			AssetMode = Intent.GetIntExtra ("AssetMode", 12);
+			AssetMode = Intent.GetIntExtra ("AssetMode", (int)AssetSections.Asset);
 			position = Intent.GetIntExtra ("Position", -1);
 			base.OnCreate (bundle);
 
@@ -87,7 +87,7 @@ namespace ZALROBEX.Screens.Asset
 			AssetID = Intent.GetLongExtra ("AssetID", -1);
 			AssetEntityId = Intent.GetLongExtra ("AssetEntityID", -1);
 			TSK_ID = Intent.GetLongExtra ("TaskID", -1);
-			AssetMode = Intent.GetIntExtra ("AssetMode", 12);
+			AssetMode = Intent.GetIntExtra ("AssetMode", (int)AssetSections.Asset);
 			position = Intent.GetIntExtra ("Position", -1);
 
 			ImageFileName = imageFileName ?? "";
@@ -168,7 +168,7 @@ namespace ZALROBEX.Screens.Asset
 		{
 			get
 			{
-				if (AssetMode == 12) 
+				if (AssetMode == (int)AssetSections.Asset) 
 				{
 					// Editing an existing video is allowed even when the limit is reached; a limit
 					// of 0 turns video off.

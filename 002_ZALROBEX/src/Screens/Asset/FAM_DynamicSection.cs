@@ -161,7 +161,7 @@ namespace ZALROBEX.Screens.Asset
             this.df.SOptionElement = AssetData.GetSelected_ElementBySctn(this, this.sectionId, this.AssetMode);
             // In mode 12 the detail rows belong to the asset entity, so AssetEntityID is the
             // owner. In any other mode they are stored against the task.
-            if (this.AssetMode == 12)
+            if (this.AssetMode == (int)AssetSections.Asset)
             {
                 this.df.DOption = AssetData.GetAssetDetailOptionBySctn(this, this.AssetEntityID, this.sectionId, true, this.AssetMode);
                 this.df.DText = AssetData.GetAssetDetailTextBySctn(this, this.AssetEntityID, this.sectionId, true, this.AssetMode);
@@ -221,7 +221,7 @@ namespace ZALROBEX.Screens.Asset
             DynDetailPanel.AddView(this.detailView);
             // Search controls are shown only for mode 14 or for a section that belongs to a task.
             // A location section gets the search box alone, widened to 250dp, with a search icon.
-            if ((this.AssetMode == 14) || this.IsAssetSectionInTask)
+            if ((this.AssetMode == (int)AssetSections.Task) || this.IsAssetSectionInTask)
             {
                 if (isLocation)
                 {
@@ -303,7 +303,7 @@ namespace ZALROBEX.Screens.Asset
         {
             assetTypeItems = new Dictionary<string, int>();
 
-            foreach (DataRow row in AssetData.GetType(this, 12).Rows)
+            foreach (DataRow row in AssetData.GetType(this, (int)AssetSections.Asset).Rows)
             {
                 assetTypeItems.Add(row["Name"].ToString(), Convert.ToInt32(row["Type_ID"]));
             }
@@ -403,12 +403,12 @@ namespace ZALROBEX.Screens.Asset
                 // The old form is disposed before it is replaced, and the same detailView is
                 // reused for the new one.
                 this.df.Dispose();
-                if (AssetMode == 12)
+                if (AssetMode == (int)AssetSections.Asset)
                     this.AssetEntityID = _assetEntityId;
                 else
                     this.ParentAssetId = _assetEntityId;
 
-                this.typeId = AssetData.GetTypeValue(this, _assetEntityId, this.TaskID, 12);
+                this.typeId = AssetData.GetTypeValue(this, _assetEntityId, this.TaskID, (int)AssetSections.Asset);
                 this.sectionId = this.typeId;
                 this.df = new DynamicForm(this, this.detailView);
                 StopWatch.Start();
@@ -418,7 +418,7 @@ namespace ZALROBEX.Screens.Asset
                 this.df.SOption = AssetData.GetOptionBySctn(this, this.sectionId, this.AssetMode);
                 this.df.SOptionElement = AssetData.GetSelected_ElementBySctn(this, this.sectionId, this.AssetMode);
 
-                if (AssetMode == 12)
+                if (AssetMode == (int)AssetSections.Asset)
                 {
                     // Unlike OnCreateView, this passes false to the detail queries.
                     this.df.DOption = AssetData.GetAssetDetailOptionBySctn(this, this.AssetEntityID, this.sectionId, false, this.AssetMode);
@@ -511,20 +511,20 @@ namespace ZALROBEX.Screens.Asset
                 if (!this.df.SaveDate())
                     return false;
 
-                if (this.AssetMode == 12 || (this.AssetMode == 14 && this.IsAssetSectionInTask))
+                if (this.AssetMode == (int)AssetSections.Asset || (this.AssetMode == (int)AssetSections.Task && this.IsAssetSectionInTask))
                 {
                     // For an asset in a task, the tag is checked against the parent asset.
                     // Otherwise it is checked against the asset entity.
                     long typeId = this.AssetEntityID;
-                    if (this.AssetMode == 14 && this.IsAssetSectionInTask)
+                    if (this.AssetMode == (int)AssetSections.Task && this.IsAssetSectionInTask)
                         typeId = this.ParentAssetId;
 
-                    int _assetType = Convert.ToInt32(AssetData.GetTypeValue(this, typeId, 0, 12, false));
+                    int _assetType = Convert.ToInt32(AssetData.GetTypeValue(this, typeId, 0, (int)AssetSections.Asset, false));
 
                     // The id of the "Asset Tag Number" field for this asset type. Its value is
                     // taken from the matching text row, and if there are several matches the last
                     // one wins.
-                    var sectionId = AssetData.GetItemIdByName(this, "Asset Tag Number", _assetType, 12);
+                    var sectionId = AssetData.GetItemIdByName(this, "Asset Tag Number", _assetType, (int)AssetSections.Asset);
                     string assetTag = "";
                     foreach (DataRow row in this.df.DText.Rows)
                     {
@@ -541,7 +541,7 @@ namespace ZALROBEX.Screens.Asset
                         }
                 }
 
-                if (this.AssetMode == 12)
+                if (this.AssetMode == (int)AssetSections.Asset)
                 {
                     AssetData.UpdateAMDetail(this, this.AssetEntityID, this.AssetMode, this.sectionId, this.df.DOption, this.df.DText, this.IsChanged);
                 }
@@ -603,15 +603,15 @@ namespace ZALROBEX.Screens.Asset
             this.IsChanged = false;
             this.needUpdate = false;
 
-            if (this.AssetMode == 12 || (this.AssetMode == 14 && this.IsAssetSectionInTask))
+            if (this.AssetMode == (int)AssetSections.Asset || (this.AssetMode == (int)AssetSections.Task && this.IsAssetSectionInTask))
             {
                 long typeId = this.AssetEntityID;
-                if (this.AssetMode == 14 && this.IsAssetSectionInTask)
+                if (this.AssetMode == (int)AssetSections.Task && this.IsAssetSectionInTask)
                     typeId = this.ParentAssetId;
 
-                int _assetType = Convert.ToInt32(AssetData.GetTypeValue(this, typeId, 0, 12, false));
+                int _assetType = Convert.ToInt32(AssetData.GetTypeValue(this, typeId, 0, (int)AssetSections.Asset, false));
 
-                var sectionId = AssetData.GetItemIdByName(this, "Asset Tag Number", _assetType, 12);
+                var sectionId = AssetData.GetItemIdByName(this, "Asset Tag Number", _assetType, (int)AssetSections.Asset);
                 string assetTag = "";
                 // This assumes df is not null. Refresh does not check for it, unlike OnUpdateData.
                 foreach (DataRow row in this.df.DText.Rows)
@@ -627,7 +627,7 @@ namespace ZALROBEX.Screens.Asset
                     }
             }
 
-            if (this.AssetMode == 12)
+            if (this.AssetMode == (int)AssetSections.Asset)
             {
                 AssetData.UpdateAMDetail(this, this.AssetEntityID, this.AssetMode, this.sectionId, this.df.DOption, this.df.DText, false);
             }
@@ -705,16 +705,16 @@ namespace ZALROBEX.Screens.Asset
                 case 30://sub menu
                     {
                         int _typeid = assetTypeItems.FirstOrDefault(m => m.Key == DynTypeButton.Text).Value;
-                        int _mode = 12;
+                        int _mode = (int)AssetSections.Asset;
                         // For a location, the lookup uses mode 14 and the current section instead
                         // of the picked asset type.
                         if (isLocation)
                         {
-                            _mode = 14;
+                            _mode = (int)AssetSections.Task;
                             _typeid = this.SectionId;
                         }
                         var _ds = AssetManager.GetSelectItemDetail(this, itemId.ToString(), 0, _mode, _typeid, isLocation);
-                        AssetData.UpdateMobileAMData(this, _ds, 12, true);
+                        AssetData.UpdateMobileAMData(this, _ds, (int)AssetSections.Asset, true);
                         if (_ds != null && _ds.Tables["Dt_Asset"] != null && _ds.Tables["Dt_Asset"].Rows.Count > 0)
                         {
                             long _assetId = Convert.ToInt64(_ds.Tables["Dt_Asset"].Rows[0]["AssetId"]);
@@ -723,9 +723,9 @@ namespace ZALROBEX.Screens.Asset
                             int _sectionid = Convert.ToInt32(_ds.Tables["Dt_Asset"].Rows[0]["For_Sctn"]);
 
                             string tagid = AssetData.GetItemValue(this, "Asset Tag Number",
-                                _typeid, _EntityId, 12);
+                                _typeid, _EntityId, (int)AssetSections.Asset);
 
-                            AssetData.SetAssetSearchTerm(this, 12, tagid, 0, 0, tagid);
+                            AssetData.SetAssetSearchTerm(this, (int)AssetSections.Asset, tagid, 0, 0, tagid);
                             AssetData.ResetAssetForTask(this, _assetId, _EntityId, _Originid, this.TaskID);
                             this.typeId = _sectionid;
                             this.sectionId = _sectionid;
@@ -762,8 +762,7 @@ namespace ZALROBEX.Screens.Asset
                 case 50:
                     {
                         int _sectionId = this.SectionId;
-                        int _mode = 14;
-                        var _ds = AssetManager.GetSelectItemDetail(this, itemId.ToString(), 1, _mode, _sectionId, isLocation);
+                        var _ds = AssetManager.GetSelectItemDetail(this, itemId.ToString(), 1, (int)AssetSections.Task, _sectionId, isLocation);
 
                         DataTable dtOption = new DataTable();
                         dtOption.Columns.Add("ID", typeof(int));
@@ -927,7 +926,7 @@ namespace ZALROBEX.Screens.Asset
         /// </summary>
         public void RefreshAssetData()
         {
-            if (this.AssetMode == 14 && this.IsAssetSectionInTask)
+            if (this.AssetMode == (int)AssetSections.Task && this.IsAssetSectionInTask)
             {
                 this.df.DOption = AssetData.GetAssetDetailOptionBySctn(this, this.ParentAssetId, this.SectionId, false, this.AssetMode);
                 this.df.DText = AssetData.GetAssetDetailTextBySctn(this, this.ParentAssetId, this.SectionId, false, this.AssetMode);
@@ -938,7 +937,7 @@ namespace ZALROBEX.Screens.Asset
                 this.df.LoadDate();
                 this.IsChanged = true;
             }
-            else  if( this.AssetMode == 12)
+            else  if( this.AssetMode == (int)AssetSections.Asset)
             {
                 this.df.DOption = AssetData.GetAssetDetailOptionBySctn(this, this.AssetEntityID, this.SectionId, false, this.AssetMode);
                 this.df.DText = AssetData.GetAssetDetailTextBySctn(this, this.AssetEntityID, this.SectionId, false, this.AssetMode);
