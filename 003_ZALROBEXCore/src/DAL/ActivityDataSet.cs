@@ -1297,7 +1297,7 @@ namespace ZALROBEX.Core.DAL
             DBConnect conn = new DBConnect(context);
             try {
                 if (conn.Open()) {
-                    object result = conn.ExecuteScale(strSQL,
+                    object result = conn.ExecuteScalar(strSQL,
                                                       new SqliteParameter("@DateModified", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")),
                                                       new SqliteParameter("@Description", description),
                                                       new SqliteParameter("@ImageFileName", imageFileName),
@@ -1724,7 +1724,7 @@ namespace ZALROBEX.Core.DAL
             try {
                 if (conn.Open()) {
                     string strSQL = "select Signature from GT_Route_CheckPoint_Sign where RouteCheckPointID = @RouteCheckPointID";
-                    object result = conn.ExecuteScale(strSQL, new SqliteParameter("@RouteCheckPointID", routeCheckPointId));
+                    object result = conn.ExecuteScalar(strSQL, new SqliteParameter("@RouteCheckPointID", routeCheckPointId));
                     if ((result != null) && result.ToString() != ""){
                         return true;
                     }
@@ -1747,7 +1747,7 @@ namespace ZALROBEX.Core.DAL
             try {
                 if (conn.Open()) {
                     string strSQL = "select Signature from BF_GT_Route_CheckPoint_Sign where RouteCheckPointID = @RouteCheckPointID";
-                    object result = conn.ExecuteScale(strSQL, new SqliteParameter("@RouteCheckPointID", routeCheckPointId));
+                    object result = conn.ExecuteScalar(strSQL, new SqliteParameter("@RouteCheckPointID", routeCheckPointId));
                     if ((result != null)) {
                         return result.ToString();
                     }

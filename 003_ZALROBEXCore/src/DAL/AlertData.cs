@@ -63,7 +63,7 @@ namespace ZALROBEX.Core.DAL
                 {
                     // Only server-changed rows count; limit 1 stops at the first match.
                     string sql = @"Select 1 From Alerts where bServerChanged = 1 limit 1";
-                    object oRet = dbc.ExecuteScale(sql);
+                    object oRet = dbc.ExecuteScalar(sql);
                     return oRet != null && oRet.ToString() == "1";
                 }
             }

@@ -18,7 +18,7 @@ namespace ZALROBEX.Core.DAL
                 if (dbc.Open())
                 {
                     // Only the row with ID 1 is read; its State value is returned as text.
-                    object obj = dbc.ExecuteScale("select State from DBState where ID = 1");
+                    object obj = dbc.ExecuteScalar("select State from DBState where ID = 1");
                     if (obj != null)
                         return obj.ToString();
                 }

@@ -329,7 +329,7 @@ namespace ZALROBEX.Core.DAL
                             sql = "select For_Sctn as For_Type From " + table + "Dt_Asset where AssetEntityID = @AssetID  ";
                         }
 
-                        object o = db.ExecuteScale(sql,
+                        object o = db.ExecuteScalar(sql,
                             new SqliteParameter("@AssetID", assetEntityId),
                             new SqliteParameter("@taskid", taskId));
 
@@ -342,7 +342,7 @@ namespace ZALROBEX.Core.DAL
 					{
 						sql = "select For_Type From " + table + "Dt_Task where TSK_ID = @taskID  ";
 
-						object o = db.ExecuteScale(sql,
+						object o = db.ExecuteScalar(sql,
 							new SqliteParameter("@taskID", taskId)
 							);
 
@@ -355,7 +355,7 @@ namespace ZALROBEX.Core.DAL
 					{
                         sql = "select a.For_Type From Dt_Ticket a inner join " + table + "DT_Task b on a.Ticket_ID = b.For_Ticket where TSK_ID = @taskID  ";
 
-                        object o = db.ExecuteScale(sql,
+                        object o = db.ExecuteScalar(sql,
                             new SqliteParameter("@taskID", taskId)
                             );
 
@@ -1055,7 +1055,7 @@ namespace ZALROBEX.Core.DAL
 				{
 					sql = "select CoordRequired From TDy_Type where Type_ID = @TypeId  ";
 
-					object o = db.ExecuteScale(sql, new SqliteParameter("@TypeId", typeId));	
+					object o = db.ExecuteScalar(sql, new SqliteParameter("@TypeId", typeId));	
 
 					if (o != null && o != DBNull.Value)
 					{
@@ -1088,7 +1088,7 @@ namespace ZALROBEX.Core.DAL
 			{
 				if (db.Open())
 				{
-					object o = db.ExecuteScale(sql, new SqliteParameter("@Tsk_ID", Tsk_ID));	
+					object o = db.ExecuteScalar(sql, new SqliteParameter("@Tsk_ID", Tsk_ID));	
 					return (o != null && o.ToString() == "1");
 				}
 				return false;
@@ -2699,7 +2699,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                     {
                         sql = "Select Item_Id From IDy_Item where For_Sctn=@sctnId and Name=@Name";
                     }
-                    object o = db.ExecuteScale(sql, new SqliteParameter("@sctnId", sctnId),
+                    object o = db.ExecuteScalar(sql, new SqliteParameter("@sctnId", sctnId),
                                             new SqliteParameter("@Name", itemName));
                     return o == null ? -1 : Convert.ToInt32(o);
                 }
@@ -2797,7 +2797,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         sql = "Select For_Text From Dt_Text_Ticket where For_Ticket = @amId and For_Item = @For_Item";
                         sql += " Order by Add_Num asc";
                     }
-                    object o = db.ExecuteScale(sql, new SqliteParameter("@amId", amId), new SqliteParameter("@For_Item", itemId));
+                    object o = db.ExecuteScalar(sql, new SqliteParameter("@amId", amId), new SqliteParameter("@For_Item", itemId));
                     return o == null ? "" : o.ToString();
                 }
                 return "";
@@ -3053,7 +3053,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 			{
 				if (db.Open())
 				{
-					object o = db.ExecuteScale(sql);
+					object o = db.ExecuteScalar(sql);
 					
 					if (o != DBNull.Value)
 					{
@@ -3096,7 +3096,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 			{
 				if (db.Open())
 				{
-					object o = db.ExecuteScale(sql);
+					object o = db.ExecuteScalar(sql);
 					
 					if (o != DBNull.Value)
 					{
@@ -3138,7 +3138,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 			{
 				if (db.Open())
 				{
-					object o = db.ExecuteScale(sql);
+					object o = db.ExecuteScalar(sql);
 					
 					if (o != DBNull.Value)
 					{
@@ -3573,7 +3573,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         db.ExecuteDataTable(checkSql, new SqliteParameter("@tsk_id", tsk_id));
                         checkSql = "Select * From Dt_Asset a";
                         db.ExecuteDataTable(checkSql, new SqliteParameter("@tsk_id", tsk_id));
-                        object o = db.ExecuteScale(sql, new SqliteParameter("@tsk_id", tsk_id));
+                        object o = db.ExecuteScalar(sql, new SqliteParameter("@tsk_id", tsk_id));
 
 						if (o != DBNull.Value)
 						{
@@ -3606,7 +3606,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 				{
 					if (db.Open())
 					{
-						object o = db.ExecuteScale(sql, new SqliteParameter("@tsk_id", tsk_id));
+						object o = db.ExecuteScalar(sql, new SqliteParameter("@tsk_id", tsk_id));
 
 						if (o != DBNull.Value)
 						{
@@ -3640,7 +3640,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 				{
 					if (db.Open())
 					{
-						object o = db.ExecuteScale(sql, new SqliteParameter("@tsk_id", tsk_id));
+						object o = db.ExecuteScalar(sql, new SqliteParameter("@tsk_id", tsk_id));
 
 						if (o != DBNull.Value)
 						{
@@ -3680,7 +3680,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 					{
 						sql = "select EntityOriginId from Dt_Asset where AssetEntityId = @AssetEntityId; ";
 					}
-					object o = db.ExecuteScale(sql, new SqliteParameter("@AssetEntityId", assetEntityId));
+					object o = db.ExecuteScalar(sql, new SqliteParameter("@AssetEntityId", assetEntityId));
 
 					if (o != DBNull.Value)
 					{
@@ -3741,7 +3741,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 							sql = "insert into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityOriginId) select @EntityId, @TSK_ID, @Add_Num, @AssetEntityId where not exists (select 1 from Dt_Task_Entity where TSK_ID = @TSK_ID and EntityId = @EntityId); ";
 						}
                     }
-                    object o = db.ExecuteScale(sql, new SqliteParameter("@EntityId", parentAssetId),
+                    object o = db.ExecuteScalar(sql, new SqliteParameter("@EntityId", parentAssetId),
                                                     new SqliteParameter("@TSK_ID", tsk_id),
                                                     new SqliteParameter("@Add_Num", Add_Num),
 													new SqliteParameter("@AssetEntityId", originId)
@@ -4106,7 +4106,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                     db.ExecuteNonQuery("update Dt_Asset set Changed = 1 where AssetEntityID = @AssetId", new SqliteParameter("@AssetId", currentEntityId));
 
                     sql = " select EntityOriginId from Dt_Task_Entity where EntityId = @currentAssetId ;";
-                    object o = db.ExecuteScale(sql, new SqliteParameter("@currentAssetId", currentEntityId));
+                    object o = db.ExecuteScalar(sql, new SqliteParameter("@currentAssetId", currentEntityId));
                     long originId = o == null ? 0 : Convert.ToInt32(o);
                     if (originId != 0)
                     {
@@ -4224,7 +4224,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 				{
                     sql = "select [Hours] from Asset_SLARules where SiteType in (@SiteType, -1) and Severity in (@Severity, -1) and AssetType in (@AssetType, -1) Order by AssetType desc, SiteType desc, Severity desc;"; 
 
-					object o = db.ExecuteScale(sql, 
+					object o = db.ExecuteScalar(sql, 
                         new SqliteParameter("@SiteType", siteType),
                         new SqliteParameter("@Severity", Severity),
                         new SqliteParameter("@AssetType", assetType)
@@ -4372,7 +4372,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                 if (db.Open())
                 {
                     sql = "select Status from Dt_Task where TSK_ID=@taskId;";
-                    object o = db.ExecuteScale(sql, new SqliteParameter("@TaskId", tsk_id));
+                    object o = db.ExecuteScalar(sql, new SqliteParameter("@TaskId", tsk_id));
 
                     if (o != null)
                     {
@@ -4406,7 +4406,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                 if (db.Open())
                 {
                     sql = "select Type_ID from TDy_Type where name =@name;";
-                    object o = db.ExecuteScale(sql, new SqliteParameter("@name", name));
+                    object o = db.ExecuteScalar(sql, new SqliteParameter("@name", name));
 
                     if (o != null)
                     {
@@ -4474,7 +4474,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 
                     foreach (string sql in sqlArray)
                     {
-                        db.ExecuteScale(sql, 
+                        db.ExecuteScalar(sql, 
 							new SqliteParameter("@AssetId", assetId),
 							new SqliteParameter("@AssetEntityId", assetEntityId),
 							new SqliteParameter("@Sctn_Id", assetTypeId),

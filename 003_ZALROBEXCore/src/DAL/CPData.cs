@@ -193,7 +193,7 @@ namespace ZALROBEX.Core.DAL
             {
                 if (conn.Open())
                 {
-                    object result = conn.ExecuteScale("select OwnerType from BF_GT_CheckPoint where CheckPointID = @CheckpointID",
+                    object result = conn.ExecuteScalar("select OwnerType from BF_GT_CheckPoint where CheckPointID = @CheckpointID",
                         new SqliteParameter("@CheckPointID", checkpointId));
                     if (result != null && result != DBNull.Value)
                         return Convert.ToInt32(result);

@@ -385,7 +385,7 @@ namespace ZALROBEX.Core.DAL
 					{
 						sql = "Select Name From DDy_Type where Type_ID = @Type_ID";
 					}
-					object ob = dBConnect.ExecuteScale(sql, new SqliteParameter("@Type_ID", typeId));
+					object ob = dBConnect.ExecuteScalar(sql, new SqliteParameter("@Type_ID", typeId));
 					if (ob != null)
 					{
 						return ob.ToString();
@@ -429,7 +429,7 @@ namespace ZALROBEX.Core.DAL
 					{
 						sql = "Select 1 From Dy_Type limit 1";
 					}
-					object ob = dBConnect.ExecuteScale(sql);
+					object ob = dBConnect.ExecuteScalar(sql);
 					if (ob != null && ob != DBNull.Value)
 					{
 						return Convert.ToBoolean(ob);
@@ -1314,7 +1314,7 @@ namespace ZALROBEX.Core.DAL
 						// example, existing -1 and -4 give -5, and no local reports give -1.
 						// Negative ids mark reports that UpdateIR_ID has not yet renumbered.
 						sql = "Select min(IR_ID) From Dt_IR Where IR_ID < 0";
-						object ob = dBConnect.ExecuteScale(sql);
+						object ob = dBConnect.ExecuteScalar(sql);
 						// min() over no rows gives NULL, which leaves the counter at 0.
 						// Convert.ToInt32 limits these ids to the int range.
 						if (ob != DBNull.Value)
@@ -1380,7 +1380,7 @@ namespace ZALROBEX.Core.DAL
 					{
 						sql = "Select For_Sctn From Dy_Type_Sctn Where Sort_Order = -1 and For_Type=@For_Type";
 					}
-					object ob = dBConnect.ExecuteScale(sql, new SqliteParameter("@For_Type", For_Type));
+					object ob = dBConnect.ExecuteScalar(sql, new SqliteParameter("@For_Type", For_Type));
 					if (ob != DBNull.Value && ob != null)
 					{
 						try
@@ -1422,7 +1422,7 @@ namespace ZALROBEX.Core.DAL
 				if (dBConnect.Open())
 				{
 					sql = "Select min(IR_ID) From Dt_IR Where IR_ID < 0";
-					object ob = dBConnect.ExecuteScale(sql);
+					object ob = dBConnect.ExecuteScalar(sql);
 					if (ob != DBNull.Value)
 					{
 						IR_ID = Convert.ToInt32(ob);
@@ -2008,7 +2008,7 @@ namespace ZALROBEX.Core.DAL
 			{
 				if (dbConnect.Open())
 				{
-					object ob = dbConnect.ExecuteScale("select LocationStr from ScopeLocations where ItemOptionID = @ItemOptionID", new SqliteParameter("@ItemOptionID", itemOptionId));
+					object ob = dbConnect.ExecuteScalar("select LocationStr from ScopeLocations where ItemOptionID = @ItemOptionID", new SqliteParameter("@ItemOptionID", itemOptionId));
 					if (ob != null)
 					{
 						return ob.ToString();

@@ -429,7 +429,7 @@ namespace ZALROBEX.Core.DAL
                 if (con.Open())
                 {
                     sql = "select CoordRequired From DDy_Type where Type_ID = @TypeId  ";
-                    object scale = con.ExecuteScale(sql, new SqliteParameter("@TypeId", typeId));
+                    object scale = con.ExecuteScalar(sql, new SqliteParameter("@TypeId", typeId));
                     // A missing row and a NULL CoordRequired both count as false, and so does any
                     // error.
                     if (scale != null && scale != DBNull.Value)
@@ -755,7 +755,7 @@ namespace ZALROBEX.Core.DAL
             {
                 if (con.Open())
                 {
-                    object id1 = con.ExecuteScale(strReplaceSql,
+                    object id1 = con.ExecuteScalar(strReplaceSql,
                         new SqliteParameter("@PP_GUID", pp_guid ?? ""),
                         new SqliteParameter("@DateModified", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")),
                         new SqliteParameter("@Description", description),

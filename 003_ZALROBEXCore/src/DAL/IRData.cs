@@ -120,7 +120,7 @@ namespace ZALROBEX.Core.DAL
 			{
 				if (db.Open())
 				{
-					object scaleValue = db.ExecuteScale(sqlSt, new SqliteParameter[] { });
+					object scaleValue = db.ExecuteScalar(sqlSt, new SqliteParameter[] { });
 					if (scaleValue != DBNull.Value)
 					{
 						return Convert.ToInt64(scaleValue) - 1;
@@ -152,7 +152,7 @@ namespace ZALROBEX.Core.DAL
                 if (db.Open())
                 {
                     sqlStr = "select For_Type From BF_Dt_IR where IR_ID = @IR_ID  ";
-                    object scaleValue = db.ExecuteScale(sqlStr,
+                    object scaleValue = db.ExecuteScalar(sqlStr,
 						new SqliteParameter[] {
 							new SqliteParameter("@IR_ID", IR_ID)
 						});
@@ -1375,7 +1375,7 @@ namespace ZALROBEX.Core.DAL
 			{
 				if(db.Open())
 				{
-					object result = db.ExecuteScale(sqlStr, new SqliteParameter[] {
+					object result = db.ExecuteScalar(sqlStr, new SqliteParameter[] {
 						new SqliteParameter("@IR_ID", IR_ID)
 					});
 
@@ -2059,7 +2059,7 @@ namespace ZALROBEX.Core.DAL
             {
                 if (db.Open())
                 {
-                    object exist = db.ExecuteScale("select 1 from BF_Dt_IR_Entity where IR_ID = @IR_ID and EntityId = @EntityId",
+                    object exist = db.ExecuteScalar("select 1 from BF_Dt_IR_Entity where IR_ID = @IR_ID and EntityId = @EntityId",
                         new SqliteParameter[] { 
                             new SqliteParameter("@IR_ID", IR_ID), 
                             new SqliteParameter("@EntityId", entityId) });
@@ -2095,7 +2095,7 @@ namespace ZALROBEX.Core.DAL
                     // Highest Add_Num of this section across both answer tables of the working
                     // copy. It is 0 when the section has no answers or the read fails. Example:
                     // options with 1 and 2 and a text with 3 give 3.
-                    return Convert.ToInt32(db.ExecuteScale(@"
+                    return Convert.ToInt32(db.ExecuteScalar(@"
                         select  ifnull(max(Add_Num), 0)
                         from   (select  Add_Num
                                 from    BF_Dt_Option
@@ -2141,7 +2141,7 @@ namespace ZALROBEX.Core.DAL
                 if (db.Open())
                 {
                     sqlStr = "select CoordRequired From Dy_Type where Type_ID = @TypeId  ";
-                    object scaleValue = db.ExecuteScale(sqlStr,
+                    object scaleValue = db.ExecuteScalar(sqlStr,
                         new SqliteParameter[] {
 						new SqliteParameter("@TypeId", typeId)
 					});
@@ -2179,7 +2179,7 @@ namespace ZALROBEX.Core.DAL
             {
                 if (db.Open())
                 {
-                    object result = db.ExecuteScale(sql, new SqliteParameter[] {
+                    object result = db.ExecuteScalar(sql, new SqliteParameter[] {
                         new SqliteParameter("@IR_ID", IR_ID)
                     });
 

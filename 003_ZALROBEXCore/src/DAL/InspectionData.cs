@@ -223,7 +223,7 @@ namespace ZALROBEX.Core.DAL
             {
                 if (db.Open())
                 {
-                    var obj= db.ExecuteScale("select FullName from InventoryPersons where UserId = @UserId", new SqliteParameter("@UserId", userId));
+                    var obj= db.ExecuteScalar("select FullName from InventoryPersons where UserId = @UserId", new SqliteParameter("@UserId", userId));
                     // A null result falls through to the empty string below, the same value
                     // returned on any failure.
                     if (obj != null)

@@ -333,7 +333,7 @@ namespace ZALROBEX.Core.DL
         /// Returns null when Open fails or the query yields no rows. Returns DBNull when the first
         /// column of the first row is NULL. Callers must check for both.
         /// </summary>
-        public object ExecuteScale(string cmd, params SqliteParameter[] parameters)
+        public object ExecuteScalar(string cmd, params SqliteParameter[] parameters)
         {
             object obj = null;
 
