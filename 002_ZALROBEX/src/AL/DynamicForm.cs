@@ -369,7 +369,7 @@ namespace ZALROBEX.AL
         {
             get
             {
-                // m_LocationStr is null until SaveDate has run once, and Trim would then throw.
+                // m_LocationStr is null until SaveData has run once, and Trim would then throw.
                 // The Substring drops the trailing comma left by the ", " separators.
                 m_LocationStr = m_LocationStr.Trim();
                 if (m_LocationStr.Length > 0)
@@ -664,7 +664,7 @@ namespace ZALROBEX.AL
             {
                 // The current instance is saved with required-field alerts on before a new one is
                 // added. A failed save leaves the count unchanged and puts the combo back.
-                if (SaveDate(true))
+                if (SaveData(true))
                 {
                     add_NumMax++;
                     this.add_Num = add_NumMax;
@@ -687,7 +687,7 @@ namespace ZALROBEX.AL
             {
                 // The current instance must save before switching. When save returns false the
                 // selection is restored and nothing else changes.
-                if (SaveDate())
+                if (SaveData())
                 {
                     this.add_Num = add_Num;
 
@@ -730,7 +730,7 @@ namespace ZALROBEX.AL
             }
         }
         /// <summary>
-        /// Re-applies show rules from every visible control that has a selection. LoadDate uses it
+        /// Re-applies show rules from every visible control that has a selection. LoadData uses it
         /// after filling in saved answers, so follow-up questions appear.
         /// </summary>
         private void ShowItem()
@@ -1464,7 +1464,7 @@ namespace ZALROBEX.AL
         {
             DetailItemLabel lb = RescoHelper.AddLabel(parent.Activity, m_Dtv, text, true);
             lb.Visible = IsVisibleRequiredField;
-            // The footer label uses Item_ID -999. ShowItem toggles it, SaveDate skips it, and
+            // The footer label uses Item_ID -999. ShowItem toggles it, SaveData skips it, and
             // element -1 marks it as synthetic.
             AddElement(m_PageItemIndex, "Label", -1, 0, -999);
             m_PageItemIndex++;
@@ -1541,7 +1541,7 @@ namespace ZALROBEX.AL
         {
             InsertLabel(dr_Element);
             // A currency control is two consecutive items, the amount first and then the currency
-            // combo. SaveDate reads the combo at the amount's index + 1, so this order must stay.
+            // combo. SaveData reads the combo at the amount's index + 1, so this order must stay.
             InsertCurrencyTextBox(dr_Element, itemAccess);
             InsertCurrencyDropDown(dr_Element, itemAccess);
 
@@ -1718,16 +1718,16 @@ namespace ZALROBEX.AL
 
         #region LoadData
 
-        public void LoadDate(int ID, long Owner_ID)
+        public void LoadData(int ID, long Owner_ID)
         {
-            LoadDate(ID, Owner_ID, Owner_ID > 0);
+            LoadData(ID, Owner_ID, Owner_ID > 0);
         }
 
         /// <summary>
         /// Fills the built controls from the saved rows for ID or Owner_ID, always starting at
         /// instance 1. It does nothing until both saved-data tables are set.
         /// </summary>
-        public void LoadDate(int ID, long Owner_ID, bool ByOwnerID)
+        public void LoadData(int ID, long Owner_ID, bool ByOwnerID)
         {
             if (d_Option == null || d_Text == null)
                 return;
@@ -1737,10 +1737,10 @@ namespace ZALROBEX.AL
             this.ByOwnerID = ByOwnerID;
 
             add_Num = 1;
-            LoadDate();
+            LoadData();
         }
 
-        public void LoadDate()
+        public void LoadData()
         {
             string filter = "";
             if (ByOwnerID)
@@ -1865,7 +1865,7 @@ namespace ZALROBEX.AL
 							break;
 						case "Currency TextBox":
 							// Currency text is stored as "<3-letter code> <amount>" (see
-							// SaveDate). Substring(3) leaves the amount with its leading space,
+							// SaveData). Substring(3) leaves the amount with its leading space,
 							// for example "USD 12.5" gives " 12.5".
 							if (dr["Text"].ToString().Trim().Length > 3)
 								((DetailItemNumeric)item).Value = dr["Text"].ToString().Trim().Substring(3);
@@ -1981,17 +1981,17 @@ namespace ZALROBEX.AL
             }
         }
 
-        public bool SaveDate()
+        public bool SaveData()
         {
-            return SaveDate(false);
+            return SaveData(false);
         }
 
         /// <summary>
         /// When Cat is 2, a failed save still reports success, so callers go on.
         /// </summary>
-        public bool SaveDate(bool alertRequired)
+        public bool SaveData(bool alertRequired)
         {
-            if (!SaveDate(ID, Owner_ID, ByOwnerID, alertRequired))
+            if (!SaveData(ID, Owner_ID, ByOwnerID, alertRequired))
             {
                 if (Cat == Constants.Cat_DSP)
                     return true;
@@ -2002,10 +2002,10 @@ namespace ZALROBEX.AL
                 return true;
         }
 
-        public bool SaveDate(int ID, long Owner_ID, bool ByOwnerID, bool alertRequired)
+        public bool SaveData(int ID, long Owner_ID, bool ByOwnerID, bool alertRequired)
         {
             long page_ID = SSection.Rows.Count > 0 ? long.Parse(SSection.Rows[0]["Sctn_ID"].ToString()) : -1;
-            return SaveDate(ID, Owner_ID, ByOwnerID, alertRequired, page_ID); 
+            return SaveData(ID, Owner_ID, ByOwnerID, alertRequired, page_ID); 
         }
 
         /// <summary>
@@ -2013,7 +2013,7 @@ namespace ZALROBEX.AL
         /// are added again. Hidden questions lose their answers. The return is false on a numeric
         /// warning, or on a missing required answer when alertRequired is true and Cat is not 2.
         /// </summary>
-        public bool SaveDate(int ID, long Owner_ID, bool ByOwnerID, bool alertRequired, long Page_ID)
+        public bool SaveData(int ID, long Owner_ID, bool ByOwnerID, bool alertRequired, long Page_ID)
         {
             if (SSection.Rows.Count == 0 || d_Option == null || d_Text == null)
                 return true;
@@ -2142,7 +2142,7 @@ namespace ZALROBEX.AL
                                     {
                                         if (Convert.ToDecimal(numb) > 0)
                                         {
-                                            // Stored as "<currency text> <amount>", which LoadDate
+                                            // Stored as "<currency text> <amount>", which LoadData
                                             // splits at character 3.
                                             sintext = item1.Text.ToString() + " " + numb;
                                         }

@@ -151,7 +151,7 @@ namespace ZALROBEX.Screens.Asset
             this.detailView = RescoHelper.CreateDetailView(Activity);
             this.df = new DynamicForm(this, detailView);
             // StopWatch.Stop is called twice after this single Start. The first figure covers
-            // loading the section data and the second covers the whole setup, including LoadDate
+            // loading the section data and the second covers the whole setup, including LoadData
             // and SetupGroups.
             StopWatch.Start();
             this.df.PageName = "p" + this.sectionId.ToString();
@@ -190,7 +190,7 @@ namespace ZALROBEX.Screens.Asset
             // The order here matters. The form is built from the definition tables first, then the
             // saved values are loaded into it, and only then is it attached to the view as its
             // data source.
-            this.df.LoadDate();
+            this.df.LoadData();
             this.df.SetupGroups();
             this.detailView.DataSource = this.df;
             StopWatch.Stop(this, "Load IR Dynamic section all in {0} ms");
@@ -385,7 +385,7 @@ namespace ZALROBEX.Screens.Asset
                 this.df.DOption = AssetData.GetAssetDetailOptionBySctn(this, this.ParentAssetId, this.sectionId, true, this.AssetMode);
                 this.df.DText = AssetData.GetAssetDetailTextBySctn(this, this.ParentAssetId, this.sectionId, true, this.AssetMode);
 
-                this.df.LoadDate();
+                this.df.LoadData();
             }
             else
                 ResizeFrame();
@@ -441,7 +441,7 @@ namespace ZALROBEX.Screens.Asset
                         this.df.BuildForm(this.typeId, this.addNum, ServerSettings.AllowEmptyForDropdownControl);
                 }
                 StopWatch.Stop(this, "Load IR Dynamic section data in {0} ms");
-                this.df.LoadDate();
+                this.df.LoadData();
                 this.df.SetupGroups();
 
                 this.detailView.DataSource = this.df;
@@ -508,7 +508,7 @@ namespace ZALROBEX.Screens.Asset
         {
             if (this.df != null)
             {
-                if (!this.df.SaveDate())
+                if (!this.df.SaveData())
                     return false;
 
                 if (this.AssetMode == (int)AssetSections.Asset || (this.AssetMode == (int)AssetSections.Task && this.IsAssetSectionInTask))
@@ -738,7 +738,7 @@ namespace ZALROBEX.Screens.Asset
                             this.df.ID = (int)this.ParentAssetId;
                             this.df.Owner_ID = (int)(this.ParentAssetId);
 
-                            this.df.LoadDate();
+                            this.df.LoadData();
                             // The reloaded values are marked changed so that they are saved to the
                             // task.
                             this.IsChanged = true;
@@ -832,7 +832,7 @@ namespace ZALROBEX.Screens.Asset
                             this.df.ID = (int)this.ParentAssetId;
                             this.df.Owner_ID = (int)this.ParentAssetId;
 
-                            this.df.LoadDate();
+                            this.df.LoadData();
                             this.IsChanged = true;
                         }
                         break;
@@ -934,7 +934,7 @@ namespace ZALROBEX.Screens.Asset
                 this.df.ID = (int)this.ParentAssetId;
                 this.df.Owner_ID = (int)this.ParentAssetId;
 
-                this.df.LoadDate();
+                this.df.LoadData();
                 this.IsChanged = true;
             }
             else  if( this.AssetMode == (int)AssetSections.Asset)
@@ -945,7 +945,7 @@ namespace ZALROBEX.Screens.Asset
                 this.df.ID = (int)this.AssetEntityID;
                 this.df.Owner_ID = (int)this.AssetEntityID;
 
-                this.df.LoadDate();
+                this.df.LoadData();
                 this.IsChanged = true;
 
             }

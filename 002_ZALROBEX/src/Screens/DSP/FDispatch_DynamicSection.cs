@@ -220,7 +220,7 @@ namespace ZALROBEX.Screens.DSP
 				this.df.BuildForm(this.typeId, this.addNum, ServerSettings.AllowEmptyForDropdownControl, extraOptLayout, 2);
 			}
 			this.df.InstDelegate = new DSPFormInstDelegate();
-			this.df.LoadDate();
+			this.df.LoadData();
 			this.df.SetupGroups();
 			this.detailView.DataSource = this.df;
 			StopWatch.Stop(this, "Load IR Dynamic section all in {0} ms");
@@ -295,14 +295,14 @@ namespace ZALROBEX.Screens.DSP
 		}
 
 		/// <summary>
-		/// The dispatch tables are written only when the new-dispatch feature is on and SaveDate
+		/// The dispatch tables are written only when the new-dispatch feature is on and SaveData
 		/// succeeds, but g_Dispatch.Save always runs; it always returns true.
 		/// </summary>
 		public override bool OnUpdateData()
 		{
 			if (this.df != null)
 			{
-				bool saveResult = this.df.SaveDate();
+				bool saveResult = this.df.SaveData();
 				if (Global.NewDispatchFeatureInZALROBEX && saveResult)		
 				{
 					DSPData.UpdateDispatchDynamic(this.eventId, this.df.SectionId, this.df.DOption, this.df.DText);

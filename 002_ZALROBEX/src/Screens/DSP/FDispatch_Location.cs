@@ -203,7 +203,7 @@ namespace ZALROBEX.Screens.DSP
             }
             if (drDispatch != null)
             {
-                Df.LoadDate(0, Convert.ToInt64(drDispatch["Request_ID"]));
+                Df.LoadData(0, Convert.ToInt64(drDispatch["Request_ID"]));
             }
         }
     }

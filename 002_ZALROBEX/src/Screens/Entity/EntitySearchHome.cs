@@ -348,7 +348,7 @@ namespace ZALROBEX.Screens.Entity
             df.DText = EntityData.GetTextData(this, currentEntityTypeId);
             df.Owner_ID = 0;
             df.BuildForm(1, true);
-            df.LoadDate();
+            df.LoadData();
             df.SetupGroups(false, 2);
             detailView.DataSource = df;
         }
@@ -358,7 +358,7 @@ namespace ZALROBEX.Screens.Entity
             if (currentEntityTypeId == 0)
                 return;
 
-            df.SaveDate();
+            df.SaveData();
 
             EntityData.UpdateSettings(this, currentEntityTypeId, df.DOption, df.DText);
         }

@@ -148,7 +148,7 @@ namespace ZALROBEX.Screens.GT
 
         public override bool OnUpdateData()
         {
-            if (df != null) { df.SaveDate(); }
+            if (df != null) { df.SaveData(); }
             return true;
         }
 		
@@ -164,7 +164,7 @@ namespace ZALROBEX.Screens.GT
             df.SSection = DataHelper.GetTable(Global.g_InitialInfo.TCLSection.Select("IR_Typ_ID=" + sctnId)
                                               , Global.g_InitialInfo.TCLSection.Clone());
 
-            // A template with no sections leaves the form unbuilt, so LoadDate and BuildForm are
+            // A template with no sections leaves the form unbuilt, so LoadData and BuildForm are
             // skipped and the view stays empty.
             if (df.SSection.Rows.Count == 0) { return; }
 
@@ -187,7 +187,7 @@ namespace ZALROBEX.Screens.GT
 
             df.BuildForm(true, ServerSettings.AllowEmptyForDropdownControl);
 
-            df.LoadDate();
+            df.LoadData();
         }
 
         /// <summary>

@@ -136,7 +136,7 @@ namespace ZALROBEX.Screens.GT
 
             // Data is loaded and groups set up before DataSource is assigned, so the view binds to
             // a complete form.
-            df.LoadDate();
+            df.LoadData();
             df.SetupGroups();
             detailView.DataSource = df;
             // Editable forms start marked as changed, so a later save runs even when the user
@@ -195,7 +195,7 @@ namespace ZALROBEX.Screens.GT
 
         public override void BeforeUpdateData()
         {
-            // Commits the value of the field being edited so that SaveDate sees it.
+            // Commits the value of the field being edited so that SaveData sees it.
             if (detailView != null)
                 detailView.FinishEditing();
         }
@@ -208,9 +208,9 @@ namespace ZALROBEX.Screens.GT
                 // least one row.
                 int section = Convert.ToInt32(df.SSection.Rows[0]["Sctn_ID"]);
                 string validStr = "";
-                // If SaveDate fails, an empty location string is still sent, which replaces the
+                // If SaveData fails, an empty location string is still sent, which replaces the
                 // stored string.
-                if (df.SaveDate(activityID, routeCheckPointID, routeCheckPointID != 0, false))
+                if (df.SaveData(activityID, routeCheckPointID, routeCheckPointID != 0, false))
                     validStr = df.LocationStr;
                 GTManager.UpdateLocationInfo(activityID, section, validStr);
                 IsChanged = false;

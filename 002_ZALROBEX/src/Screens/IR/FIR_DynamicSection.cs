@@ -100,7 +100,7 @@ namespace ZALROBEX.Screens.IR
             {
                 df.BuildForm(typeId, addNum, ServerSettings.AllowEmptyForDropdownControl);
             }
-            df.LoadDate();
+            df.LoadData();
             df.SetupGroups();
             detailView.DataSource = df;
 
@@ -162,7 +162,7 @@ namespace ZALROBEX.Screens.IR
                 // Sections that have a form ID and are not instruction forms are not saved here.
                 if (df.FormID <= 0 || df.IsInstruction)
                 {
-                    df.SaveDate();
+                    df.SaveData();
                     IRData.UpdateIRDetail(this, IR_ID, sectionId, df.DOption, df.DText, IsChanged);
                 }
             }
