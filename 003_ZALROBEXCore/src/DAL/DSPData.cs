@@ -569,18 +569,18 @@ namespace ZALROBEX.Core.DAL
                         PP_Guid = "";
 
                     //Bug 5562 fix
-                    string strReadSqlScale = "BF_DSP_Image";
+                    string imageTable = "BF_DSP_Image";
                     // fromCache picks the table: BF_DSP_Image is the working copy that
                     // CreateDispatchCache fills, and DSP_Image holds the stored images.
                     if (!fromCache)
-                        strReadSqlScale = "DSP_Image";
+                        imageTable = "DSP_Image";
 
                     // A positive event, or a call with no GUID, matches rows on Event_ID alone. A
                     // zero or negative event that has a GUID must also match PP_GUID.
                     if (Event_ID > 0 || String.IsNullOrEmpty(PP_Guid))
-                        sql = "select ID, PP_GUID, DateCreated, DateModified, Description, ImageType, ImageFileName, ImageLen, ImageData from " + strReadSqlScale + " where Event_ID = @ID";
+                        sql = "select ID, PP_GUID, DateCreated, DateModified, Description, ImageType, ImageFileName, ImageLen, ImageData from " + imageTable + " where Event_ID = @ID";
                     else
-                        sql = "select ID,PP_GUID, DateCreated, DateModified, Description, ImageType, ImageFileName, ImageLen, ImageData from " + strReadSqlScale + " where Event_ID = @ID " +
+                        sql = "select ID,PP_GUID, DateCreated, DateModified, Description, ImageType, ImageFileName, ImageLen, ImageData from " + imageTable + " where Event_ID = @ID " +
                         (String.IsNullOrEmpty(PP_Guid) ? "" : " and PP_GUID=@PP_GUID");
                     string sEvent_ID = Event_ID.ToString();
 
@@ -675,11 +675,11 @@ namespace ZALROBEX.Core.DAL
         {
             string sql;
             string strDeleteSql;
-            string strReadSqlScale = "BF_DSP_Image";
+            string imageTable = "BF_DSP_Image";
             if (!fromCache)
-                strReadSqlScale = "DSP_Image";
+                imageTable = "DSP_Image";
 
-            strDeleteSql = "delete from " + strReadSqlScale + " where ID = @ID";
+            strDeleteSql = "delete from " + imageTable + " where ID = @ID";
             sql = strDeleteSql;
             SqliteParameter p1 = new SqliteParameter("@ID", id);
 
