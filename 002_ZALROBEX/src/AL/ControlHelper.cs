@@ -20,7 +20,7 @@ namespace ZALROBEX.AL
         /// <summary>
         /// Changes visibility rather than enabled state; a hidden icon also gets alpha 100.
         /// </summary>
-        public static void DisableMenuItem(IMenuItem item, bool visible)
+        public static void SetMenuItemVisible(IMenuItem item, bool visible)
         {
             if (item != null)
             {

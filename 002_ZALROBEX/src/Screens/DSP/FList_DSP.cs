@@ -764,7 +764,7 @@ namespace ZALROBEX.Screens.DSP
             if (Global.NewDispatchFeatureInZALROBEX)
             ControlHelper.EnableMenuItem(newMenuItem, enabled);
             else
-            ControlHelper.DisableMenuItem(newMenuItem, false);
+            ControlHelper.SetMenuItemVisible(newMenuItem, false);
 
             if(alwaysEnableFreshButton)
              ControlHelper.EnableMenuItem(refreshMenuItem, true);
