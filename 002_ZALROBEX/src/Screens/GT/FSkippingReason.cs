@@ -36,10 +36,8 @@ namespace ZALROBEX.Screens.GT
 			detailView.SetupGroups(2, 2);
 			LinearLayout layout = new LinearLayout(this);
 			layout.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
-			// The name says 4dp, but the padding is 10 density-independent pixels, e.g. 20 px at
-			// density 2.0.
-			int _4dp = (int)(10 * Resources.DisplayMetrics.Density);
-			layout.SetPadding(_4dp, _4dp, _4dp, _4dp);
+			int padding = (int)(10 * Resources.DisplayMetrics.Density);
+			layout.SetPadding(padding, padding, padding, padding);
 			layout.AddView(detailView);
 			if (ServerSettings.DisableScreenShot)
 			{
