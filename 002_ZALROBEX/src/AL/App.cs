@@ -15,7 +15,7 @@ namespace ZALROBEX.AL
 {
     /// <summary>
     /// App-wide start-up: data folders, the app version and the saved app state (Init), the
-    /// initial info of the last site login (Init2), and the session data after a login (Load).
+    /// initial info of the last site login (EnsureInitialInfo), and the session data after a login (Load).
     /// </summary>
     public static class App
     {
@@ -66,7 +66,7 @@ namespace ZALROBEX.AL
         /// Home reads the server settings, which come from the initial info of the last site
         /// login; after a restart they are read back from the saved file.
         /// </summary>
-        public static void Init2(Activity activity)
+        public static void EnsureInitialInfo(Activity activity)
         {
             if (Global.g_InitialInfo == null)
             {

@@ -51,9 +51,9 @@ namespace ZALROBEX.Screens.Home
 
             base.OnCreate(bundle);
 
-            // App.Init2 runs before any view setup so the server settings read below, such as
+            // App.EnsureInitialInfo runs before any view setup so the server settings read below, such as
             // DisableScreenShot and the Enable flags, are already loaded.
-            ZALROBEX.AL.App.Init2(this);  // I want to make sure everything goes through here
+            ZALROBEX.AL.App.EnsureInitialInfo(this);  // I want to make sure everything goes through here
 
             // The secure flag must be set before SetContentView so the first frame is already
             // excluded from screenshots and the recent-apps thumbnail.
