@@ -942,7 +942,7 @@ namespace ZALROBEX.Screens.DSP
                         EventManager.UpdateDispatchStatus(Activity_ID, enumOfficerActivityStatus.New, pp_Guid);
                     }
                 }
-                bool flag = false;
+                bool startedFromOpen = false;
 
                 // The same GUID-or-ID filter as the load, but it uses the parameters rather than
                 // the fields. Activity_ID may have been reassigned above by SaveDSPGeneral, while
@@ -959,7 +959,7 @@ namespace ZALROBEX.Screens.DSP
                     // the device's local time. New and Updated are reset to 0 on that row.
                     if (Convert.ToInt32(dr["Activity_Status_ID"]) == (int)enumOfficerActivityStatus.Open)
                     {
-                        flag = true;
+                        startedFromOpen = true;
 
                         dr["Activity_Actual_Starting_Time"] = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                         dr["New"] = 0;
@@ -974,7 +974,7 @@ namespace ZALROBEX.Screens.DSP
 
                 // The InProgress status is pushed once after the loop, even when several matching
                 // rows were Open.
-                if (flag)
+                if (startedFromOpen)
                 {
                     EventManager.UpdateDispatchStatus(Activity_ID, enumOfficerActivityStatus.InProgress);
                 }
