@@ -254,10 +254,8 @@ namespace ZALROBEX.Screens.GT
             result.EndDate = new DateTime();
             result.Type = this.item_Type.Text;
 
-            // isRoute holds the negation of IsRoute, so it is true for activities GTManager does
-            // not treat as a route. The branches below follow that inverted meaning.
-            bool isRoute = !GTManager.IsRoute(this.activityID);
-            if (isRoute)
+            bool isNotRoute = !GTManager.IsRoute(this.activityID);
+            if (isNotRoute)
                 result.Status = 0;
             else
                 result.Status = 0;
@@ -270,7 +268,7 @@ namespace ZALROBEX.Screens.GT
             DateTime end = Convert.ToDateTime(this.item_EndDate.Value);
             // For route activities the end time becomes now when end-time editing is disabled or
             // the end is empty.
-            if (!isRoute)
+            if (!isNotRoute)
             {
                 if (!ServerSettings.Edit_Scan_End_Time || end == DateTime.MinValue)
                     end = DateTime.Now;
@@ -281,11 +279,11 @@ namespace ZALROBEX.Screens.GT
             if (end != DateTime.MinValue)
             {
                 result.EndDate = end.AddSeconds(-end.Second).AddMilliseconds(-end.Millisecond);
-                result.Status = isRoute ? 16 : 8;
+                result.Status = isNotRoute ? 16 : 8;
             }
             else
             {
-                if (isRoute)
+                if (isNotRoute)
                     result.Status = Convert.ToInt32(this.item_Status.Value);
                 else
                 {
