@@ -52,13 +52,13 @@ namespace ZALROBEX.Core.DAL
 			{
 				if (dBConnect.Open())
 				{
-					int num = 0;
+					int added = 0;
 					DateTime now = DateTime.Now;
 					// Cutoff for duplicate suppression. For example, with an interval of 30 and a
 					// time of 10:00:30, the cutoff is 10:00:00. The year-first, zero-padded format
 					// keeps text comparison in time order.
 					now = now.AddSeconds(-ServerSettings.BeaconLogInterval);
-					string text = now.ToString("yyyy-MM-dd HH:mm:ss");
+					string cutoff = now.ToString("yyyy-MM-dd HH:mm:ss");
 					for (int i = 0; i < logs.Count; i++)
 					{
 						BeaconLog log = logs[i];
@@ -66,10 +66,8 @@ namespace ZALROBEX.Core.DAL
 						// newer than the cutoff. Each statement sees the earlier inserts, so a
 						// repeat later in the same list is skipped too.
 						string cmdText = "\r\n\t\t\t\t\t\t\tinsert into BeaconLog (DateLogged, UserId, SiteId, UUID, Major, Minor, MacAddress, RSSI, Identifier, LogIndex) \r\n\t\t\t\t\t\t\tselect @DateLogged, @UserId, @SiteId, @UUID, @Major, @Minor, @MacAddress, @RSSI, @Identifier, @LogIndex\r\n\t\t\t\t\t\t\twhere not exists (select 1 from BeaconLog where UUID = @UUID and Major = @Major and Minor = @Minor and DateLogged > @DateEnded)\r\n\t\t\t\t\t\t";
-						int num2 = num;
-						DBConnect dBConnect2 = dBConnect;
-						string sql = cmdText;
-						SqliteParameter[] obj = new SqliteParameter[11]
+						// A skipped insert affects 0 rows, so added counts only rows actually added.
+						added += dBConnect.ExecuteNonQuery(cmdText, new SqliteParameter[11]
 						{
 							new SqliteParameter("@DateLogged", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")),
 							new SqliteParameter("@UserId", Global.AppState.UserId),
@@ -81,14 +79,12 @@ namespace ZALROBEX.Core.DAL
 							new SqliteParameter("@RSSI", log.Rssi),
 							new SqliteParameter("@Identifier", log.Identifier),
 							new SqliteParameter("@LogIndex", i),
-							new SqliteParameter("@DateEnded", text)
-						};
-						// A skipped insert affects 0 rows, so num counts only rows actually added.
-						num = num2 + dBConnect2.ExecuteNonQuery(sql, obj);
+							new SqliteParameter("@DateEnded", cutoff)
+						});
 					}
-					if (num != 0)
+					if (added != 0)
 					{
-						Console.WriteLine($"Add beacon log - {num}");
+						Console.WriteLine($"Add beacon log - {added}");
 					}
 				}
 			}
