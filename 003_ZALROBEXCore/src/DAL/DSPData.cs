@@ -591,7 +591,7 @@ namespace ZALROBEX.Core.DAL
                             string dtCreated = reader["DateCreated"].ToString();
                             string dtModified = reader["DateModified"].ToString();
 
-                            DataRow row = (DataRow)table.NewRow();
+                            DataRow row = table.NewRow();
                             row["ID"] = Convert.ToInt32(reader["ID"]);
                             //incase where 1st instance is stored on action form GUID is null
                             //Bug 7850
@@ -917,8 +917,7 @@ namespace ZALROBEX.Core.DAL
                         if (reader.Read())
                         {
                             // Column 0 is the only column selected.
-                            byte[] bytes = con.GetBytes(reader, 0);
-                            return bytes;
+                            return con.GetBytes(reader, 0);
                         }
                     }
                 }
@@ -1266,7 +1265,7 @@ namespace ZALROBEX.Core.DAL
                     {
                         rows[0]["Latitude"] = lat;
                         rows[0]["Longitude"] = lng;
-                        rows[0]["AssociatedLayerID"] = (layerId == null) ? (int?)null : layerId; //Bug 11787
+                        rows[0]["AssociatedLayerID"] = layerId;
                         Global.g_Dispatch.TDispatch.AcceptChanges();
                     }
                 }
