@@ -45,8 +45,8 @@ namespace ZALROBEX.Screens.DSP
             Description = description ?? "";
             imgID = -1;
 
-            DataView dspImgMemo = (DataView)DSPData.GetDSPImgMemo(this, EventID, pp_Guid, -1, false);
-            DataView dspImgVideo = (DataView)DSPData.GetDSPImgMemo(this, EventID, pp_Guid, -1, true);
+            DataView dspImgMemo = DSPData.GetDSPImgMemo(this, EventID, pp_Guid, -1, false);
+            DataView dspImgVideo = DSPData.GetDSPImgMemo(this, EventID, pp_Guid, -1, true);
             
             // Picture and video rows are merged into one table, so Position indexes pictures
             // first, then videos.
