@@ -70,7 +70,7 @@ namespace ZALROBEX.Screens.Entity
             searchPanel = view.FindViewById<LinearLayout>(Resource.Id.searchpanel);
             resultPanel = view.FindViewById<LinearLayout>(Resource.Id.resultpanel);
             loadingPanel = view.FindViewById<RelativeLayout>(Resource.Id.loadingPanel);
-            emptyPanel = (RelativeLayout)view.FindViewById<RelativeLayout>(Resource.Id.emptyPanel);
+            emptyPanel = view.FindViewById<RelativeLayout>(Resource.Id.emptyPanel);
             emptyView = view.FindViewById<TextView>(Resource.Id.empty_view);
             resultList = view.FindViewById<ListView>(Resource.Id.resultlist);
             resultList.ChoiceMode = ChoiceMode.Single;

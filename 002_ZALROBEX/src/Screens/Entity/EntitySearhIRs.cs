@@ -32,7 +32,7 @@ namespace ZALROBEX.Screens.Entity
             SetContentView(Resource.Layout.searchirs);
             listView = FindViewById<ListView>(Resource.Id.irlistview);
             loadingPanel = FindViewById<RelativeLayout>(Resource.Id.loadingPanel);
-            emptyPanel = (RelativeLayout)FindViewById<RelativeLayout>(Resource.Id.emptyPanel);
+            emptyPanel = FindViewById<RelativeLayout>(Resource.Id.emptyPanel);
             emptyView = FindViewById<TextView>(Resource.Id.empty_view);
             BindData();
         }
