@@ -658,10 +658,10 @@ namespace ZALROBEX.Screens.GT
 
             // Header cells are two border widths wider than the row cells below, so the header
             // covers the gaps between columns.
-            int[] HeaderCell1 = { 0, 0, (cellHeight + (int)(2 * borderWidth)), rowHeight + borderWidth * 2 };
-            int[] HeaderCell2 = { column2Left, 0, (cellWidth1 + (int)(2 * borderWidth)), rowHeight + borderWidth * 2 };
-            int[] HeaderCell3 = { column3Left, 0, (cellWidth2 + (int)(2 * borderWidth)), rowHeight + borderWidth * 2 };
-            int[] HeaderCell4 = { column4Left, 0, (column4Width + (int)(2 * borderWidth)), rowHeight + borderWidth * 2 };
+            int[] HeaderCell1 = { 0, 0, (cellHeight + 2 * borderWidth), rowHeight + borderWidth * 2 };
+            int[] HeaderCell2 = { column2Left, 0, (cellWidth1 + 2 * borderWidth), rowHeight + borderWidth * 2 };
+            int[] HeaderCell3 = { column3Left, 0, (cellWidth2 + 2 * borderWidth), rowHeight + borderWidth * 2 };
+            int[] HeaderCell4 = { column4Left, 0, (column4Width + 2 * borderWidth), rowHeight + borderWidth * 2 };
 
             int[] Cell1 = { left, rowTopPadding, cellHeight, rowHeight };
             int[] Cell2 = { column2Left, rowTopPadding, cellWidth1, rowHeight };
