@@ -1169,7 +1169,7 @@ namespace ZALROBEX.Core.BL
 
                 //Logics are different by the route type. For scheduled route, there is a pointer until scheduled and required point is not
                 //included in the route. Else, all checkpoints are included in the route until scheduled or all checkpoints are finished.
-                if (((int)ActiveRouteType == (int)enumRouteType.Scheduled && (!RequiredEncountered || (row["CheckPointCAT"] != null && row["CheckPointCAT"].ToString() == "1"))) ||
+                if ((ActiveRouteType == enumRouteType.Scheduled && (!RequiredEncountered || (row["CheckPointCAT"] != null && row["CheckPointCAT"].ToString() == "1"))) ||
                     ActiveRouteType == enumRouteType.Roam)
                 {
                     ///Here for scheduled route, there is a process pointer. So we need to ignore the checkpoints after the pointer until scheduled or all checkpoints are finished.
@@ -1198,7 +1198,7 @@ namespace ZALROBEX.Core.BL
                         }
 
                         if ((row["IsRequired"] != DBNull.Value && Convert.ToInt32(row["IsRequired"]) == 1) || 
-                                ((int)ActiveRouteType == (int)enumRouteType.Scheduled && RowType == ROW_CHECKPOINT))
+                                (ActiveRouteType == enumRouteType.Scheduled && RowType == ROW_CHECKPOINT))
                         {
                             RequiredEncountered = true;
                         }
