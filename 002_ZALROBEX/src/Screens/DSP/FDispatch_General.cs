@@ -157,11 +157,9 @@ namespace ZALROBEX.Screens.DSP
             // Create your fragment here
             if (Arguments != null)
             {
-                int activity_ID = Arguments.GetInt("Activity_ID");
-                Activity_ID = activity_ID;
+                Activity_ID = Arguments.GetInt("Activity_ID");
                 pp_Guid = Arguments.GetString("PP_GUID");
-                bool hasActualTime = Arguments.GetBoolean("HasActualTime");
-                HasActualTime = hasActualTime;
+                HasActualTime = Arguments.GetBoolean("HasActualTime");
                 m_DispatchGuID = Arguments.GetString("DispatchGuID");
             }
         }
