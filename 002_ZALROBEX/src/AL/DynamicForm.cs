@@ -512,8 +512,7 @@ namespace ZALROBEX.AL
 						selectOptionID = Convert.ToInt64(dr["OptionID"]);
 					}
 
-					DetailItem item1 = dvi;
-					long value = GetItemOptionValue(item1, itemType, selectOptionID);
+					long value = GetItemOptionValue(dvi, itemType, selectOptionID);
 					HideItem(itemType, elementID, itemID, selectOptionID, value);
 					// GetItemOptionValue returns -1 when nothing is selected, so ">= -1" lets
 					// ShowItem run for an unselected item as well. The int overload below uses "!=
