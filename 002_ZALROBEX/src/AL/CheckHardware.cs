@@ -89,17 +89,13 @@ namespace ZALROBEX.AL
         public bool IsDebuggable()
         {
             // True when the debuggable flag is set in this app's manifest info.
-            var r = (Application.Context.ApplicationContext.ApplicationInfo.Flags & ApplicationInfoFlags.Debuggable) > 0;
-
-            return r;
+            return (Application.Context.ApplicationContext.ApplicationInfo.Flags & ApplicationInfoFlags.Debuggable) > 0;
         }
 
 
         public bool IsDebuggerConnected()
         {
-            var result = Android.OS.Debug.IsDebuggerConnected;
-
-            return result;
+            return Android.OS.Debug.IsDebuggerConnected;
         }
 
         public bool IsHooked()

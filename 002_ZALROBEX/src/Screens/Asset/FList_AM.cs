@@ -304,9 +304,7 @@ namespace ZALROBEX.Screens.Asset
             // The update runs before the fetch, so local edits are handled before the fetched data
             // comes back.
             Core.BL.AssetManager.UpdateAsset(this);
-            int result = Core.BL.AssetManager.GetAMDetail(this, AssetMode);
-            
-            return result;
+            return Core.BL.AssetManager.GetAMDetail(this, AssetMode);
         }
 
         public void SetSearchTerm()

@@ -632,8 +632,7 @@ namespace ZALROBEX.Screens.Roster
             using (var ctx = new ServiceProvider())
             {
                 var service = new RosterService(ctx);
-                var isRosterOn = service.IsRosterOn(this);
-                return isRosterOn;
+                return service.IsRosterOn(this);
             }
         }
     }
