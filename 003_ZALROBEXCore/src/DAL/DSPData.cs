@@ -564,11 +564,10 @@ namespace ZALROBEX.Core.DAL
                     string sql;
                     int pos = 0;
 
-                    //Bug 5219 fix
+                    // A null GUID is treated as "".
                     if (String.IsNullOrEmpty(PP_Guid))
                         PP_Guid = "";
 
-                    //Bug 5562 fix
                     string imageTable = "BF_DSP_Image";
                     // fromCache picks the table: BF_DSP_Image is the working copy that
                     // CreateDispatchCache fills, and DSP_Image holds the stored images.
@@ -594,7 +593,6 @@ namespace ZALROBEX.Core.DAL
                             DataRow row = table.NewRow();
                             row["ID"] = Convert.ToInt32(reader["ID"]);
                             //incase where 1st instance is stored on action form GUID is null
-                            //Bug 7850
                             if (!String.IsNullOrEmpty(PP_Guid) && Event_ID < 0 && String.IsNullOrEmpty(reader["PP_GUID"].ToString()))
                             {
                                 row["PP_GUID"] = PP_Guid;
@@ -900,7 +898,7 @@ namespace ZALROBEX.Core.DAL
         {
             string sql;
 
-            //Bug 6401 most values are forced by the strings passed in, they are here however for future support of this method.
+            // Event_Id and PP_GUID are not used; the image is found by its ID alone.
             sql = "select ImageData from BF_DSP_Image where ID = @ID";
 
             SqliteParameter p3 = new SqliteParameter("@ID", id);
