@@ -57,10 +57,10 @@ namespace Android.App
 
         internal static void OnReset(Action reset) { ResetHooks += reset; }
 
-        /// <summary>The app's Resources folder (layout/, values/, menu/, xml/). Default: 002_ZALROBEX/Resources found upwards from the app assembly or the current folder.</summary>
+        /// <summary>The app's Resources folder (layout/, values/, menu/, xml/). Default: ZALROBEX/Resources found upwards from the app assembly or the current folder.</summary>
         public static string ResourceDirectory
         {
-            get { return resourceDirectory ?? (resourceDirectory = FindUpwards(Path.Combine("002_ZALROBEX", "Resources"))); }
+            get { return resourceDirectory ?? (resourceDirectory = FindUpwards(Path.Combine("ZALROBEX", "Resources"))); }
             set { resourceDirectory = value; }
         }
 
