@@ -961,7 +961,7 @@ namespace ZALROBEX.Core.BL
 
             if (!string.IsNullOrEmpty(cpName))
             {
-                expression = string.Format("CheckPointName like '%{0}%'", System.Text.RegularExpressions.Regex.Replace(cpName, @"[\[\]\*%]", "[$0]").Replace("'", "''"));
+                expression = string.Format("CheckPointName like '%{0}%'", TextHelper.EscapeLikeValue(cpName).Replace("'", "''"));
             }
             if (excludeScanRequired)
             {

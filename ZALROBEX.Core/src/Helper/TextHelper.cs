@@ -28,5 +28,22 @@ namespace ZALROBEX.Core.Helper
                 return notes;
             return notes + "\n" + note;
         }
+
+        /// <summary>
+        /// Brackets the characters a DataView LIKE pattern treats as wildcards or sets (* % [ ]),
+        /// so typed text is matched as it stands.
+        /// </summary>
+        public static string EscapeLikeValue(string value)
+        {
+            var sb = new System.Text.StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if (c == '[' || c == ']' || c == '*' || c == '%')
+                    sb.Append('[').Append(c).Append(']');
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
+        }
     }
 }

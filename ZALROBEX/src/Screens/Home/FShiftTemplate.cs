@@ -113,7 +113,7 @@ namespace ZALROBEX.Screens.Home
 			{
 				// Single quotes are doubled so a name such as O'Neil stays inside the quoted
 				// literal of the row filter expression.
-				filter = string.Format("ShiftTemplateName like '%{0}%'", EscapeLikeValue(text).Replace("'", "''"));
+				filter = string.Format("ShiftTemplateName like '%{0}%'", ZALROBEX.Core.Helper.TextHelper.EscapeLikeValue(text).Replace("'", "''"));
 			}
 
 			// A new adapter is built on each keystroke, so positions always index the currently
@@ -123,19 +123,6 @@ namespace ZALROBEX.Screens.Home
 			dataViewAdapter = new DataViewAdapter(this, data, "ShiftTemplateName", "ShiftTemplateID");
 			
             templateList.Adapter = dataViewAdapter;
-        }
-
-        private static string EscapeLikeValue(string value)
-        {
-            var sb = new System.Text.StringBuilder(value.Length);
-            foreach (char c in value)
-            {
-                if (c == '[' || c == ']' || c == '*' || c == '%')
-                    sb.Append('[').Append(c).Append(']');
-                else
-                    sb.Append(c);
-            }
-            return sb.ToString();
         }
     }
 }
