@@ -150,9 +150,7 @@ namespace ZALROBEX.Screens.Asset
             timer.Elapsed += (sender, e) =>
             {
                 timer.Dispose();
-                var activity = Activity;
-                if (activity != null)
-                    activity.RunOnUiThread(() => { if (adapter != null) OnEditTask(position); });
+                Activity?.RunOnUiThread(() => { if (adapter != null) OnEditTask(position); });
             };
             timer.Start();
         }
