@@ -8,7 +8,7 @@ namespace ZALROBEX.Core.BL
     public class SyncManager
     {
         [ThreadStatic]
-        private static int s_dbRetryDepth;
+        private static bool s_dbRetrying;
 
         /// <summary>
         /// Action 1 forces the vsoc path. Returns false only when there is no connection.
@@ -97,19 +97,19 @@ namespace ZALROBEX.Core.BL
                     // check and the alert deletion.
                     if (!AppManager.IsDbValid())
                     {
-                        if (s_dbRetryDepth >= 1)
+                        if (s_dbRetrying)
                         {
                             context.LogDebug("SyncManager.SyncData: database still invalid after retries");
                             return true;
                         }
-                        s_dbRetryDepth++;
+                        s_dbRetrying = true;
                         try
                         {
                             return SyncData(context, action);
                         }
                         finally
                         {
-                            s_dbRetryDepth--;
+                            s_dbRetrying = false;
                         }
                     }
                     else
