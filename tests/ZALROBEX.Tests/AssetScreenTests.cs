@@ -45,6 +45,15 @@ namespace ZALROBEX.Tests
             db.Dispose();
         }
 
+        object LocalValue(string sql)
+        {
+            DBConnect db = new DBConnect(context);
+            object value = db.ExecuteScalar(sql);
+            db.Close();
+            db.Dispose();
+            return value;
+        }
+
         [Fact]
         public void SearchOverTheLimitSaysSoANarrowerOneListsAssetsAndTheirTasksOpenFromTheList()
         {
@@ -62,6 +71,40 @@ namespace ZALROBEX.Tests
             string task = Send("pick amList 0", "pick menu 0");
             Assert.Contains("== FAM \"Task (202)\"", task);
             Assert.Contains("dTitle  [\"Generator start\"]", task);
+        }
+
+        [Fact]
+        public void ModeWithNothingFoundListsNoRowsAndAModeWithRightsUnlocksTheSearch()
+        {
+            // GEN-002 has no task, so the task list is empty rather than still showing the asset.
+            Send("type searchText GEN-002", "tap searchButton");
+            string tasks = Send("tap SelectButton", "pick menu 1");
+            Assert.Contains("empty: \"No items.\"", tasks);
+            Assert.DoesNotContain("GEN-002 - Generator", tasks);
+
+            // Without any task right the task list locks the search; back on assets it is open again.
+            DataRow user = ZALROBEX.Core.Global.g_InitialInfo.TUser.Rows[0];
+            user["RoleToken"] = System.Text.RegularExpressions.Regex.Replace(user["RoleToken"].ToString(), "UI_140[123]", "");
+            Assert.Contains("searchButton: <Search> (disabled)", Send("tap SelectButton", "pick menu 0", "tap SelectButton", "pick menu 1"));
+            Assert.Contains("searchButton: <Search>\n", Send("tap SelectButton", "pick menu 0"));
+        }
+
+        [Fact]
+        public void TaskListOfAnAssetPutsEachTaskUnderItsDueGroup()
+        {
+            // T-204, stored after T-201, is overdue; T-201 is due in five days.
+            server.Store.Execute("UPDATE Task SET Due_Date = datetime('now', 'localtime', '-1 days') WHERE TSK_ID = 204");
+            string list = Send("type searchText PMP-001", "tap searchButton", "pick amList 0", "pick menu 0", "tap rightButton");
+            Assert.Contains("[0] \"Due Tasks\"\n    [1] \"T-204 - Maintenance - Repair\"\n    [2] \"Tasks To Do\"\n    [3] \"Scheduled Tasks\"\n    [4] \"T-201 - Maintenance - Repair\"", list);
+        }
+
+        [Fact]
+        public void TaskMovedToARevisedAssetIsUploadedWithIt()
+        {
+            // GEN-002's record has been revised: its entity id is no longer its origin id.
+            server.Store.Execute("UPDATE Asset SET EntityOriginID = 90 WHERE AssetID = 4");
+            Send("tap Scan", "scan barcode GEN-001", "pick dCurrentAsset 2", "tap menu_save", "tap menu_refresh_as", "wait 1");
+            Assert.Equal(4L, Convert.ToInt64(Assert.Single(Kept("SELECT AssetID FROM TaskAsset WHERE TSK_ID = 202").Rows.Cast<DataRow>())["AssetID"]));
         }
 
         [Fact]
@@ -152,6 +195,8 @@ namespace ZALROBEX.Tests
             Assert.Equal(1202L, Convert.ToInt64(kept.Rows[0]["For_Sctn"]));
             Assert.Equal("GEN-777", kept.Rows[0]["For_Text"]);
             Assert.Equal("X100", kept.Rows[1]["For_Text"]);
+            // The device's record takes the server's ids, its origin id included.
+            Assert.Equal(106L, Convert.ToInt64(LocalValue("select EntityOriginId from Dt_Asset where AssetID = 6")));
         }
 
         [Fact]

@@ -93,6 +93,7 @@ namespace ZALROBEX.Core.BL
                             long entityId = Convert.ToInt64(row["AssetEntityID"]);
                             long newEntityId = entityId;
                             long assetId = Convert.ToInt64(row["AssetID"]);
+                            sectorId = Convert.ToInt32(row["For_Sctn"]);
                             // If the server returned no row for this asset, newEntityId stays
                             // equal to the local entity id.
                             if (returnDS != null && returnDS.Tables["RetAsset"].Rows.Count > 0)
@@ -204,6 +205,8 @@ namespace ZALROBEX.Core.BL
                             // update image for task
                             long taskId = Convert.ToInt64(row["TSK_ID"]);
                             long newTaskId = taskId;
+                            sectorId = Convert.ToInt32(row["For_Type"]);
+                            guidId = row["PP_Guid"].ToString();
                             // Only negative, local task ids are looked up in RetTask. Tasks that
                             // already have a server id keep it.
                             if (taskId < 0 && returnDS != null && returnDS.Tables["RetTask"].Rows.Count > 0)

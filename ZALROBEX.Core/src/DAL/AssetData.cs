@@ -1351,7 +1351,7 @@ namespace ZALROBEX.Core.DAL
 					// assets get the server's origin id.
 					if (OAssetEntityId < 0)
 					{
-						sql = "Update Dt_Asset Set EntityOriginId=@EntityOriginId Where AssetID =@oldAsset_ID ";
+						sql = "Update Dt_Asset Set EntityOriginId=@EntityOriginId Where AssetID =@newAsset_ID ";
 						db.ExecuteNonQuery(sql, 
 							new SqliteParameter("@newAsset_ID", NAsset_ID), 
 							new SqliteParameter("@newAssetEntityId", NAssetEntityId), 
@@ -2345,7 +2345,7 @@ namespace ZALROBEX.Core.DAL
         {
             // This overload passes -1 for site, assignee, group, severity and timezone.
             UpdateAssetGeneral(context, _assetId, _tskId, _assetMode, isNew, typeId, status, resolution,
-                            startDate, dueDate, completeDate, amTitle, narrative, -1, -1, -1, -1, -1, ppguid, _assetEntityId, replaceEntityId, true);
+                            startDate, dueDate, completeDate, amTitle, narrative, -1, -1, -1, -1, -1, ppguid, _assetEntityId, replaceEntityId, IsCached);
         }
 
         /// <summary>
@@ -2693,7 +2693,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                     }
                     else if (AssetMode == (int) DocumentTypes.Task)
                     {
-                        sql = "Select Item_Id From ADy_Item where For_Sctn=@sctnId and Name=@Name";
+                        sql = "Select Item_Id From TDy_Item where For_Sctn=@sctnId and Name=@Name";
                     }
                     else if (AssetMode == (int) DocumentTypes.Ticket)
                     {
@@ -3484,7 +3484,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         select  @For_" + docId + @", For_Sctn, For_Item, For_Option, Add_Num
                         from    BF_Dt_Option_" + docId + @";
 
-                        insert  into Dt_Text" + docId + " (For_" + docId + @", For_Sctn, For_Item, For_Text, Add_Num)
+                        insert  into Dt_Text_" + docId + " (For_" + docId + @", For_Sctn, For_Item, For_Text, Add_Num)
                         select  @For_" + docId + @", For_Sctn, For_Item, For_Text, Add_Num
                         from    BF_Dt_Text_" + docId + @";
 
@@ -3492,8 +3492,8 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
                         select  EntityId, @For_" + docId + @", Add_Num, EntityTypeId, EntityOriginID
                         from    BF_Dt_Task_Entity;
 
-                        delete  from BF_Dt_Option" + docId + @";
-                        delete  from BF_Dt_Text" + docId + @";
+                        delete  from BF_Dt_Option_" + docId + @";
+                        delete  from BF_Dt_Text_" + docId + @";
                         delete  from BF_Dt_Task_Entity;
 
                         commit;
@@ -3504,10 +3504,10 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 					}
 					else
 					{
-						db.ExecuteNonQuery("delete from Dt_Text" + docId + " where For_" + docId + " = @amID and For_Sctn = @sctnID", 
+						db.ExecuteNonQuery("delete from Dt_Text_" + docId + " where For_" + docId + " = @amID and For_Sctn = @sctnID", 
 							new SqliteParameter("@amID", amID),
 							new SqliteParameter("@sctnID", Sctn_ID));
-						db.ExecuteNonQuery("delete from Dt_Option" +  docId + " where For_" + docId + " =@amID and For_Sctn = @sctnID", 
+						db.ExecuteNonQuery("delete from Dt_Option_" +  docId + " where For_" + docId + " =@amID and For_Sctn = @sctnID", 
 							new SqliteParameter("@amID", amID),
 							new SqliteParameter("@sctnID", Sctn_ID)
 							);
@@ -3515,7 +3515,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 						foreach (DataRow r in optionTable.Rows)
 						{
 							sql.Clear();
-							sql.Append("insert into Dt_Option" + docId + " (Add_Num, For_" + docId + ", For_Sctn, For_Item, For_Option) ");
+							sql.Append("insert into Dt_Option_" + docId + " (Add_Num, For_" + docId + ", For_Sctn, For_Item, For_Option) ");
 							sql.Append("values (@Add_Num, @For_" + docId + ", @For_Sctn, @For_Item, @For_Option)");
 							db.ExecuteNonQuery(sql.ToString(),  
 								new SqliteParameter("@Add_Num", r["Add_Num"]),
@@ -3528,7 +3528,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 						foreach (DataRow r in textTable.Rows)
 						{
 							sql.Clear();
-							sql.Append("insert into Dt_Text" + docId + " (Add_Num, For_" + docId + ", For_Sctn, For_Item, For_Text) ");
+							sql.Append("insert into Dt_Text_" + docId + " (Add_Num, For_" + docId + ", For_Sctn, For_Item, For_Text) ");
 							sql.Append("values (@Add_Num, @For_" + docId + ", @For_Sctn, @For_Item, @For_Text)");
 							db.ExecuteNonQuery(sql.ToString(),  
 								new SqliteParameter("@Add_Num", r["Add_Num"]),
@@ -3790,6 +3790,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 					sql = "select distinct b.TSK_ID, Assign_Date, For_Type, b.Status, ifnull(b.Due_Date, '2999-12-31') Due_Date, b.Case_Number from Dt_Asset c inner join Dt_Task_Entity a on a.EntityOriginId = c.EntityOriginID inner join Dt_Task b on a.TSK_ID = b.TSK_ID  where c.AssetEntityId = @AssetId ";
 					DataTable dt = db.ExecuteDataTable(sql, new SqliteParameter("@AssetId", assetEntityId));
                     dt.DefaultView.Sort = "Due_Date asc";
+                    dt = dt.DefaultView.ToTable();
                     DataTable dtNew = new DataTable();
 					dtNew.Columns.Add("EditState", typeof(int));
 					dtNew.Columns.Add("TSK_ID", typeof(int));

@@ -1292,9 +1292,7 @@ namespace ZALROBEX.Core.DAL
 					if (IR_ID != 0L)
 					{
 						sql = "Update Dt_IR Set Changed = 1,End_Date =" + strDateTimeEnd + ",For_Group =@For_Group, For_Type =@For_Type,Report_Date ='" + now.ToString("yyyy-MM-dd HH:mm") + "', Report_Empl_ID =@Report_Empl_ID,Start_Date= " + strDateTimeStart + ", Status=@Status, CheckPointID = @CheckPointID, Direction=@direction, Distance=@distance, Latitude=@lat, Longitude=@lng, LayerId = @LayerId, Title=@Title";
-						// A null Narrative leaves the stored narrative as it is. The insert path
-						// instead needs a non-null Narrative, because Replace on null throws and
-						// the method returns 0.
+						// A null Narrative leaves the stored narrative as it is.
 						if (Narrative != null)
 						{
 							sql = sql + ",Narrative = @Narrative";
@@ -1327,7 +1325,7 @@ namespace ZALROBEX.Core.DAL
 						}
 						IR_ID--;
 						sql = "Insert Into Dt_IR (IR_ID,Changed,End_Date,For_Group,For_Type,Narrative,Report_Date,Report_Empl_ID,Start_Date,Add_Notes,Status, LocationSectionID,PP_Guid,CheckPointID, Direction, Distance, Latitude, Longitude, LayerId, Title)  values(@IR_ID,@Changed," + strDateTimeEnd + ",@For_Group,@For_Type,@Narrative,'" + now.ToString("yyyy-MM-dd HH:mm") + "',@Report_Empl_ID," + strDateTimeStart + ",@Add_Notes,@Status,@LocationSectionID,@PP_Guid,@CheckPointID, @direction, @distance, @lat, @lng, @LayerId, @Title) ";
-						dBConnect.ExecuteNonQuery(sql, new SqliteParameter("@IR_ID", IR_ID), new SqliteParameter("@Changed", 1), new SqliteParameter("@For_Group", site_id), new SqliteParameter("@For_Type", For_Type), new SqliteParameter("@Narrative", Narrative.Replace("'", "''")), new SqliteParameter("@Report_Empl_ID", User_ID), new SqliteParameter("@Add_Notes", ""), new SqliteParameter("@Status", Status), new SqliteParameter("@LocationSectionID", Location_Section_ID), new SqliteParameter("@PP_Guid", Global.PocketGuid()), new SqliteParameter("@CheckPointID", checkpointId), new SqliteParameter("@Direction", justDirsValue), new SqliteParameter("@Distance", distance * Global.UnitConvert(ServerSettings.AdjustGPSSetting.Split(':')[1], "meter")), new SqliteParameter("@Lat", lat), new SqliteParameter("@Lng", lng), new SqliteParameter("@LayerId", layerId), new SqliteParameter("@Title", title));
+						dBConnect.ExecuteNonQuery(sql, new SqliteParameter("@IR_ID", IR_ID), new SqliteParameter("@Changed", 1), new SqliteParameter("@For_Group", site_id), new SqliteParameter("@For_Type", For_Type), new SqliteParameter("@Narrative", Narrative), new SqliteParameter("@Report_Empl_ID", User_ID), new SqliteParameter("@Add_Notes", ""), new SqliteParameter("@Status", Status), new SqliteParameter("@LocationSectionID", Location_Section_ID), new SqliteParameter("@PP_Guid", Global.PocketGuid()), new SqliteParameter("@CheckPointID", checkpointId), new SqliteParameter("@Direction", justDirsValue), new SqliteParameter("@Distance", distance * Global.UnitConvert(ServerSettings.AdjustGPSSetting.Split(':')[1], "meter")), new SqliteParameter("@Lat", lat), new SqliteParameter("@Lng", lng), new SqliteParameter("@LayerId", layerId), new SqliteParameter("@Title", title));
 						// Advanced only after the insert succeeds.
 						Global.AppState.PocketGuidSuffix++;
 					}
@@ -1522,7 +1520,7 @@ namespace ZALROBEX.Core.DAL
 					foreach (DataRow dr in Dt_Option.Rows)
 					{
 						sql = "Insert Into Dt_Text (Add_Num,For_IR,For_Item,For_Text) Values (@Add_Num,@For_IR,@For_Item,@For_Text)";
-						dBConnect.ExecuteNonQuery(sql, new SqliteParameter("@Add_Num", dr["Add_Num"]), new SqliteParameter("@For_IR", IR_ID), new SqliteParameter("@For_Item", dr["For_Item"]), new SqliteParameter("@For_Text", dr["For_Text"].ToString().Replace("'", "''")));
+						dBConnect.ExecuteNonQuery(sql, new SqliteParameter("@Add_Num", dr["Add_Num"]), new SqliteParameter("@For_IR", IR_ID), new SqliteParameter("@For_Item", dr["For_Item"]), new SqliteParameter("@For_Text", dr["For_Text"].ToString()));
 					}
 					dBConnect.CommitTransaction();
 					return true;
@@ -1613,8 +1611,8 @@ namespace ZALROBEX.Core.DAL
 						int ws = ((Convert.ToInt32(dr["OldFile"]) != 0) ? 0 : 1);
 						if (Convert.ToInt32(dr["DeleteFile"]) == 0)
 						{
-							sql = " Insert Into Dt_ImgMemo (Updated,For_IR,Name,P_Name)  Values (@Updated,@For_IR,@Name,@P_Name)";
-							dBConnect.ExecuteNonQuery(sql, new SqliteParameter("@Updated", ws), new SqliteParameter("@For_IR", IR_ID), new SqliteParameter("@Name", dr["FileName"]), new SqliteParameter("@P_Name", dr["Description"]));
+							sql = " Insert Into Dt_ImgMemo (Updated,For_IR,Name,P_Name,ImageData)  Values (@Updated,@For_IR,@Name,@P_Name,@ImageData)";
+							dBConnect.ExecuteNonQuery(sql, new SqliteParameter("@Updated", ws), new SqliteParameter("@For_IR", IR_ID), new SqliteParameter("@Name", dr["FileName"]), new SqliteParameter("@P_Name", dr["Description"]), new SqliteParameter("@ImageData", dr["ImageData"]));
 						}
 					}
 					dBConnect.CommitTransaction();

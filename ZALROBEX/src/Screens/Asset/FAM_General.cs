@@ -196,17 +196,17 @@ namespace ZALROBEX.Screens.Asset
             }
             else if (assetMode == (int)AssetSections.Task)
             {
-                // One group of two rows (label and field) per field: 12 for the task fields, plus
+                // One group of two rows (label and field) per field: 13 for the task fields, plus
                 // 4 when the ticket fields were added.
                 if (parentEntityId > 0)
                 {
                     //has ticket data
-                    this.detailView.SetupGroups(2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2);
+                    this.detailView.SetupGroups(2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2);
                 }
                 else
                 {
                     //has not ticket data
-                    this.detailView.SetupGroups(2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2);
+                    this.detailView.SetupGroups(2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2);
                 }
             }
 
@@ -242,16 +242,15 @@ namespace ZALROBEX.Screens.Asset
                 }
                 else if (assetMode == (int)AssetSections.Task)
                 {
-                    // In task mode the due date lookup uses assetEntityId, while
-                    // UpdateDefaultDueDate uses parentEntityId.
-                    int SiteType = AssetData.GetSiteTypeByAssetId(this, assetEntityId);
+                    // As in UpdateDefaultDueDate, the due date comes from the parent asset.
+                    int SiteType = AssetData.GetSiteTypeByAssetId(this, parentEntityId);
                     int Severity = this.AMSeverityId;
                     DateTime StartDate = this.StartDate;
-                    long _AssetType = AssetData.GetTypeValue(this, assetEntityId, 0, (int)AssetSections.Asset);
+                    long _AssetType = AssetData.GetTypeValue(this, parentEntityId, 0, (int)AssetSections.Asset);
                     int DueDateHrs = AssetData.GetDefaultHoursForDueDate(this, SiteType, Severity, _AssetType);
                     if (item_DueDate.DateTime == DateTime.MinValue || item_DueDate.DateTime == DateTime.MaxValue)
                     {
-                        DateTime _DueDate = AssetData.UpdateDefaultDueDate(this, assetEntityId, taskId, StartDate, DueDateHrs);
+                        DateTime _DueDate = AssetData.UpdateDefaultDueDate(this, parentEntityId, taskId, StartDate, DueDateHrs);
                         if (_DueDate != DateTime.MaxValue)
                         {
                             item_DueDate.DateTime = _DueDate;
@@ -563,13 +562,13 @@ namespace ZALROBEX.Screens.Asset
                 {
                     val = Convert.ToInt64(this.item_CurrentAsset.Value);
                 }
-                // The combo box holds EntityOriginId for the selected asset, so the getter maps it
-                // back to EntityId through the asset list; an id not in the list gives 0.
+                // The combo box holds EntityId for the selected asset; an id not in the asset list
+                // gives 0.
                 if (val != 0)
                 {
                     foreach (var A in this.AMAssetList)
                     {
-                        if (A.EntityOriginId == val)
+                        if (A.EntityId == val)
                         {
                             return A.EntityId;
                         }
@@ -1175,7 +1174,7 @@ namespace ZALROBEX.Screens.Asset
                 }
             }
             // Ticket fields exist only when parentEntityId > 0, and BindTicketData writes to them.
-            if (assetMode == (int)AssetSections.Task && taskId > 0)
+            if (assetMode == (int)AssetSections.Task && taskId > 0 && parentEntityId > 0)
             {
                 BindTicketData();
             }

@@ -134,7 +134,7 @@ namespace ZALROBEX.Screens.Asset
             // then reads the row at CheckedItemPosition.
             assetList.ItemClick += (sender, args) =>
             {
-                // adapter is only assigned once BindData finds rows. A tap before that would fail
+                // adapter is only assigned once BindData has run. A tap before that would fail
                 // here, because adapter is still null.
                 long assetId = long.Parse(adapter.GetValue(args.Position));
 
@@ -155,11 +155,25 @@ namespace ZALROBEX.Screens.Asset
                     // The search term is saved first so that Search and the following BindData
                     // read the filter the user just entered. SetSearchTerm reads EditText and
                     // combo values from this background thread.
-                    SetSearchTerm();
-                    int res = Search();
+                    int res = 0;
+                    Exception error = null;
+                    try
+                    {
+                        SetSearchTerm();
+                        res = Search();
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
                     Activity.RunOnUiThread(() =>
                     {
                         loadingPanel.Visibility = ViewStates.Gone;
+                        if (error != null)
+                        {
+                            LogException(error, "FList_AM.Search");
+                            ShowError(error.Message, null);
+                        }
 
                         // Search returns 1 for success, -1 when assets exceed the limit, -2 for
                         // tasks and -3 for both. Any other value leaves the list as it is, with no
@@ -311,7 +325,7 @@ namespace ZALROBEX.Screens.Asset
         {
             string searchTerm = searchText.Text.Trim();
             // The combo values are parsed with Convert.ToInt32. A non-numeric value throws, and
-            // because this runs on the background search thread, the exception escapes the task.
+            // the search handler shows the error.
             string completeTask = amCompleteTSKInList.Value.ToString();
             string searchTaskType = amTaskSearchType.Value.ToString();
             // The last argument is the barcode term. Manual searches pass an empty string. Scan
@@ -340,9 +354,8 @@ namespace ZALROBEX.Screens.Asset
             base.BindData();
 
             DataTable existingAssets = AssetData.GetAllAM(this, AssetMode);
-            // With no rows the old adapter is kept, so after a mode switch the list can still show
-            // rows from the other mode.
-            if (existingAssets == null || existingAssets.Rows.Count == 0) { return; }
+            // An empty table still replaces the adapter, so no rows of another mode or search stay.
+            if (existingAssets == null) { return; }
 
             DataView dv = existingAssets.DefaultView;
 
@@ -575,7 +588,7 @@ namespace ZALROBEX.Screens.Asset
             }            
                         
             // Without any view, create or edit rights for the mode, scanning and search are locked
-            // regardless of the enabled flag. The else branch does not re-enable the search box.
+            // regardless of the enabled flag; a mode with rights unlocks the search again.
             if ((AssetMode == (int)AssetSections.Asset && !ServerSettings.EnableViewAsset && !ServerSettings.EnableCreateAsset && !ServerSettings.EnableEditAsset) ||
                 (AssetMode == (int)AssetSections.Task && !ServerSettings.EnableViewTask && !ServerSettings.EnableCreateTask && !ServerSettings.EnableEditTask))
             {
@@ -591,6 +604,9 @@ namespace ZALROBEX.Screens.Asset
                 AL.ControlHelper.EnableMenuItem(scanMenuItem, enabled);
                 AL.ControlHelper.EnableMenuItem(nfcMenuItem, enabled);
                 AL.ControlHelper.EnableMenuItem(beaconMenuItem, enabled);
+
+                searchText.Enabled = true;
+                SearchButton.Enabled = true;
             }
 
             // The list follows the flag on every call, whatever the rights are.

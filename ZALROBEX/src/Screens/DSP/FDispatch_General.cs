@@ -259,14 +259,14 @@ namespace ZALROBEX.Screens.DSP
                 if (!Global.NewDispatchFeatureInZALROBEX)
                 {
                     if (ActualTimeVisible)
-                        detailView.SetupGroups(new int[] { 1, 2, 2 });
-                    else
                         detailView.SetupGroups(new int[] { 1, 2, 2, 2, 2 });
+                    else
+                        detailView.SetupGroups(new int[] { 1, 2, 2 });
                 }
                 else
                 {
                     if (ActualTimeVisible)
-                        detailView.SetupGroups(new int[] { 2, 2, 2 });
+                        detailView.SetupGroups(new int[] { 2, 2, 2, 2, 2, 2, 2 });
                     else
                         detailView.SetupGroups(new int[] { 2, 2, 2, 2, 2 });
                 }
@@ -276,16 +276,16 @@ namespace ZALROBEX.Screens.DSP
                 if (Global.NewDispatchFeatureInZALROBEX)
                 {
                     if (ActualTimeVisible)
-                        detailView.SetupGroups(new int[] { 2, 2, 2 });
-                    else
                         detailView.SetupGroups(new int[] { 2, 2, 2, 2, 2 });
+                    else
+                        detailView.SetupGroups(new int[] { 2, 2, 2 });
                 }
                 else
                 {
                     if (ActualTimeVisible)
-                        detailView.SetupGroups(new int[] { 1 });
-                    else
                         detailView.SetupGroups(new int[] { 1, 2, 2 });
+                    else
+                        detailView.SetupGroups(new int[] { 1 });
                 }
             }
             if (Global.NewDispatchFeatureInZALROBEX)

@@ -37,9 +37,9 @@ namespace ZALROBEX.Screens.Shared
             // The theme is set before base.OnCreate so the window is built with it.
             SetTheme(Resource.Style.ActivityTheme);
 
-            ActionBar.SetDisplayHomeAsUpEnabled(true);
-
             base.OnCreate(bundle);
+
+            ActionBar.SetDisplayHomeAsUpEnabled(true);
 
             // The secure flag blocks screenshots and hides the screen in the recent-apps preview.
             if (ServerSettings.DisableScreenShot)
