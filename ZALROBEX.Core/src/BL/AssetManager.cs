@@ -77,7 +77,6 @@ namespace ZALROBEX.Core.BL
                             DataRow[] rows = dt_AM.Tables["dt_Asset"].Select("AssetId='" + OldId + "'");
                             if (rows.Length > 0)
                             {
-                                sectorId = Convert.ToInt32(rows[0]["For_Sctn"]);
                                 guidId = rows[0]["PP_Guid"].ToString();
                             }
                             // The local record is rewritten only when the server changed the asset
@@ -191,12 +190,6 @@ namespace ZALROBEX.Core.BL
                         {
                             long OldId = Convert.ToInt64(row["TSK_ID"]);
                             long NewID = Convert.ToInt64(row["NewTSK_ID"]);
-                            DataRow[] rows = dt_AM.Tables["dt_Task"].Select("TSK_Id='" + OldId + "'");
-                            if (rows.Length > 0)
-                            {
-                                sectorId = Convert.ToInt32(rows[0]["For_Type"]);
-                                guidId = rows[0]["PP_Guid"].ToString();
-                            }
                             AssetData.UpdateTask_ID(context, OldId, NewID);
                         }
 

@@ -148,54 +148,40 @@ namespace ZALROBEX.Screens.Asset
             SearchButton.Click += (sender, args) =>
             {
                 loadingPanel.Visibility = ViewStates.Visible;
-                // The search runs off the UI thread. Any work on views after it must be marshalled
-                // back through RunOnUiThread, as the result handling below does.
-                Task.Run(() =>
+                int res = 0;
+                // The search runs off the UI thread through the activity's RunTask, which logs and
+                // shows an error, and then runs the result handling below back on the UI thread.
+                ((BaseActivity)Activity).RunTask(() =>
                 {
                     // The search term is saved first so that Search and the following BindData
                     // read the filter the user just entered. SetSearchTerm reads EditText and
                     // combo values from this background thread.
-                    int res = 0;
-                    Exception error = null;
-                    try
-                    {
-                        SetSearchTerm();
-                        res = Search();
-                    }
-                    catch (Exception ex)
-                    {
-                        error = ex;
-                    }
-                    Activity.RunOnUiThread(() =>
-                    {
-                        loadingPanel.Visibility = ViewStates.Gone;
-                        if (error != null)
-                        {
-                            LogException(error, "FList_AM.Search");
-                            ShowError(error.Message, null);
-                        }
+                    SetSearchTerm();
+                    res = Search();
+                }, () =>
+                {
+                    loadingPanel.Visibility = ViewStates.Gone;
 
-                        // Search returns 1 for success, -1 when assets exceed the limit, -2 for
-                        // tasks and -3 for both. Any other value leaves the list as it is, with no
-                        // message.
-                        if (res==1)
-                        {
-                            BindData();
-                        }
+                    // Search returns 1 for success, -1 when assets exceed the limit, -2 for
+                    // tasks and -3 for both. Any other value leaves the list as it is, with no
+                    // message.
+                    if (res==1)
+                    {
+                        BindData();
+                    }
 
-                        if (res==-1)
-                        {
-                            ShowMessage("Assets are over limit, please narrow your search.");
-                        }
-                        if (res == -2)
-                        {
-                            ShowMessage("Tasks are over limit, please narrow your search.");
-                        }
-                        if (res == -3)
-                        {
-                            ShowMessage("Assets and Tasks are over limit, please narrow your search.");
-                        }
-                    });               
+                    if (res==-1)
+                    {
+                        ShowMessage("Assets are over limit, please narrow your search.");
+                    }
+                    if (res == -2)
+                    {
+                        ShowMessage("Tasks are over limit, please narrow your search.");
+                    }
+                    if (res == -3)
+                    {
+                        ShowMessage("Assets and Tasks are over limit, please narrow your search.");
+                    }
                 });
             };
 
