@@ -220,6 +220,25 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void PictureOfAnAssetFromTheServerShowsWhenItWasTaken()
+        {
+            server.Store.Execute("INSERT INTO AssetImage (DocCat, OwnerID, Name, p_Name, DateModified, ImageData, IsDefaultPhoto) VALUES (12, 3, 'front.png', 'Front', '2024-04-30 10:15:00', ?, 0)", new byte[] { 1 });
+            Send("type searchText GEN-001", "tap searchButton", "pick amList 0", "pick menu 0");
+            Assert.Contains("[0] \"2024-04-30 10:15:00\" | \"Front\"", Send("tap rightButton", "tap rightButton", "tap rightButton"));
+        }
+
+        [Fact]
+        public void SavedAssetKeepsItsTaskLinkOnce()
+        {
+            Send("type searchText GEN-001", "tap searchButton", "pick amList 0", "pick menu 0", "tap menu_save");
+            // Its task stays listed under it, and is sent with one link.
+            Assert.Contains("\"T-202 - Maintenance - Repair\"", Send("pick amList 0", "pick menu 0", "tap rightButton"));
+            Send("tap menu_save");
+            Send("tap SelectButton", "pick menu 1", "pick amList 0", "pick menu 0", "type dTitle Generator will not start", "tap menu_save", "tap menu_refresh_as", "wait 1");
+            Assert.Single(Kept("SELECT * FROM TaskAsset WHERE TSK_ID = 202").Rows);
+        }
+
+        [Fact]
         public void DecommissionedAssetIsUploadedAtSyncWithItsTimeOnTheTwentyFourHourClock()
         {
             // The phone's clock in a zone where it is 15:00 to 15:59 now.

@@ -89,6 +89,19 @@ namespace ZALROBEX.Tests
         }
 
         [Fact]
+        public void ActualStartSavedInTheOfficersZoneKeepsItsTime()
+        {
+            OpenHome();
+            // The officer is an hour ahead of the server, the site two hours.
+            Global.AppState.UserTimeZoneOffset = 60;
+            Global.AppState.SiteTimeZoneOffset = 120;
+            host.Send("pick nav 2");
+            host.Send("pick list 0");
+            Assert.Contains("dStartDate_A  [05/01/2024 07:40 AM]", host.Send("pick menu 0"));
+            Assert.Contains("0 Suspend | 07:40 |", host.Send("tap menu_save"));
+        }
+
+        [Fact]
         public void NewSelfDispatchIsSentByTheNextSync()
         {
             OpenDispatches();

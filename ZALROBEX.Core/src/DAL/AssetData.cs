@@ -1240,7 +1240,7 @@ namespace ZALROBEX.Core.DAL
                     DataTable dt2 = AssetData.GetType(context, (int) DocumentTypes.Asset);
 					foreach(DataRow row in dt.Rows)
 					{
-						DataRow[] dr = dt2.Select("Sctn_ID=" + row["For_Type"]?.ToString());
+						DataRow[] dr = dt2.Select("Type_ID=" + row["For_Type"]?.ToString());
 						for (int i = 0; i < dr.Length; i++)
 						{
 							retVal = dr[i]["Name"].ToString() + " " + row["Start_Date"].ToString();
@@ -1281,7 +1281,7 @@ namespace ZALROBEX.Core.DAL
                     DataTable dt2 = AssetData.GetType(context, (int) DocumentTypes.Task);
 					foreach(DataRow row in dt.Rows)
 					{
-						DataRow[] dr = dt2.Select("For_Type=" + row["For_Type"]?.ToString());
+						DataRow[] dr = dt2.Select("Type_ID=" + row["For_Type"]?.ToString());
 						for (int i = 0; i < dr.Length; i++)
 						{
 							retVal = dr[i]["Name"].ToString() + " " + row["Start_Date"].ToString();
@@ -1669,7 +1669,7 @@ namespace ZALROBEX.Core.DAL
 												new SqliteParameter("@AssetId", row["For_Asset"]),
 												new SqliteParameter("@Name", row["Name"]),
 												new SqliteParameter("@PName", row["p_Name"]),
-												new SqliteParameter("@DateModified", (row["DateModified"] == DBNull.Value ? "null" : "'" + Convert.ToDateTime(row["DateModified"]).ToString("yyyy-MM-dd HH:mm")+ "'")),
+												new SqliteParameter("@DateModified", (row["DateModified"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDateTime(row["DateModified"]).ToString("yyyy-MM-dd HH:mm"))),
 												new SqliteParameter("@ImageData", (byte[]) row["ImageData"]),
 												new SqliteParameter("@pp_guid", row["PP_GUID"]),
 												new SqliteParameter("@isDefault",(row["IsDefaultPhoto"] == DBNull.Value ? "0": Convert.ToBoolean(row["IsDefaultPhoto"]) ? "1" : "0")));
@@ -1786,7 +1786,7 @@ namespace ZALROBEX.Core.DAL
 											new SqliteParameter("@TaskId", row["For_Task"]),
 											new SqliteParameter("@Name", row["Name"]),
 											new SqliteParameter("@PName", row["p_Name"]),
-											new SqliteParameter("@DateModified", (row["DateModified"] == DBNull.Value ? "null" : "'" + Convert.ToDateTime(row["DateModified"]).ToString("yyyy-MM-dd HH:mm")+ "'")),
+											new SqliteParameter("@DateModified", (row["DateModified"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDateTime(row["DateModified"]).ToString("yyyy-MM-dd HH:mm"))),
 											new SqliteParameter("@ImageData", (byte[])row["ImageData"]));
 									}
 								}
@@ -2529,9 +2529,9 @@ namespace ZALROBEX.Core.DAL
 
         /// <summary>
         /// Copies the cached asset back to the committed tables and then empties every BF_ asset
-        /// table. Option, text and image rows are deleted before the cached ones are inserted, so
-        /// values removed during editing do not survive. The asset row itself uses insert or
-        /// replace.
+        /// table. Option, text and image rows, and task links when the cache holds some, are
+        /// deleted before the cached ones are inserted, so values removed during editing do not
+        /// survive. The asset row itself uses insert or replace.
         /// </summary>
         public static void FlushAssetCache(IContext context, long AssetEntityID)
         {
@@ -2541,6 +2541,7 @@ namespace ZALROBEX.Core.DAL
                 delete  from Dt_Option_Asset      where For_Asset = {0};
                 delete  from Dt_Text_Asset        where For_Asset = {0};
                 delete  from Dt_Image_Asset     where For_Asset = {0};
+                delete  from Dt_Task_Entity      where EntityID = {0} and exists (select 1 from BF_Dt_Task_Entity where EntityID = {0});
 
                 insert  or replace into Dt_Asset (AssetID, AssetEntityId, For_Sctn, EntityDateTime, EntityEditorId, Changed, PP_Guid, EntityOriginId)
                 select  AssetID, AssetEntityId, For_Sctn, EntityDateTime, EntityEditorId, Changed, PP_Guid, EntityOriginId
@@ -2562,8 +2563,8 @@ namespace ZALROBEX.Core.DAL
                 from    BF_Dt_Image_Asset
                 where   For_Asset = {0};
 
-                insert  into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityTypeId)
-                select  EntityId, TSK_ID, Add_Num, EntityTypeId
+                insert  into Dt_Task_Entity (EntityId, TSK_ID, Add_Num, EntityTypeId, EntityOriginId)
+                select  EntityId, TSK_ID, Add_Num, EntityTypeId, EntityOriginId
                 from    BF_Dt_Task_Entity
                 where   EntityID = {0};
 
@@ -4108,7 +4109,7 @@ Changed, Narrative, PP_Guid, Title, SiteId, AssigneeId, MGroupId, SeverityId, Ti
 
                     sql = " select EntityOriginId from Dt_Task_Entity where EntityId = @currentAssetId ;";
                     object o = db.ExecuteScalar(sql, new SqliteParameter("@currentAssetId", currentEntityId));
-                    long originId = o == null ? 0 : Convert.ToInt32(o);
+                    long originId = o == null || o == DBNull.Value ? 0 : Convert.ToInt32(o);
                     if (originId != 0)
                     {
                         sql = " select Tsk_Id from Dt_Task_Entity where EntityOriginId = @OriginId ; ";

@@ -437,13 +437,11 @@ namespace ZALROBEX.Screens.DSP
             if (ActualTimeVisible)
             {
                 DateTime ActualStartTime = Convert.ToDateTime(dStartDate_A.Value);
-                ActualStartTime = Global.GetServerTimeFromClientTime(ActualStartTime, Global.AppState.SiteTimeZoneOffset);
                 // Seconds and milliseconds are cut so times are stored to the minute. For example,
                 // 14:05:37.250 becomes 14:05:00.000.
                 tempdata.StartDate = ActualStartTime.AddSeconds(-ActualStartTime.Second).AddMilliseconds(-ActualStartTime.Millisecond);
 
                 DateTime ActualEndTime = Convert.ToDateTime(dEndDate_A.Value);
-                ActualEndTime = Global.GetServerTimeFromClientTime(ActualEndTime, Global.AppState.SiteTimeZoneOffset);
 
                 // An empty actual end time converts to DateTime.MinValue. In that case the
                 // dispatch is sent as in progress (251) rather than complete (250).
@@ -843,8 +841,8 @@ namespace ZALROBEX.Screens.DSP
                         }
                         if (Global.NewDispatchFeatureInZALROBEX && OfficerCallTime > new DateTime(2006, 1, 1))
                         {
-                            // Stored times are shown using the user's time-zone offset, while
-                            // GetData converts using the site's offset.
+                            // Stored times are shown using the user's time-zone offset, which
+                            // DspManager.UpdateActivity takes off again when they are saved.
                             this.dCallTime.Value = Global.GetClientTimeFromServerTime(OfficerCallTime, Global.AppState.UserTimeZoneOffset);
                         }
                     }
